@@ -1,0 +1,46 @@
+using System;
+namespace DataAccess.Entities
+{
+    /// <summary>
+    /// Same shape as SoBA, and the constructor with no arguments leaves isChanged false.
+    /// </summary>
+    public class SoBANgoai : IEntity
+    {
+        private bool isChanged;
+        private string maba;
+        private bool tam;
+        private bool dacap;
+
+        public SoBANgoai() {
+            maba = "";
+            tam = false;
+            dacap = false;
+        }
+        public SoBANgoai(string maba, bool tam, bool dacap)
+        {
+            this.maba = maba;
+            this.tam = tam;
+            this.dacap = dacap;
+        }
+        public bool IsChanged
+        {
+            get { return isChanged; }
+        }
+        public string Maba
+        {
+            // Throws a NullReferenceException if maba was set to null, because it has no null
+            // guard.
+            get { return maba.TrimEnd(); }
+            set { isChanged |= maba != value; maba = value; }
+        }
+        public bool Tam {
+            get { return tam; }
+            set { isChanged |= (tam != value); tam = value; }
+        }
+        public bool Dacap
+        {
+            get { return dacap; }
+            set { isChanged |= (dacap != value); dacap = value; }
+        }
+    }
+}
