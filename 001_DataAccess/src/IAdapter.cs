@@ -1,6 +1,5 @@
 namespace DataAccess
 {
-    using Container;
 
     /// <summary>
     /// Storage adapters implement this; each operation reports success through its boolean result.

@@ -1,4 +1,3 @@
-using DataAccess.Base;
 using DataAccess.Entities;
 using LibraryApp;
 using Npgsql;

@@ -1,7 +1,6 @@
 using System;
 using System.Data.Common;
 
-using LibraryApp.Com;
 using NpgsqlTypes;
 using Npgsql;
 using DataAccess.Entities;
@@ -12,10 +11,8 @@ namespace DataAccess.Adapters
     /// Adapter that turns a clinic visit into an ARV treatment record; every write goes through the
     /// inherited Pg helpers on one shared transaction.
     /// </summary>
-    public class BNNoiTruAdapter :PgFunctions
+    public partial class BNNoiTruAdapter :PgFunctions
     {
-        private NpgsqlTransaction trans;
-		private BNNoiTru bnnoitru;
         /// <summary>
         /// Runs all updates and inserts in one transaction, so either every table changes or none
         /// does; returns true only after the commit succeeds, otherwise rethrows.

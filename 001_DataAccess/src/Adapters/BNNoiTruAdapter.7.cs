@@ -5,7 +5,6 @@ using Npgsql;
 using System.Data;
 using DataAccess.Entities;
 using NpgsqlTypes;
-using InfoCommon;
 using LibraryApp;
 
 namespace DataAccess.Adapters

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using System.Data.OleDb;
 using DataAccess.Entities;
-using LibraryApp.Enum;
 using Npgsql;
 using LibraryApp;
 
@@ -15,7 +14,7 @@ namespace DataAccess.Adapters
     /// therefore must not run two queries at once. dt and da are also replaced by each call that
     /// fills a table.
     /// </summary>
-    public class BNNoiTruAdapter : PgFunctions
+    public partial class BNNoiTruAdapter : PgFunctions
     {
         #region Khoi tao
 

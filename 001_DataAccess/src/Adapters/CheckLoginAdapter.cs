@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
 
-using LibraryApp.DataAccess;
 
 using LibraryApp;
 
 using Npgsql;
 
-using DataAccess.Define;
 
-using HosPre.BusinessObject;
 
 
 namespace DataAccess.Adapters

@@ -9,6 +9,7 @@ using Npgsql;
 using LibraryApp;
 using DataAccess.Entities;
 using NpgsqlTypes;
+using MessageBoxAdv;
 
 #endregion using
 

@@ -2,7 +2,6 @@ using System;
 using DataAccess.Entities;
 using Npgsql;
 using System.Data;
-using LibraryControl;
 using NpgsqlTypes;
 using System.Windows.Forms;
 using LibraryApp;

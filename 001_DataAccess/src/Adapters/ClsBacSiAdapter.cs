@@ -3,7 +3,6 @@ using System.Linq;
 using DataAccess.Entities;
 using Npgsql;
 using System.Data;
-using LibraryControl;
 using NpgsqlTypes;
 using System.Windows.Forms;
 using LibraryApp;

@@ -5,7 +5,6 @@ using DataAccess.Entities;
 using Npgsql;
 using LibraryApp;
 using DataAccess.Adapters;
-using DataAccess.Bases;
 using NpgsqlTypes;
 
 
@@ -216,7 +215,7 @@ namespace DataAccess.Adapters
         /// <summary>
         /// Cập nhật khám phụ sản toàn phần vào bảng đăng ký
         /// </summary>
-        public bool UpdateKSK_PhuSanCT(IEntity entity)
+        public bool UpdateKSK_ObvoLio(IEntity entity)
         {
             bool flag = false;
             try

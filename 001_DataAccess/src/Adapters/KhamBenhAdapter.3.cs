@@ -1,7 +1,6 @@
 using DataAccess.Entities;
 using Npgsql;
 using System;
-using HosPre.DataAccess.util;
 using LibraryApp;
 
 namespace DataAccess.Adapters

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using NpgsqlTypes;
 using Npgsql;
-using DH2.Pg;
 using LibraryApp;
 
 namespace DataAccess.Adapters

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using NpgsqlTypes;
 using System.Data;
-using DataAccess.Utils;
 using DataAccess.Entities;
-using DataAccess.Interface;
 using Npgsql;
 
 namespace DataAccess.Adapters

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using SystemHelper;
 using Npgsql;
 using DataAccess.Entities;
 using MessageBoxAdv;

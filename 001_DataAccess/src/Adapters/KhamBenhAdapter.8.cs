@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using Npgsql;
 using NpgsqlTypes;
+using MessageBoxAdv;
 
 namespace DataAccess.Adapters
 {

@@ -131,6 +131,25 @@ namespace DataAccess.Adapters
             return isSuccess;
         }
 
+        /// <summary>
+        /// The open duty sessions of a staff member on a machine today, newest first, with the
+        /// staff member's signature.
+        /// </summary>
+        public DataTable ThongTinBSTruc(string pManv, string pTenMay)
+        {
+            dt = new DataTable();
+            string sql = " SELECT a.id, a.madv, a.maphong, a.manv, a.holot, a.ten, a.ngaytruc, a.tenmay, a.module, nv.chuky FROM " + ClsTableName.tbl_lichtruc_pre + " as a "
+                + " LEFT JOIN " + ClsTableName.tbl_dmnhanvien + " as nv ON a.manv = nv.manv "
+                + " WHERE a.trangthai = 1 AND (a.ngaytruc::date) = (LOCALTIMESTAMP::date) AND a.manv = :manv AND a.tenmay = :tenmay "
+                + " ORDER BY a.id DESC ";
+            cmd = new NpgsqlCommand(sql, bsConn);
+            cmd.Parameters.Add(new NpgsqlParameter("manv", NpgsqlDbType.Varchar)).Value = pManv;
+            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlDbType.Varchar)).Value = pTenMay;
+            ad = new NpgsqlDataAdapter(cmd);
+            ad.Fill(dt);
+            return dt;
+        }
+
         public string KiemTraDangNhap(string pManv, string pTenMay)
         {
             string strRet;

@@ -6,6 +6,7 @@ namespace DataAccess.Adapters
     using Npgsql;
     using NpgsqlTypes;
     using LibraryApp;
+    using MessageBoxAdv;
 
     public class NhapBuTuTrucAdapter : PgFunctions
     {

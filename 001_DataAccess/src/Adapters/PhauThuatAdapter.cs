@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using Npgsql;
-using DH2.Util;
 
 namespace DataAccess.Adapters
 {

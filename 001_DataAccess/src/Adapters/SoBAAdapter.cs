@@ -5,7 +5,6 @@ using DataAccess.Entities;
 using NpgsqlTypes;
 using LibraryApp;
 
-using HospitalConfig.DataAccess.Adapter;
 namespace DataAccess.Adapters
 {
     /// <summary>

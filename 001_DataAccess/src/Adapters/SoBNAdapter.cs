@@ -4,7 +4,6 @@ using DataAccess.Entities;
 using NpgsqlTypes;
 using System.Windows;
 using LibraryApp;
-using HospitalConfig.DataAccess.Adapter;
 
 namespace DataAccess.Adapters
 {

@@ -4,7 +4,6 @@ using System.Data;
 using Npgsql;
 using LibraryApp;
 using NpgsqlTypes;
-using DataAccess.ColAttributes;
 using DataAccess.Entities;
 
 namespace DataAccess.Adapters

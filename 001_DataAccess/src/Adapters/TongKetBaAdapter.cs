@@ -6,6 +6,7 @@ using LibraryApp;
 using DataAccess.Entities;
 using Npgsql;
 using NpgsqlTypes;
+using MessageBoxAdv;
 
 namespace DataAccess.Adapters
 {

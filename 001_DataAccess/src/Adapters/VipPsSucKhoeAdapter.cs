@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using Npgsql;
 using NpgsqlTypes;
-using DataAccess.PgSqlHelper;
 
 namespace DataAccess.Adapters
 {    
@@ -36,10 +35,10 @@ namespace DataAccess.Adapters
             try
             {
                 string sql = "";
-                sql += " SELECT a.*, b.ngaytaikham FROM " + Utility.ClsTableName.tbl_c_vippssuckhoe + " as a";
+                sql += " SELECT a.*, b.ngaytaikham FROM " + ClsTableName.tbl_c_vippssuckhoe + " as a";
                 // INNER JOIN drops the health-check row when no registration row matches the same
                 // patient and visit, and the method then returns null.
-                sql += " INNER JOIN " + Utility.ClsTableName.tbl_c_psdangky + " as b ON a.mabn = b.mabn and a.makb = b.makb";
+                sql += " INNER JOIN " + ClsTableName.tbl_c_psdangky + " as b ON a.mabn = b.mabn and a.makb = b.makb";
                 sql += " WHERE a.mabn=:mabn and a.makb=:makb";
 
                 cmd = new NpgsqlCommand(sql, bsConn);
@@ -72,10 +71,10 @@ namespace DataAccess.Adapters
             try
             {
                 string sql = "";
-                sql += " SELECT a.*, b.ngaytaikham FROM " + Utility.ClsTableName.tbl_c_vippssuckhoe + " as a";
+                sql += " SELECT a.*, b.ngaytaikham FROM " + ClsTableName.tbl_c_vippssuckhoe + " as a";
                 // LEFT JOIN keeps health-check rows whose visit has no registration row, leaving
                 // ngaytaikham null for them.
-                sql += " LEFT JOIN " + Utility.ClsTableName.tbl_c_psdangky + " as b ON a.mabn = b.mabn and a.makb = b.makb";
+                sql += " LEFT JOIN " + ClsTableName.tbl_c_psdangky + " as b ON a.mabn = b.mabn and a.makb = b.makb";
                 sql += " WHERE a.mabn=:mabn";
                 // Sorting on makb descending takes the highest visit key as the latest one; makb
                 // is compared as text here, so key width affects which row counts as last.
@@ -109,7 +108,7 @@ namespace DataAccess.Adapters
 
                 // Removing the existing row for this patient and visit first makes the call a
                 // replacement, so saving the same visit twice leaves one record, not two.
-                string strSql = " delete FROM " + Utility.ClsTableName.tbl_c_vippssuckhoe + " WHERE mabn=:mabn and makb=:makb";
+                string strSql = " delete FROM " + ClsTableName.tbl_c_vippssuckhoe + " WHERE mabn=:mabn and makb=:makb";
                 cmd = new NpgsqlCommand(strSql, bsConn, trans);
                 cmd.Parameters.AddWithValue("mabn", ht["mabn"]);
                 cmd.Parameters.AddWithValue("makb", ht["makb"]);
@@ -137,7 +136,7 @@ namespace DataAccess.Adapters
 
                 // The delete and this insert run in the same transaction, so a failure here rolls
                 // back the delete and the previous record for the visit stays in place.
-                PgInsert(Utility.ClsTableName.tbl_c_vippssuckhoe, arrField, arrType,
+                PgInsert(ClsTableName.tbl_c_vippssuckhoe, arrField, arrType,
                     new Object[] { ht["mabn"], ht["makb"], ht["thanphien"], ht["thuocsd"], ht["tscanhan"],
                         ht["tsbenhtat"], ht["tadiung"], ht["diung"], ht["thuocdiung"], ht["diungthuoc"], ht["idthoiquen"], ht["bialan"], ht["biangay"], ht["bianam"], ht["idruou"],
                         ht["ruouml"], ht["ruoutuan"], ht["ruouthang"], ht["anhhuonggan"], ht["bia"], ht["ruou"],

@@ -1,5 +1,4 @@
 using System;
-using DataAccess.Common;
 using Npgsql;
 
 namespace DataAccess.Entities

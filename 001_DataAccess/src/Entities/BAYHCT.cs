@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DataAccess.Common;
 using Npgsql;
 
 namespace DataAccess.Entities
