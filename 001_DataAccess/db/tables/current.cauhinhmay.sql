@@ -1,0 +1,10 @@
+CREATE TABLE IF NOT EXISTS current.cauhinhmay ();
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS tenmay varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS tenmayw varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS tenphong varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS tendv varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS com varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS module varchar;
+ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS phienban varchar;

@@ -1,0 +1,14 @@
+CREATE TABLE IF NOT EXISTS current.dmnhanvien ();
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS holot varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS ten varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS taikhoan varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS matkhau varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS chuky bytea;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS mack varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS macv varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS mobile varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS manvnb varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS duockham varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS trangthai integer;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS macc_hanhnghe_cv2348 varchar;

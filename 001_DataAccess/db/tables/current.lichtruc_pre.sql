@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.lichtruc_pre ();
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS id serial PRIMARY KEY;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS holot varchar;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS ten varchar;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS ngaytruc timestamp;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS trangthai numeric;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS tenmay varchar;
+ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS module varchar;
