@@ -50,9 +50,9 @@ namespace Tests
 
         static void SeedPeriods()
         {
-            TestDb.Exec("DELETE FROM current.thangkt WHERE thang LIKE 'G1%'");
+            TestDb.Exec("DELETE FROM current.thangkt WHERE thang LIKE 'G1%' OR namkt = '2091'");
             TestDb.Exec("DELETE FROM current.ngaylv WHERE ngay BETWEEN '2091-01-01' AND '2091-02-28' OR thang LIKE 'G1%'");
-            TestDb.Exec("DELETE FROM store.ngaylv WHERE thang LIKE 'G1%'");
+            TestDb.Exec("DELETE FROM store.ngaylv WHERE ngay BETWEEN '2091-01-01' AND '2091-02-28' OR thang LIKE 'G1%'");
             TestDb.Exec("INSERT INTO current.thangkt(thang, thangkt, namkt, ngaybd, ngaykt, dakhoa, ketchuyen) VALUES " +
                 "('G1-01', '01', '2091', '2091-01-01', '2091-01-31', true, false), ('G1-02', '02', '2091', '2091-02-01', '2091-02-28', null, true)");
             TestDb.Exec("INSERT INTO current.ngaylv(ngay, thang, dakhoa) VALUES ('2091-01-05', 'G1-01', true), ('2091-01-06', 'G1-01', false), ('2091-02-05', 'G1-02', false)");
