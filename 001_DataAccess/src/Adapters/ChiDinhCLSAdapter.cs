@@ -1519,10 +1519,10 @@ namespace DataAccess.Adapters
                             sSql += " and   date_part('day', ngay)   = " + chidinhcls.Ngaykcb.Value.Day.ToString();
                             sSql += " and   date_part('month', ngay) = " + chidinhcls.Ngaykcb.Value.Month.ToString();
                             sSql += " and   date_part('year', ngay)  = " + chidinhcls.Ngaykcb.Value.Year.ToString();
-                            sSql += " order by COALESCE(sott, 0)  asc";
-                            // The query sorts ascending, so the first row holds the lowest sott of
-                            // the day. The new number is that value plus one, and 1 when there is
-                            // no row for the day.
+                            sSql += " order by COALESCE(sott, 0)  desc";
+                            // The query sorts descending, so the first row holds the highest sott
+                            // of the day. The new number is that value plus one, and 1 when there
+                            // is no row for the day.
                             Hashtable ht = GetOneRowH(sSql, trans);
                             if (ht != null)
                             {
@@ -1786,7 +1786,7 @@ namespace DataAccess.Adapters
                 {
                     if (r["trangthai"].Equals(3))
                     {
-                        PgUpdate(ClsTableName.tbl_c_chidinhcls, new string[] { "mabn", "makb", "macls", "dathu", "taikhoan" }, arrField, new object[]{pMabn,pMakb, r["macls"], 0,
+                        PgUpdate(ClsTableName.tbl_c_chidinhcls, new string[] { "mabn", "makb", "macls", "dathu" }, arrField, new object[]{pMabn,pMakb, r["macls"], 0,
                                 pTaiKhoan, r["dath"]}, trans);
                     }
                 }
@@ -1968,8 +1968,8 @@ namespace DataAccess.Adapters
         }
 
         /// <summary>
-        /// Insert checks whether the result is a DateTime. A string is returned here, so that check
-        /// falls back to the order date.
+        /// The earliest visit date of the room (DateTime), or DBNull when there is none; Insert
+        /// falls back to the order date when the result is not a DateTime.
         /// </summary>
         public object GetNgayKCB(string pMaBn, string pMakb, string pMaPhong)
         {
@@ -1985,7 +1985,7 @@ namespace DataAccess.Adapters
                 cmd.Parameters.AddWithValue("mabn", pMaBn);
                 cmd.Parameters.AddWithValue("makb", pMakb);
                 cmd.Parameters.AddWithValue("maphong", pMaPhong);
-                return cmd.ExecuteScalar()?.ToString() ?? "";
+                return cmd.ExecuteScalar();
             }
             catch
             {

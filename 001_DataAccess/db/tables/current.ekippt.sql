@@ -1,0 +1,12 @@
+CREATE TABLE IF NOT EXISTS current.ekippt ();
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS id varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS loai varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS maloai varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS phauthuat numeric;
+ALTER TABLE current.ekippt ADD COLUMN IF NOT EXISTS noitru numeric;

@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.monitor ();
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS hoten varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS sott integer;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS tuoi varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS module varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS uutien integer;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS phankhu varchar;
+ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS ngay timestamp;

@@ -1,0 +1,10 @@
+CREATE TABLE IF NOT EXISTS current.pscls_lcd ();
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS thoigian_dangky timestamp;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS thoigian_dukien timestamp;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS stt integer;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS hoten varchar;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS ngaysinh timestamp;
+ALTER TABLE current.pscls_lcd ADD COLUMN IF NOT EXISTS sophut_thuchien integer;

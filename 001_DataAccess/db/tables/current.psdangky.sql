@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.psdangky ();
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS ttkham numeric;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS tuoi numeric;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS dvttuoi numeric;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS loaiqh varchar;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS hotenqh varchar;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS dienthoaiqh varchar;

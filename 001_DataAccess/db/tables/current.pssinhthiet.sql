@@ -1,0 +1,17 @@
+CREATE TABLE IF NOT EXISTS current.pssinhthiet ();
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS macls varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS ngaykcb timestamp;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS duoclaytu varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS dungdichcodinh varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS ngaycodinh timestamp;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS tomtat varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS quatrinhdieutri varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS nhanxetdaithelaysinhthiet varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS ketqualantruoc varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS chandoanlamsang varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS manvchidinh varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.pssinhthiet ADD COLUMN IF NOT EXISTS namkt varchar;
