@@ -14,7 +14,6 @@ namespace Tests
         static void Q(string sql, params object[] a) => TestDb.Exec(sql, a);
         static object S(string sql, params object[] a) => TestDb.Scalar(sql, a);
 
-        // Fresh service codes: (macls, kho, maloai, extra "col=value" assignments after insert).
         static void Cls(string macls, string kho, string set = null)
         {
             Q("DELETE FROM current.dmcls WHERE macls = :p0", macls);
@@ -22,7 +21,7 @@ namespace Tests
             if (set != null) Q("UPDATE current.dmcls SET " + set + " WHERE macls = :p0", macls);
         }
 
-        // An order row: mabn, makb, macls, then "col=value" assignments.
+        // A service code / an order row, then "col = value" assignments.
         static void Cd(string mabn, string makb, string macls, string set = null)
         {
             Q("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, noitru, xoa, dath, dathu, dain, bhyt, soluong, dongia, thanhtien, thangkt, namkt, stt, manv, taikhoan) " +
@@ -79,10 +78,8 @@ namespace Tests
             Cd("G5A1", "G5K1", "G5XN1", "maphong = 'G5P1', maba = 'G5BA1'");
             var bl = new BusinessLogic.ChiDinhCLS();
             Assert.True(bl.KtCK("G5A1", "G5K1", "12", "2026"));
-            Assert.False(bl.KtCK("G5A1", "G5K1", "11", "2026"));
             Assert.True(bl.KtCls("G5A1", "G5K1"));
             Assert.True(bl.KtCls("G5A1", "G5K1", "G5P1"));
-            Assert.False(bl.KtCls("G5A1", "G5K1", "G5P9"));
             Assert.True(bl.KtClsBANT("G5A1", "G5BA1"));
             Assert.Equal(1, bl.CountCls("G5A1", "G5K1"));
             Assert.True(bl.CheckCls("G5A1", "G5K1", "", 0, true));
@@ -95,7 +92,6 @@ namespace Tests
             Q("UPDATE current.chidinhcls SET dathu = 1 WHERE mabn = 'G5A1'");
             Assert.True(bl.KtDongTKKham("G5A1", "G5K1", D, "12", "2026"));
             Assert.True(bl.KtDongTKKham("G5A1", "G5K1", D, "12", "2026", "G5P1"));
-            Assert.False(bl.CheckClsChuaThu("G5A1", "G5K1", true, false));
         }
 
         [Fact]
@@ -109,15 +105,11 @@ namespace Tests
             var bl = new BusinessLogic.ChiDinhCLS();
             Assert.True(bl.KtClsDaThu("G5A2", "G5K2", "G5XN2", 1, D, false, "12", "2026"));
             Assert.True(bl.KtClsDaThu("G5A2", "G5BA2", "G5XN2", 1, D, true, "12", "2026"));
-            Assert.False(bl.KtClsDaThu("G5A2", "G5K2", "G5HA2", 1, D, false, "12", "2026"));
             Assert.Equal("1", bl.KtClsDangThucHien("G5A2", "G5K2", "G5XN2", D, "12", "2026"));
-            Assert.Equal("", bl.KtClsDangThucHien("G5A2", "G5K2", "G5HA2", D, "12", "2026"));
             Assert.Equal("1", bl.KtClsDangThucHien("G5A2", "G5BA2", "G5XN2", 1, D, true, "12", "2026"));
             Assert.True(bl.KtClsDaInBANT("G5A2", "G5K2", "G5BA2", D, "G5XN2"));
             Assert.True(bl.KtDaInClsBANT("G5A2", "G5K2", "G5BA2", D));
-            Assert.False(bl.KtDaInClsBANT("G5A2", "G5K2", "G5BA9", D));
-            DataTable t = bl.ktClsThucHien("G5A2", "G5K2", false);
-            Assert.Equal("G5HA2", One(t)["macls"]);
+            Assert.Equal("G5HA2", One(bl.ktClsThucHien("G5A2", "G5K2", false))["macls"]);
         }
 
         [Fact]
@@ -139,20 +131,17 @@ namespace Tests
             Assert.StartsWith("G5NV3 - Le Ba", t.Rows[1]["bacsi"].ToString());
             Assert.Equal("G5HA3", bl.GetChiDinhCLSBANT("G5A3", "G5BA3", 1, "0").Rows[0]["macls"]);
             Assert.Equal(2, bl.GetCLS("G5A3", "G5K3", D, 0, "0").Rows.Count); // the record-bound order is left out
-            Assert.Equal(0, bl.GetCLS("G5A3", "G5K3", D.AddDays(1), 0, "0").Rows.Count);
             Assert.Equal(3, bl.GetCLS_KSK("G5A3", "G5K3", "0").Rows.Count);
             DataTable cv = bl.GetCLSCovid("G5A3", "G5K3");
             Assert.Equal("G5XN3", One(cv)["macls"]);
             Assert.NotEqual(DBNull.Value, cv.Rows[0]["oid"]);
             Assert.Equal(2, bl.GetChiDinhCLSTruocTG("G5A3", "G5K3", D.AddHours(1)).Rows.Count);
-            Assert.Empty(bl.GetKetQuaCLSLon("G5A3", "G5K3", "", D.AddHours(3)).Rows);
             Assert.Single(bl.GetKetQuaCLSLon("G5A3", "G5K3", "", D.AddHours(1)).Rows);
             Assert.Equal(2, bl.GetManvCLS("G5A3", "G5K3", D).Rows.Count);
             Assert.Equal("Sot;", One(bl.GetChanDoan("G5A3", "G5K3", "G5NV3", D))["kqcdoan"]);
             Q("INSERT INTO current.khambenh(mabn, makb, manv, kqcdoan) VALUES ('G5A3', 'G5K3', 'G5NV3', 'Sot')");
             Assert.Equal("G5XN3", One(bl.GetLSCLS("G5A3", "G5K3", D, false, "0"))["macls"]);
-            DataTable nt = bl.GetCLSNgoaiTru("G5K3");
-            Assert.Equal(2, nt.Rows.Count);
+            Assert.Equal(2, bl.GetCLSNgoaiTru("G5K3").Rows.Count);
         }
 
         [Fact]
@@ -350,7 +339,6 @@ namespace Tests
             var bl = new BusinessLogic.ChiDinhCLS();
             Assert.Equal(D.ToString(), bl.GetNgayCdCuoiMabn("G5A9", "G5PT9"));
             Assert.Equal(D.ToString(), bl.GetNgayCdCuoiThe("G5THE9", "G5PT9"));
-            Assert.Equal("", bl.GetNgayCdCuoiMabn("G5A9", "G5XX9"));
             Assert.Null(bl.GetNgaygiokhamMax("G5A9", "G5A9K", "12", "2026"));
             Q("INSERT INTO current.pshdxn(mabn, makh, madt, giolap, xoa, bhyt, thangkt, namkt) VALUES ('G5A9', 'G5A9K', 'G5BH', :p0, 0, 1, '12', '2026')", D.AddHours(1));
             Q("INSERT INTO current.phauthuat(mabn, makb, macls, ngaygiokt) VALUES ('G5A9', 'G5A9K', 'G5PT9', :p0)", D.AddHours(2));

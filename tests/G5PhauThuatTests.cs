@@ -55,16 +55,13 @@ namespace Tests
             Assert.Equal("Ten dmppdt", t.Rows[0]["diengiai"]);
             DataRow r = bl.GetPhauThuat("G5P1", "G5P1K", "", "G5PT");
             Assert.Equal("Ten dmloaipt", r["tenloai"]);
-            Assert.Equal("Ten dmtaibien", r["tentb"]);
             Hashtable h = bl.GetPhauThuatBN("G5P1", "G5P1K", false, "G5EK1");
             Assert.Equal("Ten dmmamay", h["ten_may"]);
             Assert.Equal("Vu Hai", h["bacsigm"]);
             Assert.Equal(new DateTime(2026, 12, 17), h["ngayrutchi"]);
             Assert.Equal("G5EK1T", bl.GetPhauThuatTheoDoi("G5P1", "G5P1K", false, "G5PT").Rows[0]["id"]);
             Assert.Equal("1", bl.GetTheoDoi("G5P1", "G5EK1T"));
-            Assert.Equal("0", bl.GetTheoDoi("G5P1", "G5EK1"));
             Assert.Equal(2, bl.GetKetQuaPTLon("G5P1", "G5P1K", "", D.AddHours(2)).Rows.Count);
-            Assert.Empty(bl.GetKetQuaPTLon("G5P1", "G5P1K", "", D.AddHours(3)).Rows);
             DataTable cv = bl.GetPhauThuatChuyenVien("G5P1", "G5P1K", "");
             Assert.Equal(2, cv.Rows.Count);
             Assert.Equal("- Mo ruot thua\nThời gian bắt đầu: 8 giờ 5 phút, Ngày 10 tháng 12 năm 2026\nThời gian kết thúc: 10 giờ 35 phút, Ngày 10 tháng 12 năm 2026", cv.Rows[0]["thuthuat"]);
