@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmphieuyc ();
+ALTER TABLE current.dmphieuyc ADD COLUMN IF NOT EXISTS phieuyc numeric;
+ALTER TABLE current.dmphieuyc ADD COLUMN IF NOT EXISTS tenphieu varchar;

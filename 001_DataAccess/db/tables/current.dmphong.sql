@@ -1,0 +1,15 @@
+CREATE TABLE IF NOT EXISTS current.dmphong ();
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS tenphong varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS noingoai numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS thannhantao numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS showkiosk numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS sophong varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS loaiphong numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS dichvu numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS opc numeric;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS khoakb varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS mack varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS loaphat varchar;

@@ -1,0 +1,10 @@
+CREATE TABLE IF NOT EXISTS current.dmthuoc ();
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhh varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS dvt varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS kho varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS theodon numeric;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhc varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS nhasx varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS nuocsx varchar;

@@ -1,0 +1,17 @@
+CREATE TABLE IF NOT EXISTS current.dmtoathuoc ();
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS cachdung varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS chongcd varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS congthuc varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS dangbc varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS thantrong varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS tinhchat varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS ttthuoc varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS tacdungkmm varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS chidinh varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS ktmaicd varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS ktkqcdoan varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS ccdmaicd varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS ccdkqcdoan varchar;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS kttutuoi numeric;
+ALTER TABLE current.dmtoathuoc ADD COLUMN IF NOT EXISTS ktdentuoi numeric;
