@@ -89,24 +89,44 @@ namespace Tests
         }
 
         [Fact]
-        public void G3_DmNghe_DmNhomICD_DmPLBenh_DmPpDt_DmTonGiao_lookups()
+        public void G3_DmNghe_1_look_up_or_list_occupations()
         {
-            // G3.DmNghe.1, G3.DmNhomICD.1, G3.DmPLBenh.1, G3.DmPpDt.1, G3.DmTonGiao.1
             Put("dmnghe", "manghe", "manghe,tennghe", "('G3NG','Nong dan')");
+            var bl = new DmNghe();
+            Assert.Equal("Nong dan", bl.FindTenNghe("G3NG")); Assert.Equal("", bl.FindTenNghe("G3XX"));
+            Assert.Equal("Nong dan", bl.GetNghe("G3NG")[1]); Assert.Contains("G3NG", Col(bl.GetNghe(), "manghe"));
+        }
+
+        [Fact]
+        public void G3_DmNhomICD_1_list_icd_groups()
+        {
             Put("dmnhomicd", "manhom", "manhom,tennhom", "('G3N1','Nhom 1')");
+            Assert.Equal("Nhom 1", new DmNhomICD().GetNhomICD().Select("manhom = 'G3N1'")[0]["tennhom"]);
+        }
+
+        [Fact]
+        public void G3_DmPLBenh_1_disease_group_and_specialty()
+        {
             Put("dmplbenh", "mapl", "mapl,tenpl,mack", "('G3PL','Phan loai','G3CK'),('G3PM','Khong ck',NULL)");
+            var bl = new DmPLBenh();
+            Assert.Equal("Phan loai", bl.FindPLBenh("G3PL")[1]);
+            Assert.Equal("G3CK", bl.FindMaCk("G3PL")); Assert.Equal("", bl.FindMaCk("G3PM")); Assert.Equal("", bl.FindMaCk("G3XX"));
+        }
+
+        [Fact]
+        public void G3_DmPpDt_1_look_up_a_treatment_method()
+        {
             Put("dmppdt", "mappdt", "mappdt,diengiai", "('G3PP','Noi khoa')");
-            Put("dmtongiao", "matg", "matg,tentg", "('G3TG','Phat giao')");
-            var ng = new DmNghe();
-            Assert.Equal("Nong dan", ng.FindTenNghe("G3NG")); Assert.Equal("", ng.FindTenNghe("G3XX"));
-            Assert.Equal("Nong dan", ng.GetNghe("G3NG")[1]); Assert.Contains("G3NG", Col(ng.GetNghe(), "manghe"));
-            Assert.Contains("G3N1", Col(new DmNhomICD().GetNhomICD(), "manhom"));
-            var pl = new DmPLBenh();
-            Assert.Equal("Phan loai", pl.FindPLBenh("G3PL")[1]);
-            Assert.Equal("G3CK", pl.FindMaCk("G3PL")); Assert.Equal("", pl.FindMaCk("G3PM")); Assert.Equal("", pl.FindMaCk("G3XX"));
             Assert.Equal("Noi khoa", new DmPpDt().GetPPDT("G3PP")[1]);
-            var tg = new DmTonGiao();
-            Assert.Equal("Phat giao", tg.FindTenTonGiao("G3TG")); Assert.Equal("Phat giao", tg.GetTonGiao("G3TG")[1]);
+            Assert.Null(new DmPpDt().GetPPDT("G3PX"));
+        }
+
+        [Fact]
+        public void G3_DmTonGiao_1_look_up_religions()
+        {
+            Put("dmtongiao", "matg", "matg,tentg", "('G3TG','Phat giao')");
+            var bl = new DmTonGiao();
+            Assert.Equal("Phat giao", bl.FindTenTonGiao("G3TG")); Assert.Equal("Phat giao", bl.GetTonGiao("G3TG")[1]);
         }
 
         [Fact]
@@ -162,6 +182,7 @@ namespace Tests
             Assert.Equal("BANT", bl.FindXuTriBANT("G3B")[1]); Assert.Null(bl.FindXuTriBANT("G3A"));
             Assert.False(bl.FindXuTri("G3A")); Assert.True(bl.FindXuTri("G3X"));
             Assert.Contains("G3B", Col(bl.GetXuTri(), "maxt"));
+            TestDb.Exec("DELETE FROM current.dmxutri WHERE maxt = '13' AND tenxt = 'Tai kham'");
         }
     }
 }
