@@ -15,6 +15,7 @@ namespace Tests
             Ex("DELETE FROM current." + table + " WHERE " + key + " LIKE 'G3%'");
             Ex("INSERT INTO current." + table + "(" + cols + ") VALUES " + values);
         }
+        public static decimal D(object o) => Convert.ToDecimal(o);
         public static string[] Col(DataTable dt, string col) => dt.Rows.Cast<DataRow>().Select(r => r[col].ToString()).ToArray();
     }
 
@@ -61,10 +62,10 @@ namespace Tests
             Assert.Equal(new[] { "G3B1" }, Col(ds.Tables[0], "mabo"));
             var items = ds.Tables[0].Rows[0].GetChildRows("ChiTiet");
             Assert.Equal("G3BC1", Assert.Single(items)["macls"]);
-            Assert.Equal(50m, items[0]["giabh"]);
-            Assert.Equal(1m, items[0]["slmau"]);
+            Assert.Equal(50m, G3Seed.D(items[0]["giabh"]));
+            Assert.Equal(1m, G3Seed.D(items[0]["slmau"]));
             var tt37 = new DmBo().GetDmBo("G3HD", 1, "1").Tables[0].Rows[0].GetChildRows("ChiTiet");
-            Assert.Equal(300m, Assert.Single(tt37)["giabh"]);
+            Assert.Equal(300m, G3Seed.D(Assert.Single(tt37)["giabh"]));
         }
 
         [Fact]
@@ -83,7 +84,7 @@ namespace Tests
             Assert.Equal(new[] { "G3P" }, Col(bl.GetCLSThuGon("G3NV"), "macls"));
             var all = bl.GetCLS(1, "", 2, "0");
             var p = all.Select("macls = 'G3P'")[0];
-            Assert.Equal(200m, p["giabh"]); Assert.Equal("Noi", p["tenck"]);
+            Assert.Equal(200m, G3Seed.D(p["giabh"])); Assert.Equal("Noi", p["tenck"]);
             Assert.Contains("G3Q", Col(all, "macls")); Assert.DoesNotContain("G3R", Col(all, "macls"));
             Assert.Equal(new[] { "G3P", "G3Q" }, Col(bl.GetCLS(1, "G3NV", 1, "0"), "macls"));
             Assert.Equal(new[] { "G3Q" }, Col(bl.GetCLSCon("G3P", 1, "0"), "macls"));

@@ -66,7 +66,7 @@ namespace Tests
             Put("dmloaikhoql", "kho", "kho,diengiai", "('G3Q','Quan ly')");
             var bl = new DmKhoCp();
             var h = bl.FindKhoCp("G3K1");
-            Assert.Equal("Kho 1", h["diengiai"]); Assert.Equal(0m, h["khoa"]);
+            Assert.Equal("Kho 1", h["diengiai"]); Assert.Equal(0m, G3Seed.D(h["khoa"]));
             Assert.Equal("G3K1", bl.FindKhoCpDieuVe("G3K1", "G3K1", false)["khocp"]);
             Assert.Null(bl.FindKhoCpDieuVe("G3K3", "G3K1", false));
             Assert.Equal("Kho 3", bl.FindKhoCpDieuVe("G3K3", "G3K1", true)["diengiai"]);

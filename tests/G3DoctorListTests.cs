@@ -44,7 +44,7 @@ namespace Tests
             Assert.True(bl.Insert());
             bl.icdbacsi.Maicd = "G3I3"; Assert.True(bl.Insert());
             bl.icdbacsi.Maicd = "G3I1"; Assert.True(bl.Insert());
-            Assert.Equal(1m, Stt("G3BS2", "G3I1")); Assert.Equal(2m, Stt("G3BS2", "G3I3"));
+            Assert.Equal(1m, G3Seed.D(Stt("G3BS2", "G3I1"))); Assert.Equal(2m, G3Seed.D(Stt("G3BS2", "G3I3")));
             Assert.Equal("Itis", TestDb.Scalar("SELECT tenanh FROM current.icdbacsi WHERE manv = 'G3BS2' AND maicd = 'G3I1'"));
 
             bl.icdbacsi.Tenrieng = "Ten moi"; Assert.True(bl.UpdateTen());
@@ -64,7 +64,7 @@ namespace Tests
             Assert.True(bl.Update());
             var row = TestDb.Table("SELECT maicd, tenviet, tenrieng, stt FROM current.icdbacsi WHERE manv = 'G3BS2'");
             Assert.Single(row.Rows);
-            Assert.Equal("Viem", row.Rows[0]["tenviet"]); Assert.Equal("Ten bs", row.Rows[0]["tenrieng"]); Assert.Equal(5m, row.Rows[0]["stt"]);
+            Assert.Equal("Viem", row.Rows[0]["tenviet"]); Assert.Equal("Ten bs", row.Rows[0]["tenrieng"]); Assert.Equal(5m, G3Seed.D(row.Rows[0]["stt"]));
 
             Assert.True(bl.Delete());
             Assert.False(bl.ktICDBacSi("G3BS2"));

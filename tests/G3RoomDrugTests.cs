@@ -59,10 +59,10 @@ namespace Tests
             var bl = new DmPhong();
             var h = bl.GetLoaPhat("G3P1");
             Assert.Equal("G3S1", h["sophong"]); Assert.Equal("L1", h["loaphat"]);
-            Assert.Equal(3m, bl.GetLoaPhat_BanKham("G3P1", "G3MAY")["sophong"]);
-            Assert.Equal(0m, bl.GetLoaPhat_BanKham("G3P1", "G3MAX")["sophong"]);
-            Assert.Equal(5m, bl.GetLoaPhat_SottMin("G3P1")["sott"]);
-            Assert.Equal(9m, bl.GetLoaPhat_SottMax("G3P1")["sott"]);
+            Assert.Equal(3m, G3Seed.D(bl.GetLoaPhat_BanKham("G3P1", "G3MAY")["sophong"]));
+            Assert.Equal(0m, G3Seed.D(bl.GetLoaPhat_BanKham("G3P1", "G3MAX")["sophong"]));
+            Assert.Equal(5m, G3Seed.D(bl.GetLoaPhat_SottMin("G3P1")["sott"]));
+            Assert.Equal(9m, G3Seed.D(bl.GetLoaPhat_SottMax("G3P1")["sott"]));
             Assert.Equal(DBNull.Value, bl.GetLoaPhat_SottMax("G3PX")["sott"]);
         }
 
@@ -94,7 +94,7 @@ namespace Tests
             Assert.True(bl.KtThuocDuocLieu("G3H1")); Assert.False(bl.KtThuocDuocLieu("G3H2")); Assert.False(bl.KtThuocDuocLieu("G3H3"));
             Assert.True(bl.KtVTKem("G3H2")); Assert.False(bl.KtVTKem("G3H1"));
             var kem = bl.GetVTKem("G3H1");
-            Assert.Equal(new[] { "G3H2" }, Col(kem, "mahhkem")); Assert.Equal(2m, kem.Rows[0]["tangtheo"]); Assert.Equal("Bong", kem.Rows[0]["tenhh"]);
+            Assert.Equal(new[] { "G3H2" }, Col(kem, "mahhkem")); Assert.Equal(2m, G3Seed.D(kem.Rows[0]["tangtheo"])); Assert.Equal("Bong", kem.Rows[0]["tenhh"]);
         }
 
         [Fact]
@@ -115,7 +115,7 @@ namespace Tests
             Assert.Equal(2, bl.GetThuocDtKhoa("G3H1", "G3KP", "12", "2026", true).Rows.Count);
             Assert.Empty(bl.GetThuocDtKhoa("G3H1", "G3KT", "11", "2026", false).Rows);
             var lots = bl.GetThuoc("g3h1", "G3KP", "G3KC", "", "", "12", "2026", true, "", 1, false, 0);
-            Assert.Equal(new[] { "B", "A" }, Col(lots, "solo")); Assert.Equal(7m, lots.Rows[1]["toncuoi"]);
+            Assert.Equal(new[] { "B", "A" }, Col(lots, "solo")); Assert.Equal(7m, G3Seed.D(lots.Rows[1]["toncuoi"]));
             Assert.Empty(bl.GetThuoc("G3H1", "G3KP", "G3KC", "01", "", "12", "2026", true, "", 1, false, 0).Rows);
             Assert.Equal(new[] { "D" }, Col(bl.GetThuoc("G3H1", "", "", "", "", "12", "2026", false, "G3TT", 1, true, 0), "solo"));
         }

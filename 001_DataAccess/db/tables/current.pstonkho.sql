@@ -9,7 +9,7 @@ ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giavat numeric;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giaxuat numeric;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giakc numeric;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giabhyt numeric;
-ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS handung date;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS handung varchar;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS solo varchar;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS visa varchar;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS uutien numeric;
