@@ -20,3 +20,4 @@ ALTER TABLE current.dmbenhnhan ADD COLUMN IF NOT EXISTS matg varchar;
 ALTER TABLE current.dmbenhnhan ADD COLUMN IF NOT EXISTS maxa varchar;
 ALTER TABLE current.dmbenhnhan ADD COLUMN IF NOT EXISTS madtuong varchar;
 ALTER TABLE current.dmbenhnhan ADD COLUMN IF NOT EXISTS nhom_mau varchar;
+ALTER TABLE current.dmbenhnhan ADD COLUMN IF NOT EXISTS opc numeric;

@@ -216,7 +216,7 @@ namespace DataAccess.Adapters.LORRINOR
                 // isolation level.
                 trans = bsConn.BeginTransaction(IsolationLevel.Serializable);
                 dieutriarv = (DieuTriArv)entity;
-                String[] arrField = new string[] { "mabn", "makb", "mabenhan", "ngaylamhoso", "nhantu", "ttchuyenden", "manoichuyenden", "tennoichuyenden", "ngaygioithieu", "ngaybatdaudt", "madv", "huyetap", "mach", "nhietdo", "nhiptho", "chieucao", "cannang", "id_quanhe", "hotenqh", "diachiqh", "maloaibenhnhan", "tenloaibenhnhan", "ngaydangky", "maicdtd", "maicd", "trieuchung", "nhiemhiv", "ngaykhangdinhhiv", "noikhangdinhhiv", "ngaykhoilieuarv", "phacdobandau", "tenphacdobandau", "ngayketthucdt", "malydo", "tenlydoketthuc", "ngaymat", "manoichuyendi", "tennoichuyendi" };
+                String[] arrField = new string[] { "mabn", "makb", "mabenhan", "ngaylamhoso", "nhantu", "loainoigt", "manoigt", "tennoigt", "ngaygioithieu", "ngaybatdaudt", "madv", "huyetap", "mach", "nhietdo", "nhiptho", "chieucao", "cannang", "id_quanhe", "hotenqh", "diachiqh", "maloaibenhnhan", "tenloaibenhnhan", "ngaydangky", "maicdtd", "maicd", "trieuchung", "nhiemhiv", "ngaykhangdinhhiv", "noikhangdinhhiv", "ngaykhoilieuarv", "maphacdobandau", "tenphacdobandau", "ngayketthucdt", "malydo", "tenlydoketthuc", "ngaymat", "manoichuyendi", "tennoichuyendi" };
                 NpgsqlDbType[] arrType = {
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Timestamp,NpgsqlDbType.Varchar,
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Date,NpgsqlDbType.Date,
@@ -227,6 +227,11 @@ namespace DataAccess.Adapters.LORRINOR
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Timestamp,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,
                                              NpgsqlDbType.Date,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar
                                          };
+                // The entity has no fields for malydo, tenlydoketthuc, manoichuyendi and tennoichuyendi: they are written empty.
+                PgInsert(ClsTableName.tbl_lorrinor_dieutriarv, arrField, arrType, new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
+                    dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
+                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, (object)dieutriarv.Ngaykhangdinhhiv ?? DBNull.Value, dieutriarv.Tennoikhangdinhhiv, (object)dieutriarv.Ngaykhoilieuarv ?? DBNull.Value,
+                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, (object)dieutriarv.Ngayketthucdt ?? DBNull.Value, DBNull.Value, DBNull.Value, (object)dieutriarv.Ngaymat ?? DBNull.Value, DBNull.Value, DBNull.Value }, trans);
 
                 trans.Commit();
             }
@@ -245,7 +250,7 @@ namespace DataAccess.Adapters.LORRINOR
             {
                 trans = bsConn.BeginTransaction();
                 dieutriarv = (DieuTriArv)entity;
-                String[] arrField = new string[] { "mabn", "makb", "mabenhan", "ngaylamhoso", "nhantu", "ttchuyenden", "manoichuyenden", "tennoichuyenden", "ngaygioithieu", "ngaybatdaudt", "madv", "huyetap", "mach", "nhietdo", "nhiptho", "chieucao", "cannang", "id_quanhe", "hotenqh", "diachiqh", "maloaibenhnhan", "tenloaibenhnhan", "ngaydangky", "maicdtd", "maicd", "trieuchung", "nhiemhiv", "ngaykhangdinhhiv", "noikhangdinhhiv", "ngaykhoilieuarv", "phacdobandau", "tenphacdobandau", "ngayketthucdt", "malydo", "tenlydoketthuc", "ngaymat", "manoichuyendi", "tennoichuyendi" };
+                String[] arrField = new string[] { "mabn", "makb", "mabenhan", "ngaylamhoso", "nhantu", "loainoigt", "manoigt", "tennoigt", "ngaygioithieu", "ngaybatdaudt", "madv", "huyetap", "mach", "nhietdo", "nhiptho", "chieucao", "cannang", "id_quanhe", "hotenqh", "diachiqh", "maloaibenhnhan", "tenloaibenhnhan", "ngaydangky", "maicdtd", "maicd", "trieuchung", "nhiemhiv", "ngaykhangdinhhiv", "noikhangdinhhiv", "ngaykhoilieuarv", "maphacdobandau", "tenphacdobandau", "ngayketthucdt", "malydo", "tenlydoketthuc", "ngaymat", "manoichuyendi", "tennoichuyendi" };
                 NpgsqlDbType[] arrType = {
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Timestamp,NpgsqlDbType.Varchar,
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Date,NpgsqlDbType.Date,
@@ -256,6 +261,11 @@ namespace DataAccess.Adapters.LORRINOR
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Timestamp,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,
                                              NpgsqlDbType.Date,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar
                                          };
+                // Keyed on mabn, makb and mabenhan, the same triple Delete uses.
+                PgUpdate(ClsTableName.tbl_lorrinor_dieutriarv, new String[] { "mabn", "makb", "mabenhan" }, arrField, arrType, new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
+                    dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
+                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, (object)dieutriarv.Ngaykhangdinhhiv ?? DBNull.Value, dieutriarv.Tennoikhangdinhhiv, (object)dieutriarv.Ngaykhoilieuarv ?? DBNull.Value,
+                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, (object)dieutriarv.Ngayketthucdt ?? DBNull.Value, DBNull.Value, DBNull.Value, (object)dieutriarv.Ngaymat ?? DBNull.Value, DBNull.Value, DBNull.Value }, trans);
 
                 trans.Commit();
                 flag = true;
@@ -894,6 +904,7 @@ namespace DataAccess.Adapters.LORRINOR
                             // This takes the lowest visit number that is neither reserved (tam)
                             // nor issued (dacap). An empty pool leaves makb as "".
                             makb = GetOneValue("SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC", "makb", trans)?.ToString() ?? "";
+                            PgUpdate(ClsTableName.tbl_c_sokb, new string[] { "makb" }, new string[] { "makb", "tam", "dacap" }, new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Boolean, NpgsqlDbType.Boolean }, new object[] { makb, true, true }, trans);
                             maba = sinhMaBa();
 
                             arrField = new string[] { "mabn", "holot", "ten", "ngaysinh", "gioitinh", "diachi", "dienthoai", "manghe", "madt", "maxa", "opc" };
@@ -1019,11 +1030,10 @@ namespace DataAccess.Adapters.LORRINOR
 
                         // Ket qua dieu tri
                         PgDelete(ClsTableName.tbl_lorrinor_qtdieutri, "mabenhan", mabenhan, trans);
-                        // The filter uses the new local mabn, while the source rows carry the
-                        // source patientid. For newly generated codes the filter may match
-                        // nothing. The values are not quote-escaped, so an apostrophe in mabenhan
-                        // breaks the filter expression.
-                        dtQT.DefaultView.RowFilter = " mabn = '" + mabn + "' and mabenhan = '" + mabenhan + "'";
+                        // The source rows carry the source patientid, not the local mabn, so they
+                        // are picked by the source case code alone. The value is not quote-escaped,
+                        // so an apostrophe in mabenhan breaks the filter expression.
+                        dtQT.DefaultView.RowFilter = " mabenhan = '" + mabenhan + "'";
                         foreach (DataRow row in dtQT.DefaultView.ToTable().Rows)
                         {
                             if (row.RowState == DataRowState.Deleted)
@@ -1047,13 +1057,13 @@ namespace DataAccess.Adapters.LORRINOR
                                                     new object[]{
                                                                     mabn, row["mabenhan"]?.ToString() ?? "", row["ngaydt"], row["ngayhen"], row["chieucao"], row["cannang"], row["huyetap"],
                                                                     row["nhietdo"], row["nhiptho"], row["sllao"], row["ho"], row["sot"], row["sutcan"], row["mohoi"],
-                                                                    row["gdlamsang"], row["cd4"]?.ToString() ?? "", row["tlvirus"]?.ToString() ?? "", getMaKb(row["mabn"]?.ToString() ?? "" , (DateTime)row["ngaydt"])
+                                                                    row["gdlamsang"], row["cd4"]?.ToString() ?? "", row["tlvirus"]?.ToString() ?? "", getMaKb(mabn, (DateTime)row["ngaydt"])
                                                                   }, trans);
                             }
                         }
                         // Giai doan dieu tri
                         PgDelete(ClsTableName.tbl_lorrinor_gddieutri, "mabenhan", mabenhan, trans);
-                        dtGD.DefaultView.RowFilter = " mabn = '" + mabn + "' and mabenhan = '" + mabenhan + "'";
+                        dtGD.DefaultView.RowFilter = " mabenhan = '" + mabenhan + "'";
                         foreach (DataRow row in dtGD.DefaultView.ToTable().Rows)
                         {
                             if (row.RowState == DataRowState.Deleted)
@@ -1069,7 +1079,7 @@ namespace DataAccess.Adapters.LORRINOR
                         }
                         // Xu tri dieu tri
                         PgDelete(ClsTableName.tbl_lorrinor_gdxutri, "mabenhan", mabenhan, trans);
-                        dtPD.DefaultView.RowFilter = " mabn = '" + mabn + "' and mabenhan = '" + mabenhan + "'";
+                        dtPD.DefaultView.RowFilter = " mabenhan = '" + mabenhan + "'";
                         foreach (DataRow row in dtPD.DefaultView.ToTable().Rows)
                         {
                             if (row.RowState == DataRowState.Deleted)

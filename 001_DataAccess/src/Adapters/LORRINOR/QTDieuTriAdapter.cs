@@ -472,7 +472,7 @@ namespace DataAccess.Adapters.LORRINOR
                                                 qtdieutri.Dieutriarv["tiensudungthuoc"] , qtdieutri.Dieutriarv["thoigianphacdo"] , qtdieutri.Dieutriarv["tiensudiungthuoc"] , qtdieutri.Dieutriarv["tiensunuoiduong"],
                                                 qtdieutri.Dieutriarv["tiensupcrlan1"] , qtdieutri.Dieutriarv["tiensupcrlan2"] , qtdieutri.Dieutriarv["ngaydangky"],
                                                 qtdieutri.Dieutriarv["ngaykhangdinhhiv"] , qtdieutri.Dieutriarv["ngaykhoilieuarv"] ,
-                                                qtdieutri.Dieutriarv["phacdobandau"] , qtdieutri.Dieutriarv["tenphacdobandau"]  },
+                                                qtdieutri.Dieutriarv["maphacdobandau"] , qtdieutri.Dieutriarv["tenphacdobandau"]  },
                                         trans);
                 }
                 else

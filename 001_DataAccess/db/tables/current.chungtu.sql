@@ -1,0 +1,15 @@
+CREATE TABLE IF NOT EXISTS current.chungtu ();
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS makh varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS muangoai numeric;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS maicd varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS loaixn varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS kyhieu varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS loaitoa numeric;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS bant numeric;

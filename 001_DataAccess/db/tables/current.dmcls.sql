@@ -1,0 +1,6 @@
+CREATE TABLE IF NOT EXISTS current.dmcls ();
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS tencls varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS dvt varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls_byt varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macha varchar;

@@ -1,0 +1,9 @@
+CREATE TABLE IF NOT EXISTS current.dmthuoc ();
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS mahh_byt varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS manhom varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhh varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS dvt varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS hamluong varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS madd varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS sodk varchar;

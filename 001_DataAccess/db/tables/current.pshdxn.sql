@@ -1,0 +1,12 @@
+CREATE TABLE IF NOT EXISTS current.pshdxn ();
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid bigserial;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS soluong numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS giavat numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS giabhyt numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS ngayhd timestamp;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS makh varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS khochan varchar;

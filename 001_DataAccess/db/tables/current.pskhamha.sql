@@ -1,0 +1,9 @@
+CREATE TABLE IF NOT EXISTS current.pskhamha ();
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS oid bigserial;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS macls varchar;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ketluan_plaintext text;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mamay varchar;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaycd timestamp;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS manv varchar;

@@ -1,0 +1,18 @@
+CREATE TABLE IF NOT EXISTS current.qtdieutri ();
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS iddienbien varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maicd varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS kqcdoan varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maicdp varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS kqcdoanp varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS mach numeric;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS huyetap varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS nhiptho numeric;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS nhietdo numeric;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS cannang numeric;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS chieucao numeric;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS ngaygio timestamp;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maxt varchar;

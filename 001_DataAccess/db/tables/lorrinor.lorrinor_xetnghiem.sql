@@ -1,0 +1,10 @@
+CREATE TABLE IF NOT EXISTS lorrinor.lorrinor_xetnghiem ();
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS oid bigserial;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS macls varchar;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS tencls varchar;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS ketqua varchar;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS mamay varchar;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS ngayxn timestamp;
+ALTER TABLE lorrinor.lorrinor_xetnghiem ADD COLUMN IF NOT EXISTS mabacsi varchar;
