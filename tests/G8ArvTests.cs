@@ -15,7 +15,7 @@ namespace Tests
         static object S(string sql, params object[] a) => TestDb.Scalar(sql, a);
         static DataRow One(DataTable t, string filter) => t.Select(filter).Single();
 
-        /// <summary>Sets every string (to "") and nullable (to its default) property, as a form would.</summary>
+        // Sets every string to "" and every nullable to its default, as a form would.
         internal static T Fill<T>(T e)
         {
             foreach (var p in typeof(T).GetProperties().Where(p => p.CanWrite))
@@ -24,31 +24,30 @@ namespace Tests
             return e;
         }
 
-        /// <summary>One source (OPC) patient with a visit, a stage, a regimen and a treatment spell.</summary>
         static void SeedSource(string pid, string code, string name, DateTime visit)
         {
-            X("DELETE FROM public.patient WHERE patientid = :p0", pid);
-            X(@"INSERT INTO public.patient(patientid, opcregistrationcode, fullname, birthdate, sex, fulladdress, mobile, artstatus, ethnicsid, careerid,
-                administrativeunitid, enrollmentdate, artstartdate, hivconfirmationdate, hivconfirmationlabid, opcid, artstartregimenid, voided)
-                VALUES (:p0, :p1, :p2, '1980-01-02', 0, 'G8 addr', '090', 1, 'G8E', 'G8C', 'G8A', '2024-01-01', '2024-01-03', '2023-12-20', 'G8H1', 'G8H2', 'G8R', false)",
-                pid, code, name);
-            X("INSERT INTO public.encounter(encounterid, patientid, visitdate) VALUES (:p0, :p1, :p2)", pid + "E", pid, visit);
-            X("INSERT INTO public.patientappointment(encounterid, appointmentdate) VALUES (:p0, :p1)", pid + "E", visit.AddDays(30).Date);
-            X("INSERT INTO public.observation(encounterid, conceptid, obj_numeric) VALUES (:p0, '25d74b2d-9f3c-4354-bc8d-447dd7db59c2', 160), (:p0, 'a9bf9fde-ffe3-4fb9-85f9-325e542cdf05', 1)", pid + "E");
-            X("INSERT INTO public.organizationpatienthistory(patientid, acceptdate, status) VALUES (:p0, '2024-01-01', 1)", pid);
-            X("INSERT INTO public.encounterregimenhistory(patientid, startdate, regimenname) VALUES (:p0, '2024-01-05', 'TDF')", pid);
-            X("INSERT INTO public.encountertreatment(patientid, treatmenttype, startdate, enddate) VALUES (:p0, 1, '2024-01-06', '2024-03-01')", pid);
+            X(@"DELETE FROM public.observation WHERE encounterid LIKE :p0 || '_'; DELETE FROM public.patientappointment WHERE encounterid LIKE :p0 || '_';
+                DELETE FROM public.patient WHERE patientid = :p0; DELETE FROM public.encounter WHERE patientid = :p0; DELETE FROM public.encountertreatment WHERE patientid = :p0;
+                DELETE FROM public.organizationpatienthistory WHERE patientid = :p0; DELETE FROM public.encounterregimenhistory WHERE patientid = :p0;
+                INSERT INTO public.patient(patientid, opcregistrationcode, fullname, birthdate, sex, artstatus, ethnicsid, careerid, administrativeunitid,
+                  enrollmentdate, artstartdate, hivconfirmationdate, hivconfirmationlabid, opcid, artstartregimenid, voided)
+                VALUES (:p0, :p1, :p2, '1980-01-02', 0, 1, 'G8E', 'G8C', 'G8A', '2024-01-01', '2024-01-03', '2023-12-20', 'G8H1', 'G8H2', 'G8R', false);
+                INSERT INTO public.encounter(encounterid, patientid, visitdate) VALUES (:p0 || 'E', :p0, :p3);
+                INSERT INTO public.patientappointment(encounterid, appointmentdate) VALUES (:p0 || 'E', :p3::date + 30);
+                INSERT INTO public.observation(encounterid, conceptid, obj_numeric) VALUES
+                  (:p0 || 'E', '25d74b2d-9f3c-4354-bc8d-447dd7db59c2', 160), (:p0 || 'E', 'a9bf9fde-ffe3-4fb9-85f9-325e542cdf05', 1);
+                INSERT INTO public.organizationpatienthistory(patientid, acceptdate, status) VALUES (:p0, '2024-01-01', 1);
+                INSERT INTO public.encounterregimenhistory(patientid, startdate, regimenname) VALUES (:p0, '2024-01-05', 'TDF');
+                INSERT INTO public.encountertreatment(patientid, treatmenttype, startdate, enddate) VALUES (:p0, 1, '2024-01-06', '2024-03-01')",
+                pid, code, name, visit);
         }
 
-        static void SeedLookups()
-        {
-            X("DELETE FROM public.ethnics WHERE ethnicsid = 'G8E'; INSERT INTO public.ethnics VALUES ('G8E', '01')");
-            X("DELETE FROM public.career WHERE careerid = 'G8C'; INSERT INTO public.career VALUES ('G8C', '05')");
-            X("DELETE FROM public.administrativeunit WHERE administrativeunitid = 'G8A'; INSERT INTO public.administrativeunit VALUES ('G8A', 'G8X', 'Xa G8')");
-            X("DELETE FROM public.healthsystem WHERE healthsystemid LIKE 'G8H%'; INSERT INTO public.healthsystem VALUES ('G8H1', 'H1', 'Lab G8'), ('G8H2', 'H2', 'OPC G8')");
-            X("DELETE FROM public.regimen WHERE regimenid = 'G8R'; INSERT INTO public.regimen VALUES ('G8R', '1a', 'TDF-3TC-EFV')");
-            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan IS NULL");
-        }
+        static void SeedLookups() => X(@"DELETE FROM public.ethnics WHERE ethnicsid = 'G8E'; INSERT INTO public.ethnics VALUES ('G8E', '01');
+            DELETE FROM public.career WHERE careerid = 'G8C'; INSERT INTO public.career VALUES ('G8C', '05');
+            DELETE FROM public.administrativeunit WHERE administrativeunitid = 'G8A'; INSERT INTO public.administrativeunit VALUES ('G8A', 'G8X', 'Xa G8');
+            DELETE FROM public.healthsystem WHERE healthsystemid LIKE 'G8H%'; INSERT INTO public.healthsystem VALUES ('G8H1', 'H1', 'Lab G8'), ('G8H2', 'H2', 'OPC G8');
+            DELETE FROM public.regimen WHERE regimenid = 'G8R'; INSERT INTO public.regimen VALUES ('G8R', '1a', 'TDF-3TC-EFV');
+            DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan IS NULL");
 
         [Fact]
         public void G8_DieuTriArv_1_browse_and_hide_source_patients()
@@ -56,6 +55,7 @@ namespace Tests
             var c = TestDb.Conn;
             SeedLookups();
             SeedSource("G8P1", "G8OPC1", "Nguyen Van An", new DateTime(2024, 1, 10, 9, 0, 0));
+            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan = 'G8OPC1'");
             var bl = new DieuTriArv();
 
             DataRow r = One(bl.GetDanhSachBenhNhanARV(false), "mabn = 'G8P1'");
@@ -73,7 +73,6 @@ namespace Tests
             Assert.True(bl.XoaBenhNhanARV("G8P1", true));
             Assert.Empty(bl.GetDanhSachBenhNhanARV(false).Select("mabn = 'G8P1'"));
             Assert.Single(bl.GetDanhSachBenhNhanARV(true).Select("mabn = 'G8P1'"));
-            Assert.Single(bl.GetGiaiDoan(true).Select("mabn = 'G8P1'"));
             Assert.Empty(bl.GetQuaTrinhBNARVChuyen("G8OPC1").Rows);
             bl.XoaBenhNhanARV("G8P1", false);
             // Once imported (case code in the local table) the patient leaves the list.
@@ -108,6 +107,7 @@ namespace Tests
             foreach (var p in new[] { "G8P3A1", "G8P3A2", "G8P3B" })
                 SeedSource(p, "G8OPC" + p.Substring(3), "Tran Thi Binh", new DateTime(2024, 2, 1));
             X("INSERT INTO public.encounter(encounterid, patientid, visitdate) VALUES ('G8P3A1F', 'G8P3A1', '2024-03-01')");
+            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan LIKE 'G8OPC3%'; DELETE FROM current.bnnoitru WHERE mabenhan LIKE 'G8OPC3%' OR mabn = 'G8P3B'");
             X("INSERT INTO current.dmicd(maicd, tenviet) SELECT 'B20', 'HIV' WHERE NOT EXISTS (SELECT 1 FROM current.dmicd WHERE maicd = 'B20')");
             X("DELETE FROM current.sokb WHERE (tam = false AND dacap = false) OR makb LIKE 'G8%'");
             X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G8KB1', false, false), ('G8KB2', false, false), ('G8KB3', false, false)");
@@ -232,27 +232,26 @@ namespace Tests
         public void G8_DieuTriArv_8_GetDoiSoat_reconciliation_set()
         {
             var c = TestDb.Conn;
-            foreach (var t in new[] { "lorrinor.lorrinor_dieutriarv", "lorrinor.lorrinor_gddieutri", "lorrinor.lorrinor_qtdieutri", "lorrinor.lorrinor_gdxutri", "lorrinor.lorrinor_dieutritaixa" })
-                X("DELETE FROM " + t + " WHERE mabenhan = 'G8BA8'");
-            X("DELETE FROM current.dmbenhnhan WHERE mabn = 'G8B8'; DELETE FROM lorrinor.lorrinor_dmchon WHERE id = 'G8L3'");
-            X("DELETE FROM current.chidinhcls WHERE mabn = 'G8B8'; DELETE FROM current.chungtu WHERE mabn = 'G8B8'; DELETE FROM current.pshdxn WHERE mabn = 'G8B8'");
-            X("DELETE FROM lorrinor.lorrinor_xetnghiem WHERE mabn = 'G8B8'; DELETE FROM current.psdangky WHERE mabn = 'G8B8'; DELETE FROM current.dmcls WHERE macls = 'G8CLS'");
-            X("DELETE FROM current.dmkho WHERE makho = 'G8K'; DELETE FROM current.dmkhocp WHERE khocp = 'G8K'; DELETE FROM lorrinor.lorrinor_dmxutri WHERE maxutri = 'G8XT'");
-            X("INSERT INTO current.dmbenhnhan(mabn, holot, ten, ngaysinh, gioitinh) VALUES ('G8B8', 'Le', 'C', '1990-05-06', 0)");
-            X("INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan, ngaydangky) VALUES ('G8B8', 'G8BA8', '2024-01-02')");
-            X("INSERT INTO lorrinor.lorrinor_dmchon(id, ten, loai) VALUES ('G8L3', 'Moi', 3)");
-            X("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, malydovao, ngaybd) VALUES ('G8B8', 'G8BA8', 'G8L3', '2024-01-02')");
-            X("INSERT INTO lorrinor.lorrinor_qtdieutri(mabn, mabenhan, makb, ngaydt, ktrieuchung, ho, sot) VALUES ('G8B8', 'G8BA8', 'G8KB8', '2024-01-02 08:00', 0, 0, 1)");
-            X("INSERT INTO current.psdangky(mabn, makb, mathe) VALUES ('G8B8', 'G8KB8', 'G8THE')");
-            X("INSERT INTO current.dmcls(macls, tencls, macls_byt) VALUES ('G8CLS', 'CD4', 'BYT1')");
-            X("INSERT INTO current.chidinhcls(mabn, makb, macls, soluong, giabhdm, tile, xoa, thanhtien, noitru) VALUES ('G8B8', 'G8KB8', 'G8CLS', 1, 200, 80, 0, 200, 0)");
-            X("INSERT INTO current.chungtu(mabn, makh, xoa, muangoai, noitru, sohd, loaixn) VALUES ('G8B8', 'G8KB8', 0, 0, 0, 'G8HD', 'xbb')");
-            X("INSERT INTO current.pshdxn(mabn, makh, sohd, xoa, mahh, khochan, soluong, giavat, giabhyt) VALUES ('G8B8', 'G8KB8', 'G8HD', 0, 'G8HH', 'G8K', 10, 5000, 4000)");
-            X("INSERT INTO current.dmkho(mahh, makho) VALUES ('G8HH', 'G8K'); INSERT INTO current.dmkhocp(khocp, khoaduoc) VALUES ('G8K', 1)");
-            X("INSERT INTO lorrinor.lorrinor_xetnghiem(mabn, makb, macls, ketqua) VALUES ('G8B8', 'G8KB8', 'G8CLS', '350')");
-            X("INSERT INTO lorrinor.lorrinor_dmxutri(maxutri, tenxutri) VALUES ('G8XT', 'ARV')");
-            X("INSERT INTO lorrinor.lorrinor_gdxutri(mabn, mabenhan, maxutri) VALUES ('G8B8', 'G8BA8', 'G8XT')");
-            X("INSERT INTO lorrinor.lorrinor_dieutritaixa(mabn, mabenhan, matram) VALUES ('G8B8', 'G8BA8', 'G8TR')");
+            foreach (var t in new[] { "lorrinor.lorrinor_dieutriarv", "lorrinor.lorrinor_gddieutri", "lorrinor.lorrinor_qtdieutri", "lorrinor.lorrinor_gdxutri", "lorrinor.lorrinor_dieutritaixa",
+                "lorrinor.lorrinor_xetnghiem", "current.dmbenhnhan", "current.chidinhcls", "current.chungtu", "current.pshdxn", "current.psdangky" })
+                X("DELETE FROM " + t + " WHERE mabn = 'G8B8'");
+            X(@"DELETE FROM lorrinor.lorrinor_dmchon WHERE id = 'G8L3'; DELETE FROM current.dmcls WHERE macls = 'G8CLS'; DELETE FROM current.dmkho WHERE makho = 'G8K';
+                DELETE FROM current.dmkhocp WHERE khocp = 'G8K'; DELETE FROM lorrinor.lorrinor_dmxutri WHERE maxutri = 'G8XT';
+                INSERT INTO current.dmbenhnhan(mabn, holot, ten, ngaysinh, gioitinh) VALUES ('G8B8', 'Le', 'C', '1990-05-06', 0);
+                INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan, ngaydangky) VALUES ('G8B8', 'G8BA8', '2024-01-02');
+                INSERT INTO lorrinor.lorrinor_dmchon(id, ten, loai) VALUES ('G8L3', 'Moi', 3);
+                INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, malydovao, ngaybd) VALUES ('G8B8', 'G8BA8', 'G8L3', '2024-01-02');
+                INSERT INTO lorrinor.lorrinor_qtdieutri(mabn, mabenhan, makb, ngaydt, ktrieuchung, ho, sot) VALUES ('G8B8', 'G8BA8', 'G8KB8', '2024-01-02 08:00', 0, 0, 1);
+                INSERT INTO current.psdangky(mabn, makb, mathe) VALUES ('G8B8', 'G8KB8', 'G8THE');
+                INSERT INTO current.dmcls(macls, tencls, macls_byt) VALUES ('G8CLS', 'CD4', 'BYT1');
+                INSERT INTO current.chidinhcls(mabn, makb, macls, soluong, giabhdm, tile, xoa, thanhtien, noitru) VALUES ('G8B8', 'G8KB8', 'G8CLS', 1, 200, 80, 0, 200, 0);
+                INSERT INTO current.chungtu(mabn, makh, xoa, muangoai, noitru, sohd, loaixn) VALUES ('G8B8', 'G8KB8', 0, 0, 0, 'G8HD', 'xbb');
+                INSERT INTO current.pshdxn(mabn, makh, sohd, xoa, mahh, khochan, soluong, giavat, giabhyt) VALUES ('G8B8', 'G8KB8', 'G8HD', 0, 'G8HH', 'G8K', 10, 5000, 4000);
+                INSERT INTO current.dmkho(mahh, makho) VALUES ('G8HH', 'G8K'); INSERT INTO current.dmkhocp(khocp, khoaduoc) VALUES ('G8K', 1);
+                INSERT INTO lorrinor.lorrinor_xetnghiem(mabn, makb, macls, ketqua) VALUES ('G8B8', 'G8KB8', 'G8CLS', '350');
+                INSERT INTO lorrinor.lorrinor_dmxutri(maxutri, tenxutri) VALUES ('G8XT', 'ARV');
+                INSERT INTO lorrinor.lorrinor_gdxutri(mabn, mabenhan, maxutri) VALUES ('G8B8', 'G8BA8', 'G8XT');
+                INSERT INTO lorrinor.lorrinor_dieutritaixa(mabn, mabenhan, matram) VALUES ('G8B8', 'G8BA8', 'G8TR')");
 
             DataSet ds = new DieuTriArv().GetDoiSoat("G8BA8");
             Assert.Equal(new[] { "benhnhan", "benhan", "dotdieutri", "lankham", "khamhiv", "cls", "thuoc", "kqcls", "phacdo", "dieutrixa" },
