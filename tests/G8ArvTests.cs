@@ -108,7 +108,7 @@ namespace Tests
                 SeedSource(p, "G8OPC" + p.Substring(3), "Tran Thi Binh", new DateTime(2024, 2, 1));
             X("INSERT INTO public.encounter(encounterid, patientid, visitdate) VALUES ('G8P3A1F', 'G8P3A1', '2024-03-01')");
             X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan LIKE 'G8OPC3%'; DELETE FROM current.bnnoitru WHERE mabenhan LIKE 'G8OPC3%' OR mabn = 'G8P3B'");
-            X("INSERT INTO current.dmicd(maicd, tenviet) SELECT 'B20', 'HIV' WHERE NOT EXISTS (SELECT 1 FROM current.dmicd WHERE maicd = 'B20')");
+            X("INSERT INTO current.dmicd(maicd, tenviet) SELECT 'B20', 'HIV' WHERE NOT EXISTS (SELECT 1 FROM current.dmicd WHERE maicd = 'B20'); UPDATE current.dmicd SET tenviet = 'HIV' WHERE maicd = 'B20' AND tenviet IS NULL");
             X("DELETE FROM current.sokb WHERE (tam = false AND dacap = false) OR makb LIKE 'G8%'");
             X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G8KB1', false, false), ('G8KB2', false, false), ('G8KB3', false, false)");
             // G8P3B is already a local patient with an inpatient record.
