@@ -177,8 +177,8 @@ namespace Tests
 
             // GetBaArv needs an open stage (dong = 0).
             Assert.Null(bl.GetBaArv("G8B5", "G8BA5"));
-            X("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, dong) VALUES ('G8B5', 'G8BA5', 1), ('G8B5', 'G8BA5', 0)");
-            Assert.Equal(S("SELECT magd FROM lorrinor.lorrinor_gddieutri WHERE mabn = 'G8B5' AND dong = 0"), bl.GetBaArv("G8B5", "G8BA5")["magd"]);
+            X("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, magd, dong) VALUES ('G8B5', 'G8BA5', 'G8GD1', 1), ('G8B5', 'G8BA5', 'G8GD2', 0)");
+            Assert.Equal("G8GD2", bl.GetBaArv("G8B5", "G8BA5")["magd"]);
 
             e.Maphacdobandau = "2b"; e.Ngaymat = new DateTime(2024, 6, 1);
             Assert.True(bl.Update());

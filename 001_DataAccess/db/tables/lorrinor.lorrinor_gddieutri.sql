@@ -1,11 +1,11 @@
 CREATE TABLE IF NOT EXISTS lorrinor.lorrinor_gddieutri ();
-ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS magd serial;
+ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS magd varchar;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS mabenhan varchar;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS ngayvao date;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS malydovao varchar;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS dong numeric;
-ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS ngaybd date;
+ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS ngaybd timestamp;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS ngaykt date;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS manoichuyenden varchar;
 ALTER TABLE lorrinor.lorrinor_gddieutri ADD COLUMN IF NOT EXISTS malydora varchar;
