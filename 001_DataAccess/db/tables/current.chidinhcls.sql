@@ -15,6 +15,6 @@ ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS giabhdm numeric;
 ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS giabh numeric;
 ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS tile numeric;
 ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS manv varchar;
-ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
 ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS thanhtien numeric;
-ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.chidinhcls ADD COLUMN IF NOT EXISTS noitru numeric DEFAULT 0;

@@ -1,7 +1,7 @@
 CREATE TABLE IF NOT EXISTS current.chungtu ();
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS makh varchar;
-ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS muangoai numeric;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS noitru numeric;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS sohd varchar;

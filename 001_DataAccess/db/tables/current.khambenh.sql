@@ -8,7 +8,7 @@ ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS madv varchar;
 ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS maphong varchar;
 ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS maicd varchar;
 ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS kqcdoan varchar;
-ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
 ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS maicdp varchar;
 ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS kqcdoanp varchar;
 ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS chieucao numeric;

@@ -1,5 +1,5 @@
 CREATE TABLE IF NOT EXISTS current.pshdxn ();
-ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid bigserial;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mahh varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS soluong numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS giavat numeric;
@@ -8,5 +8,5 @@ ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS ngayhd timestamp;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS sohd varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS makh varchar;
-ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS khochan varchar;

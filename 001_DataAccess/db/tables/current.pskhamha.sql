@@ -3,7 +3,7 @@ ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS oid bigserial;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS makb varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS macls varchar;
-ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ketluan_plaintext text;
+ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ketluan_plaintext varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mamay varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaycd timestamp;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS manv varchar;
