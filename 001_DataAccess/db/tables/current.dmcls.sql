@@ -76,3 +76,6 @@ ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS ktkqcdoan varchar;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS kttutuoi numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS ktdentuoi numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS slphimxq numeric;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS dvt varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls_byt varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macha varchar;

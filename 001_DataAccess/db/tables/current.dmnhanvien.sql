@@ -16,3 +16,6 @@ ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS chuky bytea;
 ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS macv varchar;
 ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS duockham varchar;
 ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS trangthai integer;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS macc_hanhnghe_cv2348 varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS holot varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS ten varchar;
