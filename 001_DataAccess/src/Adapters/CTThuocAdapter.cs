@@ -31,7 +31,7 @@ namespace DataAccess.Adapters
                 {
                     sql = " select pd.ngayuong, pd.chedoan, pd.sinhhoat, pd.ghichu, ct.mahh, tenhh, dvt, ct.soluong, ct.chidinh  from "
                             + ClsTableName.tbl_c_toaphacdo + " as pd left join " + ClsTableName.tbl_c_ctthuoc
-                            + " as ct on pd.matoa = ct.matoa left join " + ClsTableName.tbl_dmthuoc + " as th on ct.mahh = th.mahh where  pd.matoa = 1";
+                            + " as ct on pd.matoa = ct.matoa left join " + ClsTableName.tbl_dmthuoc + " as th on ct.mahh = th.mahh where  pd.matoa = '1'";
                     cmd = new NpgsqlCommand(sql, bsConn);
                     da = new NpgsqlDataAdapter(cmd);
                     da.Fill(dt);

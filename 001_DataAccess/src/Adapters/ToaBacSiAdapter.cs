@@ -152,8 +152,7 @@ namespace DataAccess.Adapters
         }
 
         /// <summary>
-        /// Header keys are manv and matoa; all detail lines are deleted and inserted again without
-        /// lieu_dung.
+        /// Header keys are manv and matoa; all detail lines are deleted and inserted again.
         /// </summary>
         public new bool Update(IEntity entity)
         {
@@ -182,15 +181,15 @@ namespace DataAccess.Adapters
                 trans = bsConn.BeginTransaction();
                 TableName = ClsTableName.tbl_c_ctthuocbs;
                 // Delete before insert so the saved lines exactly match the rows in the entity.
-                PgDelete(TableName, "idtoabs", pIdToaBs.ToString(), trans);
+                PgDelete(TableName, new string[] { "idtoabs" }, new object[] { pIdToaBs }, trans);
 
 
-                string[] arrField = { "mahh", "soluong", "chidinh", "idtoabs" };
-                NpgsqlDbType[] arrType = { NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Integer };
+                string[] arrField = { "mahh", "soluong", "chidinh", "idtoabs", "lieu_dung" };
+                NpgsqlDbType[] arrType = { NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Integer, NpgsqlDbType.Varchar };
 
                 foreach (DataRow row in toabacsi.Toabacsi.Rows)
                 {
-                    PgInsert(TableName, arrField, arrType, new object[] { row["mahh"], row["soluong"], row["chidinh"], pIdToaBs }, trans);
+                    PgInsert(TableName, arrField, arrType, new object[] { row["mahh"], row["soluong"], row["chidinh"], pIdToaBs, row["lieu_dung"] }, trans);
                 }
 
                 trans.Commit();
@@ -280,7 +279,7 @@ namespace DataAccess.Adapters
 
                 /* ---Select Toa bac si => Insert CT Toa BS--- */
                 TableName = ClsTableName.tbl_c_ctthuocbs;
-                PgDelete(TableName, "idtoabs", toabacsi.Idtoabs.ToString(), trans);
+                PgDelete(TableName, new string[] { "idtoabs" }, new object[] { toabacsi.Idtoabs }, trans);
 
                 string[] arrField = { "mahh", "soluong", "chidinh", "idtoabs", "lieu_dung" };
                 NpgsqlDbType[] arrType = { NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Integer, NpgsqlDbType.Varchar };
@@ -311,8 +310,8 @@ namespace DataAccess.Adapters
             {
                 trans = bsConn.BeginTransaction();
                 // Lines are deleted before the header row that they reference.
-                PgDelete(ClsTableName.tbl_c_ctthuocbs, "idtoabs", toabacsi.Idtoabs.ToString(), trans);
-                PgDelete(ClsTableName.tbl_c_toabacsi, "idtoabs", toabacsi.Idtoabs.ToString(), trans);
+                PgDelete(ClsTableName.tbl_c_ctthuocbs, new string[] { "idtoabs" }, new object[] { toabacsi.Idtoabs }, trans);
+                PgDelete(ClsTableName.tbl_c_toabacsi, new string[] { "idtoabs" }, new object[] { toabacsi.Idtoabs }, trans);
                 trans.Commit();
                 ok = true;
             }
@@ -340,8 +339,8 @@ namespace DataAccess.Adapters
                 // If no template matches, the id is 0 and the deletes are run with idtoabs 0.
                 int pIdToaBs = Convert.ToInt32("0" + GetOneValue(strSQL, "idtoabs")?.ToString());
 
-                PgDelete(ClsTableName.tbl_c_ctthuocbs, "idtoabs", pIdToaBs.ToString(), trans);
-                PgDelete(ClsTableName.tbl_c_toabacsi, "idtoabs", pIdToaBs.ToString(), trans);
+                PgDelete(ClsTableName.tbl_c_ctthuocbs, new string[] { "idtoabs" }, new object[] { pIdToaBs }, trans);
+                PgDelete(ClsTableName.tbl_c_toabacsi, new string[] { "idtoabs" }, new object[] { pIdToaBs }, trans);
 
                 trans.Commit();
                 ok = true;

@@ -1,0 +1,12 @@
+CREATE TABLE IF NOT EXISTS current.toabacsi ();
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS matoa varchar;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS diengiai varchar;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS ngayuong integer;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS chedoan varchar;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS sinhhoat varchar;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS ghichu varchar;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS stt numeric;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS khoaduoc numeric;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS idtoabs numeric;
+ALTER TABLE current.toabacsi ADD COLUMN IF NOT EXISTS noitru numeric;
