@@ -3,3 +3,8 @@ ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS mahh varchar;
 ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhh varchar;
 ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS dvt varchar;
 ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS dinhsuat integer;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS maloai varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS kho varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS manhom varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS khoql varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhc varchar;

@@ -351,13 +351,13 @@ namespace DataAccess.Adapters
 
                 //bảng dự trù thuốc
                 arrField = new string[] { "madv", "sohd", "ngaylap", "loaidt", "noitru", "khocp", "thangkt",
-                     "namkt", "taikhoan", "tenmay", "ghichu", "khoql"};
+                     "namkt", "taikhoan", "tenmay", "ghichu", "tungay", "denngay", "khoql"};
                 arrType = new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Timestamp, NpgsqlDbType.Varchar,
                     NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
-                     NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar};
+                     NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Timestamp, NpgsqlDbType.Timestamp, NpgsqlDbType.Varchar};
                 PgInsert(ClsTableName.tbl_c_dutru, arrField, arrType, new object[] { dutru.Madv, dutru.Sohd, dutru.Ngaylap, dutru.Loaidt,
                                 dutru.Noitru, dutru.Khocp, dutru.Thangkt, dutru.Namkt, dutru.Taikhoan,
-                                dutru.Tenmay, dutru.Ghichu, dutru.Khoql}, trans);
+                                dutru.Tenmay, dutru.Ghichu, dutru.Tungay, dutru.Denngay, dutru.Khoql}, trans);
 
                 //bảng dự trù chi tiết
                 arrField = new string[] { "madv", "sohd", "ngaylap", "loaidt", "noitru", "khocp", "mahh", "soluong",

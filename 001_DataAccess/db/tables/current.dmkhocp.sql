@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmkhocp ();
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khocp varchar;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS diengiai varchar;

@@ -1,0 +1,18 @@
+CREATE TABLE IF NOT EXISTS current.dutru ();
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS ngaylap timestamp;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS loaidt varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS khocp varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS taikhoan varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS tenmay varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS ghichu varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS tungay timestamp;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS denngay timestamp;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS khoql varchar;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS ngayxoa timestamp;
+ALTER TABLE current.dutru ADD COLUMN IF NOT EXISTS trangthai numeric;

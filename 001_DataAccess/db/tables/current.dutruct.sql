@@ -1,0 +1,17 @@
+CREATE TABLE IF NOT EXISTS current.dutruct ();
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS ngaylap timestamp;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS loaidt varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS khocp varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS soluong numeric;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS taikhoan varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS tenmay varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS ghichu varchar;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS ngayxoa timestamp;
+ALTER TABLE current.dutruct ADD COLUMN IF NOT EXISTS soluongcap numeric;

@@ -1,0 +1,14 @@
+CREATE TABLE IF NOT EXISTS current.pshdxn ();
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS soctnb varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS tutruc varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS toatutruc numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS ngayhd timestamp;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS giolap timestamp;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS dutru numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS soluong numeric;
