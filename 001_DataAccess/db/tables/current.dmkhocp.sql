@@ -1,3 +1,5 @@
 CREATE TABLE IF NOT EXISTS current.dmkhocp ();
 ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khocp varchar;
 ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS diengiai varchar;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khocpc varchar;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khoaduoc numeric;

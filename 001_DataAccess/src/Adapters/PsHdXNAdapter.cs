@@ -331,8 +331,8 @@ namespace DataAccess.Adapters
                 cmd = new NpgsqlCommand(x, base.bsConn);
                 cmd.Parameters.Add(new NpgsqlParameter("sohd", NpgsqlDbType.Varchar)).Value = pshdxn.Sohd;
                 cmd.Parameters.Add(new NpgsqlParameter("mahh", NpgsqlDbType.Varchar)).Value = pshdxn.Mahh;
-                cmd.Parameters.Add(new NpgsqlParameter("giavat", NpgsqlDbType.Double)).Value = pshdxn.Giavat;
-                cmd.Parameters.Add(new NpgsqlParameter("giaban", NpgsqlDbType.Double)).Value = pshdxn.Giaban;
+                cmd.Parameters.Add(new NpgsqlParameter("giavat", NpgsqlDbType.Numeric)).Value = pshdxn.Giavat;
+                cmd.Parameters.Add(new NpgsqlParameter("giaban", NpgsqlDbType.Numeric)).Value = pshdxn.Giaban;
                 cmd.Parameters.Add(new NpgsqlParameter("handung", NpgsqlDbType.Varchar)).Value = pshdxn.Handung;
                 da = new NpgsqlDataAdapter();
                 dt = new DataTable();
@@ -525,13 +525,13 @@ namespace DataAccess.Adapters
                 // The values are crossed on purpose. The "up" row takes the old position of the
                 // "down" row and the other way round, so with pSttUp = 3 and pSttDown = 4 the
                 // first row ends at 4 and the second at 3.
-                cmd.Parameters.Add(new NpgsqlParameter("stt_up", NpgsqlDbType.Double)).Value = pSttDown;
+                cmd.Parameters.Add(new NpgsqlParameter("stt_up", NpgsqlDbType.Numeric)).Value = pSttDown;
 
                 cmd.Parameters.Add(new NpgsqlParameter("mahh_down", NpgsqlDbType.Varchar)).Value = pMahhDown;
                 cmd.Parameters.Add(new NpgsqlParameter("giavat_down", NpgsqlDbType.Double)).Value = pGiaVatDown;
                 cmd.Parameters.Add(new NpgsqlParameter("giaban_down", NpgsqlDbType.Double)).Value = pGiaBanDown;
                 cmd.Parameters.Add(new NpgsqlParameter("handung_down", NpgsqlDbType.Varchar)).Value = pHanDungDown;
-                cmd.Parameters.Add(new NpgsqlParameter("stt_down", NpgsqlDbType.Double)).Value = pSttUp;
+                cmd.Parameters.Add(new NpgsqlParameter("stt_down", NpgsqlDbType.Numeric)).Value = pSttUp;
 
                 cmd.ExecuteNonQuery();
                 trans.Commit();

@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.khambenh ();
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS kqcdoan varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS kqcdoanp varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS maicd varchar;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS ngaykcb timestamp;
+ALTER TABLE current.khambenh ADD COLUMN IF NOT EXISTS dakham numeric;

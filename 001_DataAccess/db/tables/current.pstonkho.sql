@@ -1,0 +1,18 @@
+CREATE TABLE IF NOT EXISTS current.pstonkho ();
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giavat numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giaxuat numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS handung varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS solo varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS visa varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giakc numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS giabhyt numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS toncuoi numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS tamxuat numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS xuat numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS khocp varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS uutien numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS oid numeric;
