@@ -16,3 +16,4 @@ ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS thuock numeric;
 ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS nguonkhac numeric;
 ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tienich numeric;
 ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS covid19 numeric;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS ao numeric;

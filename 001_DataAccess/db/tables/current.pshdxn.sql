@@ -54,3 +54,4 @@ ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS chieu numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS toi numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS lieu_dung varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS nhanct numeric;

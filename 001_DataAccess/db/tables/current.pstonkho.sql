@@ -16,3 +16,7 @@ ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS khocp varchar;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS madv varchar;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS uutien numeric;
 ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS oid numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS tondau numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS nhap numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS tontt numeric;
+ALTER TABLE current.pstonkho ADD COLUMN IF NOT EXISTS xoa numeric;
