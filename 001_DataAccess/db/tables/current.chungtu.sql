@@ -59,3 +59,5 @@ ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS dathu numeric;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS khoa numeric;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS nhanct numeric;
 ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS ngayxoa timestamp;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS taikhoanxacnhan varchar;
+ALTER TABLE current.chungtu ADD COLUMN IF NOT EXISTS inmaubhyt numeric;

@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmcls ();
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS kho varchar;
