@@ -133,5 +133,91 @@ namespace Tests
             Assert.EndsWith("000001", code);
             Assert.Equal(code.Substring(0, 1) + "000002", bl.GetMaToaThuoc("G6Q3"));
         }
+
+        // drug lines shaped as the prescription grid (GetToaThuoc with an empty number)
+        static DataTable Lines(params object[][] rows)
+        {
+            DataTable t = new BusinessLogic.PsHdXN().GetToaThuoc("", "", DateTime.Today);
+            t.Rows.Clear();
+            foreach (var r in rows)
+            {
+                DataRow n = t.NewRow();
+                n["mahh"] = r[0]; n["soluong"] = r[1]; n["giavat"] = 100m; n["giaban"] = r[2]; n["thanhtien"] = (decimal)r[1] * (decimal)r[2];
+                n["handung"] = ""; n["solo"] = ""; n["stt"] = 1m; n["trangthai"] = "1"; n["lieu_dung"] = "ld"; n["sdnguonkhac"] = 0m;
+                t.Rows.Add(n);
+            }
+            return t;
+        }
+
+        static DataAccess.Entities.ChungTu Voucher(string sohd, DataTable lines)
+        {
+            return new DataAccess.Entities.ChungTu
+            {
+                Sohd = sohd, Ngayhd = new DateTime(2026, 9, 2), Ngaylap = new DateTime(2026, 9, 2, 10, 0, 0), Giolap = new DateTime(2026, 9, 2, 10, 0, 0),
+                Ngaytaikham = new DateTime(2026, 9, 9), Loaixn = "xbb", Mabn = "G6BN4", Makh = "G6KB4", Madv = "G6DV", Maphong = "G6P4", Manv = "G6NV3",
+                Khole = "G6KL", Thangkt = "09", Namkt = "2026", Tenmay = "G6M", Module = "G6MOD", Tenmayw = "G6WIN", Ngayuong = 5, Sttchungtu = 7,
+                Khambenh = new Hashtable { { "makb", "G6KB4" }, { "maxt", "G6XT" }, { "dakham", 2 } }, Toathuoc = lines, Cknhieulan = 1
+            };
+        }
+
+        static void SeedVisit()
+        {
+            TestDb.Exec("DELETE FROM current.chungtu WHERE mabn = 'G6BN4'");
+            TestDb.Exec("DELETE FROM current.pshdxn WHERE mabn = 'G6BN4'");
+            TestDb.Exec("DELETE FROM current.khambenh WHERE mabn = 'G6BN4'");
+            TestDb.Exec("DELETE FROM current.psdangky WHERE mabn = 'G6BN4'");
+            TestDb.Exec("DELETE FROM current.chidinhcls WHERE mabn = 'G6BN4'");
+            TestDb.Exec("DELETE FROM current.tkdatatemp WHERE sohd LIKE 'G6W%'");
+            TestDb.Exec("DELETE FROM current.pstonkho WHERE mahh IN ('G6D7', 'G6D8')");
+            TestDb.Exec("DELETE FROM current.dmthuoc WHERE mahh IN ('G6D7', 'G6D8')");
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G6KHAM'");
+            TestDb.Exec("DELETE FROM current.capsoct WHERE tenmay = 'G6M'");
+            TestDb.Exec("INSERT INTO current.dmthuoc(mahh, tenhh, dinhsuat) VALUES ('G6D7', 'G6 Bảy', 1), ('G6D8', 'G6 Tám', 0)");
+            TestDb.Exec("INSERT INTO current.dmcls(macls, kho) VALUES ('G6KHAM', 'KB')");
+            TestDb.Exec("INSERT INTO current.khambenh(mabn, makb, madv, maphong, ngaykcb, dakham, manv, sohd) VALUES ('G6BN4', 'G6KB4', 'G6DV', 'G6P4', '2026-09-02 08:00', 1, 'G6NV3', '')");
+            TestDb.Exec("INSERT INTO current.psdangky(mabn, makb, ngaydk, ttkham, dathu, ngaytaikham) VALUES ('G6BN4', 'G6KB4', '2026-09-02 07:30', 1, 1, '2026-09-05')");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, madv, maphong, macls, thangkt, namkt, dathu, xoa) VALUES ('G6BN4', 'G6KB4', 'G6DV', 'G6P4', 'G6KHAM', '09', '2026', 0, 0)");
+            TestDb.Exec("INSERT INTO current.capsoct(thangkt, namkt, loaixn, tenmay, maloai, stt) VALUES ('09', '2026', 'xbb', 'G6M', '8', 6), ('09', '2026', 'xtt', 'G6M', '6', 2)");
+            TestDb.Exec("INSERT INTO current.pstonkho(mahh, giavat, giaxuat, handung, solo, khocp, madv, thangkt, namkt, toncuoi, tamxuat, xuat) VALUES ('G6D7', 100, 150, '', '', 'G6KL', '', '09', '2026', 50, 10, 0), ('G6D8', 100, 80, '', '', '', 'G6TT9', '09', '2026', 20, 0, 0)");
+        }
+
+        [Fact]
+        public void G6_ChungTu_2_save_edit_delete_prescription()
+        {
+            var c = TestDb.Conn;
+            SeedVisit();
+            TestDb.Setting("mabvbh", "");
+            TestDb.Exec("INSERT INTO current.tkdatatemp(sohd, loaixn, module, tenmaywin, khocp, mahh, trangthai) VALUES ('G6W1', 'xbb', 'G6MOD', 'G6WIN', 'G6KL', 'G6D7', '1')");
+            var bl = new BusinessLogic.ChungTu();
+            bl.chungtu = Voucher("G6W1", Lines(new object[] { "G6D7", 10m, 150m }, new object[] { "G6D8", 2m, 80m }));
+            Assert.True(bl.AddChungTu());
+            DataTable l = TestDb.Table("SELECT mahh, soluong, thanhtien, dinhsuat, lieu_dung FROM current.pshdxn WHERE sohd = 'G6W1' AND xoa = 0 ORDER BY mahh");
+            Assert.Equal(new[] { 1, 0 }, l.Rows.Cast<DataRow>().Select(r => (int)r["dinhsuat"])); // from dmthuoc.dinhsuat
+            Assert.Equal(1500m, l.Rows[0]["thanhtien"]);
+            Assert.Equal("G6W1", TestDb.Scalar("SELECT sohd FROM current.khambenh WHERE mabn = 'G6BN4'"));
+            Assert.Equal(2m, TestDb.Scalar("SELECT dakham FROM current.khambenh WHERE mabn = 'G6BN4'"));
+            DataTable dk = TestDb.Table("SELECT ttkham, dathu, ngaytaikham FROM current.psdangky WHERE mabn = 'G6BN4'");
+            Assert.Equal(2m, dk.Rows[0]["ttkham"]);
+            Assert.Equal(0m, dk.Rows[0]["dathu"]);
+            Assert.Equal(new DateTime(2026, 9, 9), dk.Rows[0]["ngaytaikham"]);
+            Assert.Equal(7m, TestDb.Scalar("SELECT stt FROM current.capsoct WHERE tenmay = 'G6M' AND maloai = '8'"));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.tkdatatemp WHERE sohd = 'G6W1'"));
+            // edit: 10 of G6D7 becomes 6, the reservation follows (10 - 10 + 6)
+            bl.chungtu.Toathuocchinh = bl.chungtu.Toathuoc;
+            bl.chungtu.Toathuoc = Lines(new object[] { "G6D7", 6m, 150m });
+            Assert.True(bl.UpdChungTu());
+            Assert.Equal(6m, TestDb.Scalar("SELECT tamxuat FROM current.pstonkho WHERE mahh = 'G6D7'"));
+            Assert.Equal(6m, TestDb.Scalar("SELECT soluong FROM current.pshdxn WHERE sohd = 'G6W1' AND xoa = 0"));
+            Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.pshdxn WHERE sohd = 'G6W1' AND xoa = 1"));
+            Assert.Equal(1, (int)TestDb.Scalar("SELECT dinhsuat FROM current.pshdxn WHERE sohd = 'G6W1' AND xoa = 0"));
+            // delete: the last prescription of the visit, so the exam and registration are reopened
+            Assert.True(bl.DelChungTu());
+            Assert.Equal(0m, TestDb.Scalar("SELECT tamxuat FROM current.pstonkho WHERE mahh = 'G6D7'"));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.chungtu WHERE sohd = 'G6W1' AND xoa = 0"));
+            Assert.Equal("", TestDb.Scalar("SELECT sohd FROM current.khambenh WHERE mabn = 'G6BN4'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT dakham FROM current.khambenh WHERE mabn = 'G6BN4'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT ttkham FROM current.psdangky WHERE mabn = 'G6BN4'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT xoa FROM current.chidinhcls WHERE mabn = 'G6BN4'")); // unpaid exam order dropped
+        }
     }
 }
