@@ -219,5 +219,72 @@ namespace Tests
             Assert.Equal(1m, TestDb.Scalar("SELECT ttkham FROM current.psdangky WHERE mabn = 'G6BN4'"));
             Assert.Equal(1m, TestDb.Scalar("SELECT xoa FROM current.chidinhcls WHERE mabn = 'G6BN4'")); // unpaid exam order dropped
         }
+
+        [Fact]
+        public void G6_ChungTu_4_ward_cabinet_slips()
+        {
+            var c = TestDb.Conn;
+            SeedVisit();
+            TestDb.Exec("DELETE FROM current.dmkhocp WHERE khocp = 'G6KL'");
+            TestDb.Exec("DELETE FROM current.dmdonvi WHERE madv = 'G6DV'");
+            TestDb.Exec("INSERT INTO current.dmkhocp(khocp, diengiai) VALUES ('G6KL', 'G6 Kho lẻ')");
+            TestDb.Exec("INSERT INTO current.dmdonvi(madv, tendv) VALUES ('G6DV', 'G6 Khoa')");
+            // a return to the store ('ntt') from cabinet G6TT9; the line already cut from stock moves it
+            TestDb.Exec("INSERT INTO current.tkdatatemp(sohd, loaixn, module, tenmaywin, madv, mahh, trangthai, da_can_kho) VALUES ('G6W2', 'ntt', 'G6MOD', 'G6WIN', 'G6TT9', 'G6D8', '1', 1)");
+            var bl = new BusinessLogic.ChungTu();
+            var e = Voucher("G6W2", Lines(new object[] { "G6D8", 5m, 80m }));
+            e.Loaixn = "ntt"; e.Makh = "G6KL"; e.Mabn = ""; e.Tutruc = "G6TT9"; e.Ghichu = "trả"; e.Sttchungtu = 3;
+            bl.chungtu = e;
+            Assert.True(bl.AddChungTuTT());
+            Assert.Equal(15m, TestDb.Scalar("SELECT toncuoi FROM current.pstonkho WHERE mahh = 'G6D8'"));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.tkdatatemp WHERE sohd = 'G6W2'"));
+            DataTable t = bl.GetTTDieuVe("G6TT9", "09", "2026");
+            Assert.Equal("G6 Kho lẻ", t.Rows.Cast<DataRow>().Single()["diengiai"]);
+            Assert.Equal(0, bl.GetTTPhieuDieuVe("G6W2", "09", "2026"));
+            TestDb.Exec("UPDATE current.chungtu SET nhanct = 1 WHERE sohd = 'G6W2'");
+            Assert.Equal(1, bl.GetTTPhieuDieuVe("G6W2", "09", "2026"));
+            // edit: 5 becomes 3, stock follows
+            e.Toathuocchinh = e.Toathuoc;
+            e.Toathuoc = Lines(new object[] { "G6D8", 3m, 80m });
+            Assert.True(bl.UpdChungTuTT());
+            Assert.Equal(17m, TestDb.Scalar("SELECT toncuoi FROM current.pstonkho WHERE mahh = 'G6D8'"));
+            Assert.Equal(3m, TestDb.Scalar("SELECT soluong FROM current.pshdxn WHERE sohd = 'G6W2' AND xoa = 0"));
+            Assert.True(bl.DelChungTuTT());
+            Assert.Equal(20m, TestDb.Scalar("SELECT toncuoi FROM current.pstonkho WHERE mahh = 'G6D8'"));
+            Assert.Empty(bl.GetTTDieuVe("G6TT9", "09", "2026").Rows.Cast<DataRow>());
+            // another issue ('xkh') to a department, then locked
+            var x = Voucher("G6W3", Lines(new object[] { "G6D8", 1m, 80m }));
+            x.Loaixn = "xkh"; x.Makh = "G6DV"; x.Mabn = ""; x.Tutruc = "G6TT9";
+            bl.chungtu = x;
+            Assert.True(bl.AddChungTuTT());
+            Assert.Equal(1m, TestDb.Scalar("SELECT toatutruc FROM current.pshdxn WHERE sohd = 'G6W3'"));
+            Assert.Equal("G6 Khoa", bl.GetTTXuatKhac("G6TT9", "09", "2026").Rows.Cast<DataRow>().Single()["tendv"]);
+            Assert.Equal(0, bl.GetTTPhieuKhac("G6W3", "09", "2026"));
+            Assert.True(bl.UpdKhoaXuatKhac("G6W3", "09", "2026"));
+            Assert.Equal(1, bl.GetTTPhieuKhac("G6W3", "09", "2026"));
+        }
+
+        [Fact]
+        public void G6_ChungTu_3_new_visit_from_current()
+        {
+            var c = TestDb.Conn;
+            SeedVisit();
+            TestDb.Exec("DELETE FROM current.sokb WHERE makb LIKE 'G6N%' OR (tam = false AND dacap = false)");
+            TestDb.Exec("DELETE FROM current.khambenh WHERE makb LIKE 'G6N%'");
+            TestDb.Exec("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G6N02', false, false), ('G6N01', false, false), ('G6N00', true, false)");
+            TestDb.Exec("UPDATE current.psdangky SET mathe = 'G6THE', tuoi = 30 WHERE mabn = 'G6BN4'");
+            var bl = new BusinessLogic.ChungTu();
+            bl.chungtu = Voucher("G6W4", Lines(new object[] { "G6D7", 1m, 150m }, new object[] { "G6D8", 0m, 80m }));
+            Assert.True(bl.khamTruoc());
+            DataTable s = TestDb.Table("SELECT makb, tam, dacap FROM current.sokb WHERE makb = 'G6N01'");
+            Assert.Equal(true, s.Rows[0]["dacap"]);
+            Assert.Equal("G6THE", TestDb.Scalar("SELECT mathe FROM current.psdangky WHERE makb = 'G6N01'"));
+            Assert.Equal("G6W4", TestDb.Scalar("SELECT sohd FROM current.khambenh WHERE makb = 'G6N01'"));
+            Assert.Equal("G6KHAM", TestDb.Scalar("SELECT macls FROM current.chidinhcls WHERE makb = 'G6N01'"));
+            Assert.Equal("G6N01", TestDb.Scalar("SELECT makh FROM current.chungtu WHERE sohd = 'G6W4'"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.pshdxn WHERE sohd = 'G6W4' AND makh = 'G6N01'")); // the 0 line is left out
+            Assert.Equal(7m, TestDb.Scalar("SELECT stt FROM current.capsoct WHERE tenmay = 'G6M' AND maloai = '8'"));
+            Assert.Equal(new DateTime(2026, 9, 2, 10, 0, 0), TestDb.Scalar("SELECT giodk FROM current.psdangky WHERE makb = 'G6KB4'"));
+        }
     }
 }

@@ -4,7 +4,7 @@ ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mahh varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS soctnb varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS tutruc varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS toatutruc numeric;
-ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS thangkt varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS namkt varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS noitru numeric;
