@@ -189,8 +189,12 @@ namespace Tests
             TestDb.Setting("mabvbh", "");
             TestDb.Exec("INSERT INTO current.tkdatatemp(sohd, loaixn, module, tenmaywin, khocp, mahh, trangthai) VALUES ('G6W1', 'xbb', 'G6MOD', 'G6WIN', 'G6KL', 'G6D7', '1')");
             var bl = new BusinessLogic.ChungTu();
+            TestDb.Exec("DELETE FROM current.dmthebhyt WHERE mabn = 'G6BN4'");
+            TestDb.Exec("INSERT INTO current.dmthebhyt(mabn, songay) VALUES ('G6BN4', 0)");
             bl.chungtu = Voucher("G6W1", Lines(new object[] { "G6D7", 10m, 150m }, new object[] { "G6D8", 2m, 80m }));
+            bl.chungtu.Bhyt = 1;
             Assert.True(bl.AddChungTu());
+            Assert.Equal(5m, TestDb.Scalar("SELECT songay FROM current.dmthebhyt WHERE mabn = 'G6BN4'")); // insured drug days on the card
             DataTable l = TestDb.Table("SELECT mahh, soluong, thanhtien, dinhsuat, lieu_dung FROM current.pshdxn WHERE sohd = 'G6W1' AND xoa = 0 ORDER BY mahh");
             Assert.Equal(new[] { 1, 0 }, l.Rows.Cast<DataRow>().Select(r => (int)r["dinhsuat"])); // from dmthuoc.dinhsuat
             Assert.Equal(1500m, l.Rows[0]["thanhtien"]);
@@ -218,6 +222,7 @@ namespace Tests
             Assert.Equal(1m, TestDb.Scalar("SELECT dakham FROM current.khambenh WHERE mabn = 'G6BN4'"));
             Assert.Equal(1m, TestDb.Scalar("SELECT ttkham FROM current.psdangky WHERE mabn = 'G6BN4'"));
             Assert.Equal(1m, TestDb.Scalar("SELECT xoa FROM current.chidinhcls WHERE mabn = 'G6BN4'")); // unpaid exam order dropped
+            Assert.Equal(DBNull.Value, TestDb.Scalar("SELECT songay FROM current.dmthebhyt WHERE mabn = 'G6BN4'")); // card days cleared
         }
 
         [Fact]

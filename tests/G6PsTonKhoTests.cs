@@ -74,10 +74,16 @@ namespace Tests
             Assert.Equal(8m, Stock("tamxuat", "A"));
             Assert.Equal(3m, Stock("tamxuat", "B"));
             Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.tkdatatemp WHERE sohd = 'G6T1' AND trangthai = '1' AND khocp = 'G6KL'"));
-            // remove the item: reservation given back, temp rows closed
-            var one = grid.Clone(); one.ImportRow(grid.Rows[1]);
-            bl.DeleteDetail(day, "08", "2026", "G6T1", "G6K1", one, "G6MOD", "G6WIN");
+            // edit the line to 5: both batches given back, 5 taken again from batch A
+            Assert.True(bl.AddHangHoa(true, "A", day, "08", "2026", "G6T1", "G6KB", "G6K1", "G6K1", 5, "uống", 1, Grid(), grid, "G6MOD", "G6WIN", 0, 0, 0, 0, 0, ""));
+            Assert.Equal(new[] { "2", "2", "1" }, grid.Rows.Cast<DataRow>().Select(r => (string)r["trangthai"]));
+            Assert.Equal("5", grid.Rows[2]["soluong"]);
+            Assert.Equal(5m, Stock("tamxuat", "A"));
             Assert.Equal(1m, Stock("tamxuat", "B"));
+            // remove the item: reservation given back, temp rows closed
+            var one = grid.Clone(); one.ImportRow(grid.Rows[2]);
+            bl.DeleteDetail(day, "08", "2026", "G6T1", "G6K1", one, "G6MOD", "G6WIN");
+            Assert.Equal(0m, Stock("tamxuat", "A"));
             Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.tkdatatemp WHERE sohd = 'G6T1' AND trangthai = '1'"));
             // cabinet: issued at once from the cabinet batch
             var cab = Cabinet();
@@ -93,7 +99,7 @@ namespace Tests
             Assert.Equal(3m, TestDb.Scalar("SELECT soluong FROM current.tkdatatemp WHERE sohd = 'G6T3'"));
             cab.AddHangHoaWhenUpdateTT(false, "E", day, "G6T4", "G6KB", "", "G6K1", "G6 Amox", "viên", 1, "uống", 1, cab.GetCacLoHangHoaTT("G6K1", "G6TT8", "08", "2026"), Grid(), "G6MOD", "G6WIN", "08", "2026");
             Assert.Equal(1m, TestDb.Scalar("SELECT soluong FROM current.tkdatatemp WHERE sohd = 'G6T4'"));
-            Assert.Equal(8m, Stock("tamxuat", "A"));
+            Assert.Equal(0m, Stock("tamxuat", "A")); // stock untouched while editing
         }
 
         [Fact]
