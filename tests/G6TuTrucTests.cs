@@ -148,6 +148,8 @@ namespace Tests
             Assert.Equal(1m, TestDb.Scalar("SELECT nhanct FROM current.chungtu WHERE sohd = 'G6C2'"));
             Assert.True(bl.ktTonKho("G6V1", 1000, 1000, "", 14));
             Assert.False(bl.ktTonKho("G6V1", 1000, 1000, "", 15));
+            Assert.True(bl.ktTonKho("G6V2", 500, 700, "12/2027", 4));
+            Assert.False(bl.ktTonKho("G6V2", 500.4, 700, "12/2027", 4)); // another price
             Assert.True(bl.TraChungTu("G6C2", d));
             Assert.Equal(2m, TestDb.Scalar("SELECT toncuoi FROM current.pstonkho WHERE madv = 'G6TT' AND mahh = 'G6V1'"));
             Assert.Equal(0m, TestDb.Scalar("SELECT nhanct FROM current.chungtu WHERE sohd = 'G6C2'"));

@@ -308,13 +308,13 @@ namespace DataAccess.Adapters
             NpgsqlCommand cmd = new NpgsqlCommand(strSql, bsConn);
 
             cmd.Parameters.Add("mahh", NpgsqlDbType.Varchar).Value = pMahh;
-            cmd.Parameters.Add("giavat", NpgsqlDbType.Integer).Value = pGiaVat;
-            cmd.Parameters.Add("giaxuat", NpgsqlDbType.Integer).Value = pGiaXuat;
+            cmd.Parameters.Add("giavat", NpgsqlDbType.Numeric).Value = pGiaVat;
+            cmd.Parameters.Add("giaxuat", NpgsqlDbType.Numeric).Value = pGiaXuat;
             cmd.Parameters.Add("handung", NpgsqlDbType.Varchar).Value = pHanDung;
             cmd.Parameters.Add("madv", NpgsqlDbType.Varchar).Value = strMaKhoTuTruc;
             cmd.Parameters.Add("thangkt", NpgsqlDbType.Varchar).Value = strThang;
             cmd.Parameters.Add("namkt", NpgsqlDbType.Varchar).Value = strNam;
-            cmd.Parameters.Add("soluong", NpgsqlDbType.Integer).Value = pSoLuong;
+            cmd.Parameters.Add("soluong", NpgsqlDbType.Numeric).Value = pSoLuong;
 
             return (cmd.ExecuteScalar()?.ToString() ?? "") != "";
         }
