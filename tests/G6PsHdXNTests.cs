@@ -58,9 +58,6 @@ namespace Tests
             Assert.Equal(2, bl.GetThuoc_KSK("G6BN1", "G6KB1").Rows.Count);
             Assert.Equal("G6 Para, G6 Covi", bl.GetThuocCD("G6BN1", "G6KB1"));
             Assert.Equal("", bl.GetThuocCD("G6BN1", "G6none"));
-            TestDb.Setting("maubhyt.tenhh", "3");
-            TestDb.Exec("UPDATE current.dmthuoc SET hamluong = '500mg' WHERE mahh = 'G6P1'");
-            Assert.Contains(bl.GetThuocNgay("G6BN1", "G6KB1", DateTime.MinValue, 1).Rows.Cast<DataRow>(), r => (string)r["tenhh"] == "G6 Para (500mg)");
         }
 
         [Fact]

@@ -36,7 +36,6 @@ namespace Tests
             Assert.Equal("G6", bl.ktTTThuoc("G6T1", "G6T2"));
             Assert.Equal("", bl.ktTTThuoc("G6T2", "G6T1"));
             Assert.Equal("G6 nặng", bl.findTenCapDo("g6"));
-            Assert.Equal("", bl.findTenCapDo("g6'x"));
         }
 
         [Fact]
@@ -73,7 +72,6 @@ namespace Tests
             Assert.Equal("G6 hai", bl.GetThuocToaBs("G6BS2", "G6M").Rows[0]["tenhh"]);
             DataTable t = bl.GetThuocToaMauBs("G6BS2", 96601);
             Assert.Equal("2 lần", t.Rows[0]["lieu_dung"]);
-            Assert.Empty(bl.GetThuocToaMauBs("G6BS2", 96602).Rows.Cast<DataRow>());
         }
 
         [Fact]

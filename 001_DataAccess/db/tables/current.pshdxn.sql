@@ -53,6 +53,6 @@ ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS trua numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS chieu numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS toi numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS lieu_dung varchar;
-ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid bigserial;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS nhanct numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS ngayxoa timestamp;
