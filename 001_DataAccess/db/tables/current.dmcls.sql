@@ -79,3 +79,4 @@ ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS slphimxq numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS dvt varchar;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls_byt varchar;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macha varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS kho varchar;

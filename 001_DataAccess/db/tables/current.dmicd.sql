@@ -7,3 +7,4 @@ ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS mapl varchar;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS xoa numeric;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS tenrieng varchar;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS giatri1nam numeric;
+ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS tt26 numeric;
