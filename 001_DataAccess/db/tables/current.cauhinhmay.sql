@@ -11,6 +11,4 @@ ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS phienban varchar;
 ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS msdvcp varchar;
 ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS dongycapcuu numeric;
 ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS khott varchar;
-ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS madv varchar;
-ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS maphong varchar;
 ALTER TABLE current.cauhinhmay ADD COLUMN IF NOT EXISTS bankham numeric;

@@ -2,7 +2,6 @@ CREATE TABLE IF NOT EXISTS current.dmdoituong ();
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS madt varchar;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS tendt varchar;
-ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS macls varchar;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS tienck numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS tienckdv numeric;

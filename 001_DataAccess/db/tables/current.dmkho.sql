@@ -5,5 +5,4 @@ ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS luuhanh numeric;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS xoa numeric;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS ngayhh date;
-ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS giabhyt numeric;

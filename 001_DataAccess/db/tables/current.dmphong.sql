@@ -11,7 +11,6 @@ ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS thannhantao numeric;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS showkiosk numeric;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS sophong varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS loaiphong numeric;
-ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS dichvu numeric;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS opc numeric;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS khoakb varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS mack varchar;

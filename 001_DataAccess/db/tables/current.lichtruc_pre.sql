@@ -8,6 +8,4 @@ ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS ten varchar;
 ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS ngaytruc timestamp;
 ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS trangthai numeric;
 ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS tenmay varchar;
-ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS maphong varchar;
-ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS trangthai numeric;
 ALTER TABLE current.lichtruc_pre ADD COLUMN IF NOT EXISTS module varchar;

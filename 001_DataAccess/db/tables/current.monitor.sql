@@ -9,4 +9,3 @@ ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS makb varchar;
 ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS uutien integer;
 ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS phankhu varchar;
 ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS ngay timestamp;
-ALTER TABLE current.monitor ADD COLUMN IF NOT EXISTS sott integer;

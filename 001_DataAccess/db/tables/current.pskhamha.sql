@@ -7,5 +7,4 @@ ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ketluan_plaintext varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaycd timestamp;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaykcb timestamp;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mamay varchar;
-ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaycd timestamp;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS manv varchar;
