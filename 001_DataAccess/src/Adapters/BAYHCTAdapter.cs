@@ -126,14 +126,14 @@ namespace DataAccess.Adapters
                                                                           , bayhct.Tieuhoa, bayhct.Tietnieu, bayhct.Thankinh, bayhct.Coxuongkhop, bayhct.Tmh, bayhct.Rhm, bayhct.Mat, bayhct.Noitiet
                                                                           , bayhct.Yhctvv, bayhct.Benhdanh, bayhct.Batcuong, bayhct.Tangphu, bayhct.Kinhmach, bayhct.Nguyennhan, bayhct.Dinhvibenh
                                                                           , bayhct.Vongchan, bayhct.Vanchan, bayhct.Vanschan, bayhct.Xucchan, bayhct.Machtrai, bayhct.Machphai, bayhct.Tuchan, bayhct.Bienchung
-                                                                          , bayhct.Dieutriyhct, bayhct.Phapdt, bayhct.Phuongthuoc, bayhct.Phuonghuyet, bayhct.Dieutriyhct, bayhct.Kethophd, bayhct.Dinhuong, bayhct.Holy, bayhct.Tienluong
+                                                                          , bayhct.Dieutriyhct, bayhct.Phapdt, bayhct.Phuongthuoc, bayhct.Phuonghuyet, bayhct.Dieutrihd, bayhct.Kethophd, bayhct.Dinhuong, bayhct.Holy, bayhct.Tienluong
                                                                           , bayhct.Yhctrv, bayhct.Mayhctvv,bayhct.Mayhctrv,bayhct.Maicdpb,bayhct.Kqcdoanpb}, trans);
                 else
                     PgUpdate(TableName, new String[] { "mabn", "makb", "maba" }, arrField, arrType, new Object[] { bayhct.Mabn, bayhct.Makb, bayhct.Maba, bayhct.Toanthan, bayhct.Bophan, bayhct.Kqcls, bayhct.Tuanhoan, bayhct.Hohap
                                                                                                                  , bayhct.Tieuhoa, bayhct.Tietnieu, bayhct.Thankinh, bayhct.Coxuongkhop, bayhct.Tmh, bayhct.Rhm, bayhct.Mat, bayhct.Noitiet
                                                                                                                  , bayhct.Yhctvv, bayhct.Benhdanh, bayhct.Batcuong, bayhct.Tangphu, bayhct.Kinhmach, bayhct.Nguyennhan, bayhct.Dinhvibenh
                                                                                                                  , bayhct.Vongchan, bayhct.Vanchan, bayhct.Vanschan, bayhct.Xucchan, bayhct.Machtrai, bayhct.Machphai, bayhct.Tuchan, bayhct.Bienchung
-                                                                                                                 , bayhct.Dieutriyhct, bayhct.Phapdt, bayhct.Phuongthuoc, bayhct.Phuonghuyet, bayhct.Dieutriyhct, bayhct.Kethophd, bayhct.Dinhuong, bayhct.Holy, bayhct.Tienluong
+                                                                                                                 , bayhct.Dieutriyhct, bayhct.Phapdt, bayhct.Phuongthuoc, bayhct.Phuonghuyet, bayhct.Dieutrihd, bayhct.Kethophd, bayhct.Dinhuong, bayhct.Holy, bayhct.Tienluong
                                                                                                                  , bayhct.Yhctrv, bayhct.Mayhctvv,bayhct.Mayhctrv,bayhct.Maicdpb,bayhct.Kqcdoanpb},
                                trans);
 
