@@ -405,17 +405,15 @@ namespace DataAccess.Adapters
                 if (tongketba.Thanhtoan == 0)
                 {
                     this.arrField = new string[] { "mabn", "maba", "maicd", "kqcdoan", "maicdp", "kqcdoanp", "ngayrv", "soluu", "mappdt", "ravien", "thangrv", "namrv", "ghichu", "ngaytaikham", "makq", "maxt", "maicdxml", "kqcdoanxml", "maicdpxml" };
-                    // Here ravien is passed as the string "1", while InsertBATMH passes the
-                    // integer 1. No type array is given, so the value's CLR type decides how it is
-                    // sent.
+                    // No type array is given, so the value's CLR type decides how it is sent.
                     this.PgUpdate(ClsTableName.tbl_c_bnnoitru, new string[] { "mabn", "maba" }, this.arrField,
-                        new object[] { tongketba.Mabn, tongketba.Maba, tongketba.Maicdcrv, tongketba.Kqcdoan, tongketba.Maicdprv, tongketba.Kqcdoanp, tongketba.Ngayba, tongketba.Soluu, tongketba.Mappdt, "1", tongketba.Thangkt, tongketba.Namkt, tongketba.Ghichu, tongketba.Ngaytaikham, tongketba.Makq, tongketba.Maxt, tongketba.Maicdxml, tongketba.Kqcdoanxml, tongketba.Maicdpxml }, this.trans);
+                        new object[] { tongketba.Mabn, tongketba.Maba, tongketba.Maicdcrv, tongketba.Kqcdoan, tongketba.Maicdprv, tongketba.Kqcdoanp, tongketba.Ngayba, tongketba.Soluu, tongketba.Mappdt, 1, tongketba.Thangkt, tongketba.Namkt, tongketba.Ghichu, tongketba.Ngaytaikham, tongketba.Makq, tongketba.Maxt, tongketba.Maicdxml, tongketba.Kqcdoanxml, tongketba.Maicdpxml }, this.trans);
                 }
                 else
                 {
                     this.arrField = new string[] { "mabn", "maba", "maicd", "kqcdoan", "maicdp", "kqcdoanp", "ngayrv", "soluu", "ravien", "thangrv", "namrv", "ghichu", "ngaytaikham", "maicdxml", "kqcdoanxml", "maicdpxml" };
                     this.PgUpdate(ClsTableName.tbl_c_bnnoitru, new string[] { "mabn", "maba" }, this.arrField,
-                        new object[] { tongketba.Mabn, tongketba.Maba, tongketba.Maicdcrv, tongketba.Kqcdoan, tongketba.Maicdprv, tongketba.Kqcdoanp, tongketba.Ngayba, tongketba.Soluu, "1", tongketba.Thangkt, tongketba.Namkt, tongketba.Ghichu, tongketba.Ngaytaikham, tongketba.Maicdxml, tongketba.Kqcdoanxml, tongketba.Maicdpxml }, this.trans);
+                        new object[] { tongketba.Mabn, tongketba.Maba, tongketba.Maicdcrv, tongketba.Kqcdoan, tongketba.Maicdprv, tongketba.Kqcdoanp, tongketba.Ngayba, tongketba.Soluu, 1, tongketba.Thangkt, tongketba.Namkt, tongketba.Ghichu, tongketba.Ngaytaikham, tongketba.Maicdxml, tongketba.Kqcdoanxml, tongketba.Maicdpxml }, this.trans);
                 }
 
                 // so luu tru noi tru

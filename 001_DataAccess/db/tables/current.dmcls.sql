@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.dmcls ();
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS tencls varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS dvt varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS kho varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS maloai varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls_td37 varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS diengiaicls varchar;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS bhyt numeric;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS ktcao numeric;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS stt numeric;

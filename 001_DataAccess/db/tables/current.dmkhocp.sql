@@ -1,0 +1,6 @@
+CREATE TABLE IF NOT EXISTS current.dmkhocp ();
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khocp varchar;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khocpc varchar;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS loai numeric;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.dmkhocp ADD COLUMN IF NOT EXISTS khoaduoc numeric;

@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.dmthuoc ();
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhh varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS tenhc varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS hamluong varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS dvt varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS kho varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS khoql varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS manhom varchar;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS dachat numeric;
+ALTER TABLE current.dmthuoc ADD COLUMN IF NOT EXISTS thuock numeric;

@@ -1,0 +1,16 @@
+CREATE TABLE IF NOT EXISTS current.tongketba ();
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS mahsba varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS qtbenhly varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS kqxetnghiem varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS ppdieutri varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS ttravien varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS huongdt varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS maicdcrv varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS maicdprv varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS phauthuat varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.tongketba ADD COLUMN IF NOT EXISTS namkt varchar;
