@@ -9,3 +9,4 @@ ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS diengiaicls varchar;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS ktcao numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS stt numeric;
+ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macha varchar;

@@ -7,3 +7,8 @@ ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS mahsba varchar;
 ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS qtbenhly varchar;
 ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS tsbanthan varchar;
 ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS tsgiadinh varchar;
+ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS lydovv varchar;
+ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS ngaybenh numeric;
+ALTER TABLE current.hbtsbenh ADD COLUMN IF NOT EXISTS ngayba timestamp;

@@ -27,3 +27,7 @@ ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS bant numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS stt numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS ngayhd timestamp;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS toatutruc numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS thanhtoan numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS namkt varchar;

@@ -177,10 +177,10 @@ namespace DataAccess.Adapters
                         "SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC",
                         "makb",
                         trans)?.ToString() ?? "";
-                    // The chosen examination number is marked reserved and issued. Only three
-                    // values are passed, so only the first three entries of arrField and arrType
-                    // are used with them: the key, tam and dacap.
-                    PgUpdate(ClsTableName.tbl_c_sokb, new[] {"makb"}, arrField, arrType,
+                    // The chosen examination number is marked reserved and issued: the key, tam
+                    // and dacap.
+                    PgUpdate(ClsTableName.tbl_c_sokb, new[] {"makb"}, new[] {"makb", "tam", "dacap"},
+                             new[] {NpgsqlDbType.Varchar, NpgsqlDbType.Boolean, NpgsqlDbType.Boolean},
                              new object[]
                              {
                                  vMaKB,
@@ -1310,8 +1310,8 @@ namespace DataAccess.Adapters
                 if (bnnoitru.Tngt == "1")
                 {
                     // This runs only when Tngt is the string "1". It is keyed on the existing
-                    // examination number, and it stores bnnoitru.Maba as supplied on the entity,
-                    // not the number chosen above. It sets ravien 0 and noitru 1.
+                    // examination number, and it stores the record number chosen above. It sets
+                    // ravien 0 and noitru 1.
                     string[] fieldTainan = new[]
                                     {
                                         "mabn",
@@ -1342,7 +1342,7 @@ namespace DataAccess.Adapters
                                                                                             //"makb"
                                                                                             bnnoitru.Makb,
                                                                                             //"maba"
-                                                                                            bnnoitru.Maba,
+                                                                                            pMaBaNoiBo == 1 ? vCaptudong : vMaba,
                                                                                             //"ravien"
                                                                                             0,
                                                                                             //"noitru"
@@ -1402,9 +1402,8 @@ namespace DataAccess.Adapters
                     var cmdTT = new NpgsqlCommand(sql, bsConn);
                     cmdTT.Parameters.Add("mabn", NpgsqlDbType.Varchar).Value = bnnoitru.Mabn;
                     cmdTT.Parameters.Add("makb", NpgsqlDbType.Varchar).Value = bnnoitru.Makb;
-                    // makh is rewritten to bnnoitru.Maba as supplied on the entity, not to vMaba
-                    // or vCaptudong.
-                    cmdTT.Parameters.Add("maba", NpgsqlDbType.Varchar).Value = bnnoitru.Maba;
+                    // makh is rewritten to the record number the admission row was written with.
+                    cmdTT.Parameters.Add("maba", NpgsqlDbType.Varchar).Value = pMaBaNoiBo == 1 ? vCaptudong : vMaba;
                     // The command must join trans; otherwise it would run outside the admission
                     // transaction and survive a rollback.
                     cmdTT.Transaction = trans;
@@ -1427,7 +1426,7 @@ namespace DataAccess.Adapters
                     query += "   and macls in (select macls from " + ClsTableName.tbl_dmcls + " where maloai = 'KB') ";
                     query += "   and dathu = 0 ";
                     cmd = new NpgsqlCommand(query, bsConn, trans);
-                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = bnnoitru.Maba;
+                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = pMaBaNoiBo == 1 ? vCaptudong : vMaba;
                     // Khambenh["ngaykcb"] must hold a DateTime here; the cast throws on any other
                     // value, and the catch then rolls back.
                     cmd.Parameters.Add(new NpgsqlParameter("ngaykcb", NpgsqlDbType.Timestamp)).Value =
@@ -1443,7 +1442,7 @@ namespace DataAccess.Adapters
                 {
                     string query = "";
                     // This copies the patient's existing rows for this examination number as new
-                    // rows that carry bnnoitru.Maba. The source rows stay in place, so running it
+                    // rows that carry the admission's record number. The source rows stay in place, so running it
                     // twice duplicates them.
                     query += " INSERT INTO " + ClsTableName.tbl_c_pstenga + " (mabn, makb, nguycocao, capcuunang, chidinhchamsoc, tsdiung, nhiem, khongnguoinha, khuyentat, uutienhotro, ycdichvu, loai, diem, nguycotrungbinh, thuocdiung, maba)";
                     query += " SELECT mabn, makb, nguycocao, capcuunang, chidinhchamsoc, tsdiung, nhiem, khongnguoinha, khuyentat, uutienhotro, ycdichvu, loai, diem, nguycotrungbinh, thuocdiung, :maba ";
@@ -1451,7 +1450,7 @@ namespace DataAccess.Adapters
                     query += " where mabn=:mabn ";
                     query += "   and makb=:makb ";
                     cmd = new NpgsqlCommand(query, bsConn, trans);
-                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = bnnoitru.Maba;
+                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = pMaBaNoiBo == 1 ? vCaptudong : vMaba;
                     cmd.Parameters.Add(new NpgsqlParameter("mabn", NpgsqlDbType.Varchar)).Value = bnnoitru.Mabn;
                     cmd.Parameters.Add(new NpgsqlParameter("makb", NpgsqlDbType.Varchar)).Value = bnnoitru.Makb;
                     cmd.ExecuteNonQuery();

@@ -102,7 +102,7 @@ namespace DataAccess.Adapters{
                         new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["tomtat"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
                     }else {
                         this.PgUpdate(ClsTableName.tbl_c_barhm, new string[] { "mabn", "makb", "maba" }, colName, arrType,
-                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Bangoai["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["tomtat"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"], bnnoitru.Barhm["daxuly"] }, trans);
+                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["tomtat"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"], bnnoitru.Barhm["daxuly"] }, trans);
                     }
                 }
                 //Báo tử
@@ -114,7 +114,7 @@ namespace DataAccess.Adapters{
                         new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
                     }else {
                         this.PgUpdate(ClsTableName.tbl_c_batmh, new string[] { "mabn", "makb", "maba" }, colName, arrType,
-                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Bangoai["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
+                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
                     }
                 }
                 //Báo y học cổ truyền

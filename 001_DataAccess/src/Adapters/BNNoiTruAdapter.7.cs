@@ -469,11 +469,9 @@ namespace DataAccess.Adapters
                 sql += "        bn.diachi, bn.madt as madantoc, bn.manghe, nt.ngaybd, nt.ngaykt, nt.mabvdk, bn.ngaysinh, nt.themoi, nt.tuyen, nt.hangbv, nt.manoigt, nt.noigt, nt.manoicap, nt.mabvkb, nt.ptthu, nt.tngt, nt.cbsv, nt.vanchuyen  ";
                 sql += " FROM  " + ClsTableName.tbl_c_bnnoitru + " as nt ";
                 sql += " LEFT JOIN " + ClsTableName.tbl_dmbenhnhan + " as bn ON nt.mabn = bn.mabn ";
-                // The join condition nt.mabn = nt.mabn compares the case row with itself, so the
-                // registration is matched only on makb and maba. Every join is a LEFT JOIN, so a
-                // case with no patient, registration or category row still returns, with nulls in
-                // those columns.
-                sql += " LEFT JOIN " + ClsTableName.tbl_c_psdangky + " as ps ON (nt.mabn = nt.mabn and nt.makb = ps.makb and nt.maba = ps.maba)  ";
+                // Every join is a LEFT JOIN, so a case with no patient, registration or category
+                // row still returns, with nulls in those columns.
+                sql += " LEFT JOIN " + ClsTableName.tbl_c_psdangky + " as ps ON (nt.mabn = ps.mabn and nt.makb = ps.makb and nt.maba = ps.maba)  ";
                 sql += " LEFT JOIN " + ClsTableName.tbl_dmdoituong + " as dt ON ps.madt = dt.madt  ";
                 sql += " WHERE nt.namvien = 0 and nt.maba=:maba and nt.mabn=:mabn ";
 

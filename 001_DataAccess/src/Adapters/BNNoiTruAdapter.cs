@@ -187,9 +187,7 @@ namespace DataAccess.Adapters
             try
             {
 
-                // mabn is selected twice, so the second Hashtable.Add sees the same key, throws,
-                // and the catch makes this method always return null.
-                string strSQL = " SELECT  nt.mabn, nt.mabn, nt.madv, dv.tendv, nt.ngayvv";
+                string strSQL = " SELECT  nt.mabn, nt.maba, nt.madv, dv.tendv, nt.ngayvv";
                 strSQL += " FROM " + ClsTableName.tbl_c_bnnoitru + " as nt";
                 strSQL += " INNER JOIN " + ClsTableName.tbl_dmdonvi + " as dv  on (nt.madv = dv.madv)";
                 // mabn and maba are not qualified with nt, so they must exist only in the nt table

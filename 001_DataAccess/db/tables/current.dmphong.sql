@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmphong ();
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS tenphong varchar;

@@ -1,0 +1,14 @@
+CREATE TABLE IF NOT EXISTS current.kbtongquat ();
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS toanthan varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS bophan varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS kqcls varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS mahsba varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS daxutri varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS tmh varchar;
+ALTER TABLE current.kbtongquat ADD COLUMN IF NOT EXISTS ngayba timestamp;

@@ -1,0 +1,172 @@
+using System;
+using System.Collections;
+using Xunit;
+
+namespace Tests
+{
+    public class G7BNNoiTruTests
+    {
+        static readonly DateTime Vv = new DateTime(2026, 4, 2, 8, 30, 0);
+
+        // One patient 'mabn' with an admission (maba, makb); namvien 1 = inpatient, 0 = outpatient file.
+        static void Seed(string mabn, string makb, string maba, int namvien)
+        {
+            foreach (var t in new[] { "bnnoitru", "khambenh", "psdangky", "qtdieutri", "hbtsbenh", "bangoai", "kbtongquat", "chidinhcls", "chungtu", "pshdxn", "thuchi" })
+                TestDb.Exec("DELETE FROM current." + t + " WHERE mabn = :p0", mabn);
+            TestDb.Exec("DELETE FROM current.dmbenhnhan WHERE mabn = :p0", mabn);
+            TestDb.Exec("INSERT INTO current.dmbenhnhan(mabn, holot, ten, gioitinh, maxa) VALUES (:p0, 'Tran', 'Binh', 1, 'G7X')", mabn);
+            TestDb.Exec("DELETE FROM current.dmdonvi WHERE madv = 'G7D'");
+            TestDb.Exec("INSERT INTO current.dmdonvi(madv, tendv) VALUES ('G7D', 'Khoa Noi')");
+            TestDb.Exec("DELETE FROM current.dmdoituong WHERE madt = 'G7T'");
+            TestDb.Exec("INSERT INTO current.dmdoituong(madt, tendt, bhyt) VALUES ('G7T', 'BHYT', 1)");
+            TestDb.Exec("DELETE FROM current.dmnhanvien WHERE manv = 'G7NV'");
+            TestDb.Exec("INSERT INTO current.dmnhanvien(manv, holot, ten) VALUES ('G7NV', 'Le', 'An')");
+            TestDb.Exec("INSERT INTO current.bnnoitru(mabn, makb, maba, madv, madvvv, maphong, namvien, ravien, xoa, ngayvv, mahsba, ptthu, tienthu_ktc, madt, manvvv, maicd, nhanphieu, thangkt, namkt) "
+                      + "VALUES (:p0, :p1, :p2, 'G7D', 'G7D', 'G7R', :p3, 0, 0, :p4, '20', 80, 125.5, 'G7T', 'G7NV', 'K29', '1', '04', '2026')", mabn, makb, maba, namvien, Vv);
+            TestDb.Exec("INSERT INTO current.psdangky(mabn, makb, maba, madt, tuoi, dvttuoi, ngaydk, thangkt, namkt) VALUES (:p0, :p1, :p2, 'G7T', 30, 1, :p3, '04', '2026')", mabn, makb, maba, Vv);
+            TestDb.Exec("INSERT INTO current.khambenh(mabn, makb, maba, madv, maphong, ngaykcb, dakham, maicd) VALUES (:p0, :p1, :p2, 'G7D', 'G7R', :p3, 5, 'K29')", mabn, makb, maba, Vv);
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_1_admission_data_for_forms()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N1", "G7K1", "G7A1", 1);
+            TestDb.Exec("DELETE FROM current.dmxa4750 WHERE id = 'G7X'");
+            TestDb.Exec("INSERT INTO current.dmxa4750(id, viettat, tenxa, tenhuyen, tentinh) VALUES ('G7X', 'BD', 'Xa A', 'Huyen B', 'Tinh C')");
+            TestDb.Exec("INSERT INTO current.hbtsbenh(mabn, makb, maba, qtbenhly) VALUES ('G7N1', 'G7K1', 'G7A1', 'sot 3 ngay')");
+            var bl = new BusinessLogic.BNNoiTru();
+            var r = bl.GetBNNhapVien("G7N1", "", true, false);
+            Assert.Equal("Tran Binh", r["hoten"]);
+            Assert.Equal("Khoa Noi", r["tendv"]);
+            Assert.Equal("Xa A-Huyen B-Tinh C", r["phuongxa"]);
+            Assert.Equal("sot 3 ngay", r["qtbenhly"]);
+            Assert.NotNull(bl.GetBNNhapVien("G7N1", "G7K1", false, false));
+            Assert.Null(bl.GetBNNhapVien("G7N1", "G7K1", false, true));
+            Assert.Equal("sot 3 ngay", bl.GetQtBenhLy("G7N1", "G7K1", "G7A1"));
+            Assert.Equal("80", bl.GetPTThu("G7N1", "G7A1"));
+            Assert.Equal("20", bl.GetMahsba("G7N1", "G7K1"));
+            Assert.Equal(Vv, bl.GetNgayVV("G7N1", "G7A1", "G7K1"));
+            Assert.Equal("K29", bl.GetBnNoiTru("G7N1", "G7A1")["maicd"]);
+            Assert.Equal(0d, bl.GetTienThu("G7N1", "G7K1", "G7A1")); // only outpatient files (namvien 0)
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_1_outpatient_file_data()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N2", "G7K2", "G7A2", 0);
+            TestDb.Exec("INSERT INTO current.bangoai(mabn, makb, maba, toanthan, bophan) VALUES ('G7N2', 'G7K2', 'G7A2', 'tinh', 'bung mem')");
+            var bl = new BusinessLogic.BNNoiTru();
+            var r = bl.GetBNLapBANgoaiTru("G7N2", "G7K2", "20");
+            Assert.Equal("bung mem", r["bophan"]);
+            Assert.Equal(30m, r["tuoi"]);
+            Assert.Equal("Tuổi", r["dvttuoi"]);
+            var b = bl.GetBNBANgoaiTru("G7A2", "G7N2");
+            Assert.Equal("BHYT", b["tendt"]);
+            Assert.Equal("30 Tuổi", b["diengiai"]);
+            Assert.Equal("G7K2", bl.GetBANT("G7A2", "G7N2", "G7K2")["makb"]);
+            Assert.Equal("tinh, bung mem", bl.GetTinhTrang("G7N2", "G7K2", "G7A2"));
+            Assert.Equal(125.5d, bl.GetTienThu("G7N2", "G7K2", "G7A2"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_2_discharge_catalogue_lookups()
+        {
+            var c = TestDb.Conn;
+            TestDb.Exec("DELETE FROM current.dmketqua WHERE makq LIKE 'G7%'");
+            TestDb.Exec("DELETE FROM current.dmxutri WHERE maxt LIKE 'G7%'");
+            TestDb.Exec("DELETE FROM current.dmppdt WHERE mappdt LIKE 'G7%'");
+            TestDb.Exec("INSERT INTO current.dmketqua(makq, tenkq) VALUES ('G7KQ', 'Khoi')");
+            TestDb.Exec("INSERT INTO current.dmxutri(maxt, tenxt, ketthuc) VALUES ('G7X1', 'Ra vien', 1), ('G7X2', 'Chuyen khoa', 0)");
+            TestDb.Exec("INSERT INTO current.dmppdt(mappdt, diengiai) VALUES ('G7P', 'Noi khoa')");
+            var bl = new BusinessLogic.BNNoiTru();
+            Assert.Equal("Khoi", bl.FindKetQua("G7KQ")[1]);
+            Assert.Equal("Ra vien", bl.FindXuTri("G7X1")[1]);
+            Assert.Null(bl.FindXuTri("G7X2")); // only discharge outcomes (ketthuc = 1)
+            Assert.Equal("Noi khoa", bl.FindPPDT("G7P")[1]);
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_8_reopen_and_dates()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N8", "G7K8", "G7A8", 0);
+            TestDb.Exec("UPDATE current.bnnoitru SET ravien = 1 WHERE mabn = 'G7N8'");
+            var bl = new BusinessLogic.BNNoiTru();
+            Assert.True(bl.TraVeDangDT("G7N8", "G7K8", "G7A8"));
+            Assert.True(bl.UpdNgayBD("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 1)));
+            Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 9), "04", "2026"));
+            var r = TestDb.Table("SELECT ravien, ngayvv, ngayrv, thangrv, namrv FROM current.bnnoitru WHERE mabn = 'G7N8'").Rows[0];
+            Assert.Equal(0m, r["ravien"]);
+            Assert.Equal(new DateTime(2026, 4, 1), r["ngayvv"]);
+            Assert.Equal(new DateTime(2026, 4, 9), r["ngayrv"]);
+            Assert.Equal("04", r["thangrv"]);
+            Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 10), "", ""));
+            Assert.Equal("04", TestDb.Scalar("SELECT thangrv FROM current.bnnoitru WHERE mabn = 'G7N8'"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_9_case_file_state_checks()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N9", "G7K9", "G7A9", 1);
+            Seed("G7M9", "G7L9", "G7B9", 0);
+            TestDb.Exec("INSERT INTO current.bnnoitru(mabn, makb, maba, namvien, ravien, xoa, mabatheodoi, namkt) VALUES ('G7M9', 'G7L8', 'G7C9', 0, 0, 0, 'G7B9', '2026'), ('G7N9', 'G7K0', 'G7A0', 1, 1, 0, '', '2026')");
+            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien) VALUES ('G7N9', 'G7K9', 'G7A9', '2026-04-03 08:00', 'M.1'), ('G7N9', 'G7K9', 'G7A9', '2026-04-03 15:00', '')");
+            var bl = new BusinessLogic.BNNoiTru();
+            var nt = bl.KtBANoiTru("G7N9");
+            Assert.Equal("G7A9", nt["maba"]);
+            Assert.Equal("Khoa Noi", nt["tendv"]);
+            Assert.Null(bl.KtBANoiTru("G7M9"));
+            Assert.True(bl.KtNoiTru("G7N9"));
+            Assert.False(bl.KtNoiTru("G7M9"));
+            Assert.Equal("G7A9", bl.KtNoiTru("G7N9", "G7K9"));
+            Assert.Equal("G7B9", bl.KtBANgoaiTru("G7M9", "G7L9"));
+            Assert.True(bl.CheckBANgoaiTru("G7M9", "G7L9"));
+            Assert.True(bl.KtBANgoaiTruTheoDoi("G7M9", "G7B9"));
+            Assert.False(bl.KtBANgoaiTruTheoDoi("G7M9", "G7C9"));
+            Assert.False(bl.KtBANTKetThuc("G7B9"));
+            Assert.True(bl.KtBAKetThuc("G7A0", "2026"));
+            Assert.Equal("Khoa Noi", bl.KtTrungMaBnMaBa("G7N9", "G7A9")["tendv"]);
+            Assert.Equal("G7A9", bl.KtNoiTruDbCuoi("G7N9", "G7K9", "G7A9"));
+            Assert.Equal("1", bl.KtNhanPhieu("G7N9", "G7A9"));
+            Assert.True(bl.KtQuaTrinh("G7N9", "G7K9", "G7A9", new DateTime(2026, 4, 3)));
+            Assert.False(bl.KtQuaTrinh("G7N9", "G7K9", "G7A9", new DateTime(2026, 4, 4)));
+            Assert.True(bl.KtQuaTrinhTrongNgay("G7N9", "G7K9", "G7A9", new DateTime(2026, 4, 3)));
+            Assert.True(bl.KtTaiKham("G7N9", "G7A9"));
+            Assert.True(bl.KtDienBienNoiTru("G7N9", "G7K9", "G7A9"));
+            Assert.False(bl.KtDienBienNoiTru("G7M9", "G7L8", "G7C9"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_10_orders_prescriptions_payments_present()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N10", "G7K10", "G7A10", 1);
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB'), ('G7XN', 'XN', 'XN')");
+            var bl = new BusinessLogic.BNNoiTru();
+            Assert.False(bl.KtCLSNT("G7N10", "G7K10", "G7A10"));
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7KB', 1, 0, 0, 'D1')");
+            Assert.False(bl.KtCLSNT("G7N10", "G7K10", "G7A10")); // exam orders do not count
+            Assert.False(bl.GetDaIn("G7N10", "G7K10"));
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7XN', 1, 0, 1, 'D2')");
+            Assert.True(bl.KtCLSNT("G7N10", "G7K10", "G7A10"));
+            Assert.True(bl.GetDaIn("g7n10", "g7k10"));
+            Assert.True(bl.GetClsTheoDienBien("G7N10", "G7A10", "D2"));
+            Assert.False(bl.GetClsTheoDienBien("G7N10", "G7A10", "D3"));
+            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, maba, xoa, toatutruc, iddienbien) VALUES ('G7S1', 'G7N10', 'G7A10', 'G7A10', 0, 0, 'D2')");
+            Assert.True(bl.KtRaToaNT("G7N10", "G7A10"));
+            Assert.True(bl.KtToaBANT("G7N10", "G7A10"));
+            Assert.True(bl.KtToaBANT1("G7N10", "G7A10"));
+            Assert.True(bl.GetThuocTheoDienBien("G7N10", "G7A10", "D2"));
+            Assert.False(bl.KtThuNoiTru("G7N10", "G7A10"));
+            TestDb.Exec("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 0, 0)");
+            Assert.True(bl.KtThuBANT("G7N10", "G7A10"));
+            Assert.False(bl.KtThuNoiTru("G7N10", "G7A10"));
+            TestDb.Exec("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 1, 0)");
+            Assert.True(bl.KtThuNoiTru("G7N10", "G7A10"));
+        }
+    }
+}
