@@ -168,5 +168,88 @@ namespace Tests
             TestDb.Exec("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 1, 0)");
             Assert.True(bl.KtThuNoiTru("G7N10", "G7A10"));
         }
+
+        static DataAccess.Entities.BNNoiTru Adm(string mabn, string makb, string maba, object[] soba)
+        {
+            var e = new DataAccess.Entities.BNNoiTru
+            {
+                Mabn = mabn, Makb = makb, Maba = maba, Madv = "G7D", Madvvv = "G7D", Maphong = "G7R", Namvien = 1, Ngayvv = Vv, Mahsba = "20",
+                Tinhtrangvv = "0", Manvvv = "G7NV", Buong = "B1", Thangkt = "04", Namkt = "2026", Tngt = "1", Lydovv = "sot", Maicdvv = "A09", Soba = soba,
+                Ngaybd = Vv, Ngaykt = Vv.AddYears(1), Ngaymienct = Vv, Ngay5nam = Vv, Ghichu = "", Cbsv = "", Vanchuyen = "", Mahongheo = "", Dtss = ""
+            };
+            e.Khambenh = new Hashtable { { "madoituong", "G7T" }, { "thebhyt", "HS123" }, { "macc", "" }, { "hangbv", "1" }, { "mabvdk", "G7BV" }, { "mabvkb", "92118" },
+                { "manoicap", "" }, { "themoi", 0 }, { "manoigt", "" }, { "mach", 80 }, { "huyetap", "120/80" }, { "nhietdo", 37 }, { "nhiptho", 18 }, { "cannang", 60 },
+                { "chieucao", 165 }, { "vongdau", 0 }, { "vongnguc", 0 }, { "madv", "G7D" }, { "maphong", "G7R" }, { "ngaykcb", Vv }, { "sott", 1 }, { "ngaybenh", 2 },
+                { "maxt", "" }, { "mapl", "" }, { "taikhoan", "u" }, { "tenmay", "M1" } };
+            e.Psdangky = new Hashtable { { "loaiqh", "Vo" }, { "hotenqh", "Lan" }, { "diachiqh", "HN" }, { "dienthoaiqh", "09" }, { "ngaydk", Vv } };
+            e.Bangoai = new Hashtable { { "toanthan", "tinh" }, { "bophan", "bung" }, { "kqcls", "" }, { "daxutri", "" }, { "tmh", "" } };
+            e.Hbtsbenh = new Hashtable { { "ngaybenh", 2 }, { "qtbenhly", "sot" }, { "tsbanthan", "" }, { "tsgiadinh", "" } };
+            return e;
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_3_admit_edit_delete_release()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N3", "G7K3", "x", 1);
+            TestDb.Exec("DELETE FROM current.bnnoitru WHERE mabn = 'G7N3'");
+            TestDb.Exec("UPDATE current.khambenh SET maba = '', dakham = 2 WHERE mabn = 'G7N3'");
+            TestDb.Exec("DELETE FROM current.soba WHERE maba LIKE 'G7%'");
+            TestDb.Exec("INSERT INTO current.soba(maba, tam, dacap) VALUES ('G7B001', false, false)");
+            TestDb.Exec("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N3', 'G7K3')");
+            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, noitru, kyhieu, toatutruc, dathu, xoa) VALUES ('G7S3', 'G7N3', 'G7K3', 0, '', 1, 0, 0)");
+            TestDb.Setting("mabvbh", "");
+            var bl = new BusinessLogic.BNNoiTru();
+            bl.bnnoitru = Adm("G7N3", "G7K3", "G7B001", new object[] { "G7B001", false, false, "00007", Vv });
+            Assert.Equal("G7B001-00007", bl.Insert(0, 5, 1, false, false, false, false));
+            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
+            var kb = TestDb.Table("SELECT maba, dakham, maicd FROM current.khambenh WHERE mabn = 'G7N3'").Rows[0];
+            Assert.Equal("G7B001", kb["maba"]);
+            Assert.Equal(5m, kb["dakham"]);
+            Assert.Equal("G7B001", TestDb.Scalar("SELECT maba FROM current.psdangky WHERE mabn = 'G7N3'"));
+            Assert.Equal("G7B001", TestDb.Scalar("SELECT makh FROM current.chungtu WHERE sohd = 'G7S3'"));
+            Assert.Equal("sot", TestDb.Scalar("SELECT qtbenhly FROM current.hbtsbenh WHERE mabn = 'G7N3'"));
+            Assert.Equal("bung", TestDb.Scalar("SELECT bophan FROM current.kbtongquat WHERE mabn = 'G7N3'"));
+            bl.bnnoitru.Buong = "B2";
+            Assert.True(bl.Update());
+            Assert.Equal("B2", TestDb.Scalar("SELECT buong FROM current.bnnoitru WHERE mabn = 'G7N3'"));
+            bl.bnnoitru.Soba = new object[] { "G7B001", false, false, "", Vv };
+            Assert.True(bl.Delete(0, false, false));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N3'"));
+            Assert.Equal(false, TestDb.Scalar("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT dakham FROM current.khambenh WHERE mabn = 'G7N3'"));
+            bl.bnnoitru.Soba = new object[] { "G7B001", true, false };
+            Assert.True(bl.Cancel());
+            Assert.Equal(true, TestDb.Scalar("SELECT tam FROM current.soba WHERE maba = 'G7B001'"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_3_taken_number_gets_next_free_one_everywhere()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N4", "G7K4", "", 1);
+            TestDb.Exec("DELETE FROM current.bnnoitru WHERE mabn = 'G7N4'");
+            TestDb.Exec("DELETE FROM current.soba WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
+            TestDb.Exec("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
+            TestDb.Exec("INSERT INTO current.soba(maba, tam, dacap, mabanoibo) VALUES ('G7B001', true, true, '00041'), ('G7B102', false, false, null), ('G7B101', false, false, null)");
+            TestDb.Exec("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB2', false, false), ('G7KB1', false, false)");
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G7KB'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB')");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, macls, dathu) VALUES ('G7N4', 'G7K4', 'G7KB', 0)");
+            TestDb.Exec("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N4', 'G7K4')");
+            TestDb.Exec("DELETE FROM current.pstenga WHERE mabn = 'G7N4'");
+            TestDb.Exec("INSERT INTO current.pstenga(mabn, makb, loai) VALUES ('G7N4', 'G7K4', '1')");
+            var bl = new BusinessLogic.BNNoiTru();
+            bl.bnnoitru = Adm("G7N4", "G7K4", "G7B001", new object[] { "G7B001", false, false, "", Vv });
+            Assert.Equal("G7B101-00042", bl.Insert(0, 5, 0, true, false, true, false));
+            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.soba WHERE maba = 'G7B101'"));
+            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.sokb WHERE makb = 'G7KB1'"));
+            Assert.Equal("G7KB1", TestDb.Scalar("SELECT makb FROM current.bnnoitru WHERE mabn = 'G7N4' AND maba = 'G7B101'"));
+            Assert.Equal("G7KB1", TestDb.Scalar("SELECT makb FROM current.khambenh WHERE mabn = 'G7N4' AND maba = 'G7B101'"));
+            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.psdangky WHERE mabn = 'G7N4' AND makb = 'G7KB1'"));
+            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.tainan WHERE mabn = 'G7N4'"));
+            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N4'"));
+            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.pstenga WHERE mabn = 'G7N4' AND maba IS NOT NULL"));
+        }
     }
 }

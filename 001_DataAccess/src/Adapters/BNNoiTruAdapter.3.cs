@@ -457,8 +457,7 @@ namespace DataAccess.Adapters
                         "vongnguc"
                     };
                     // dakham 5 marks the examination finished. tinhtrang is the inverse of
-                    // Tinhtrangvv: "0" stores "1", and any other value, including null, stores
-                    // "0".
+                    // Tinhtrangvv: "0" stores 1, and any other value, including null, stores 0.
                     object[] valueKhambenh = new object[]
                     {
                         bnnoitru.Mabn,
@@ -479,7 +478,7 @@ namespace DataAccess.Adapters
                         bnnoitru.Khambenh["mapl"],
                         // = 5 , Xong
                         5,
-                        bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                        bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                         bnnoitru.Khambenh["taikhoan"],
                         bnnoitru.Khambenh["tenmay"],
                         bnnoitru.Thangkt,
@@ -604,7 +603,7 @@ namespace DataAccess.Adapters
                                          //dakham = 3
                                          3,
                                          //tinhtrang
-                                         bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                                         bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                                          //"taikhoan"
                                          bnnoitru.Khambenh["taikhoan"],
                                          //"tenmay"
@@ -704,7 +703,7 @@ namespace DataAccess.Adapters
                                         //"dakham" = 5
                                         5,
                                         //"tinhtrang"
-                                        bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                                        bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                                         //"taikhoan"
                                         bnnoitru.Khambenh["taikhoan"],
                                         //"tenmay"
@@ -849,7 +848,7 @@ namespace DataAccess.Adapters
                                          //"dakham" = 5
                                          5,
                                          //"tinhtrang"
-                                         bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                                         bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                                          //"taikhoan"
                                          bnnoitru.Khambenh["taikhoan"],
                                          //"tenmay"

@@ -172,11 +172,11 @@ namespace DataAccess.Adapters
                                                             }, trans);
                 TableName = ClsTableName.tbl_c_khambenh;
                 string[] kb = { "mabn", "makb", "maba", "tinhtrang", "mach", "nhietdo", "huyetap", "nhiptho", "cannang", "chieucao", "vongdau", "vongnguc" };
-                // tinhtrang is written as the inverse of Tinhtrangvv. A value of "0" stores "1",
-                // and anything else, including null, stores "0".
+                // tinhtrang is written as the inverse of Tinhtrangvv. A value of "0" stores 1,
+                // and anything else, including null, stores 0.
                 PgUpdate(TableName, new string[] { "mabn", "makb", "maba" }, kb,
                                                             new object[] { 
-                                                                bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Tinhtrangvv == "0" ? "1" : "0", bnnoitru.Khambenh["mach"], bnnoitru.Khambenh["nhietdo"], 
+                                                                bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Tinhtrangvv == "0" ? 1 : 0, bnnoitru.Khambenh["mach"], bnnoitru.Khambenh["nhietdo"], 
                                                                 bnnoitru.Khambenh["huyetap"], bnnoitru.Khambenh["nhiptho"], bnnoitru.Khambenh["cannang"], bnnoitru.Khambenh["chieucao"], 
                                                                 bnnoitru.Khambenh["vongdau"], bnnoitru.Khambenh["vongnguc"]}, trans);
                 TableName = ClsTableName.tbl_c_kbtongquat;

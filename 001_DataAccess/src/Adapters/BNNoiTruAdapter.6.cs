@@ -47,10 +47,10 @@ namespace DataAccess.Adapters{
                     arrType = new NpgsqlDbType[]{NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Timestamp, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar,NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar };
                     // Values are positional against colName and arrType, and all three arrays must
                     // keep the same length and order. maxt is always written as "07". tinhtrang is
-                    // the inverse of Tinhtrangvv: "0" gives "1", and any other value, including
-                    // null, gives "0".
+                    // the inverse of Tinhtrangvv: "0" gives 1, and any other value, including
+                    // null, gives 0.
                     this.PgInsert(ClsTableName.tbl_c_khambenh, colName, arrType,
-                        new object[] {bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Madv, bnnoitru.Maphong, bnnoitru.Maba, bnnoitru.Khambenh["ngaykcb"], bnnoitru.Manvvv, "07", bnnoitru.Maicdvv, bnnoitru.Kqcdoanvv, bnnoitru.Maicdpvv, bnnoitru.Kqcdoanpvv,bnnoitru.Tinhtrangvv=="0"?"1":"0",
+                        new object[] {bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Madv, bnnoitru.Maphong, bnnoitru.Maba, bnnoitru.Khambenh["ngaykcb"], bnnoitru.Manvvv, "07", bnnoitru.Maicdvv, bnnoitru.Kqcdoanvv, bnnoitru.Maicdpvv, bnnoitru.Kqcdoanpvv,bnnoitru.Tinhtrangvv=="0"?1:0,
                                        bnnoitru.Thangkt, bnnoitru.Namkt, bnnoitru.Lydovv, bnnoitru.Khambenh["huyetap"], bnnoitru.Khambenh["mach"], bnnoitru.Khambenh["nhiptho"], bnnoitru.Khambenh["chieucao"], bnnoitru.Khambenh["vongdau"], bnnoitru.Khambenh["vongnguc"], bnnoitru.Khambenh["cannang"],
                                        bnnoitru.Khambenh["nhietdo"],bnnoitru.Khambenh["ngaybenh"],bnnoitru.Khambenh["mapl"],bnnoitru.Psdangky["bant"],bnnoitru.Dakham,bnnoitru.Khambenh["sott"],bnnoitru.Mayhct,bnnoitru.Tenyhct,bnnoitru.Khambenh["hb"],bnnoitru.Khambenh["fio2"] }, trans);
                 }else{
