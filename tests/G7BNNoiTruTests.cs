@@ -175,15 +175,16 @@ namespace Tests
             {
                 Mabn = mabn, Makb = makb, Maba = maba, Madv = "G7D", Madvvv = "G7D", Maphong = "G7R", Namvien = 1, Ngayvv = Vv, Mahsba = "20",
                 Tinhtrangvv = "0", Manvvv = "G7NV", Buong = "B1", Thangkt = "04", Namkt = "2026", Tngt = "1", Lydovv = "sot", Maicdvv = "A09", Soba = soba,
-                Ngaybd = Vv, Ngaykt = Vv.AddYears(1), Ngaymienct = Vv, Ngay5nam = Vv, Ghichu = "", Cbsv = "", Vanchuyen = "", Mahongheo = "", Dtss = ""
+                Ngaybd = Vv, Ngaykt = Vv.AddYears(1), Ngaymienct = Vv, Ngay5nam = Vv, Ghichu = "", Cbsv = "", Vanchuyen = "", Mahongheo = "", Dtss = "", Tenmay = "M1", Mayhct = "", Tenyhct = ""
             };
             e.Khambenh = new Hashtable { { "madoituong", "G7T" }, { "thebhyt", "HS123" }, { "macc", "" }, { "hangbv", "1" }, { "mabvdk", "G7BV" }, { "mabvkb", "92118" },
                 { "manoicap", "" }, { "themoi", 0 }, { "manoigt", "" }, { "mach", 80 }, { "huyetap", "120/80" }, { "nhietdo", 37 }, { "nhiptho", 18 }, { "cannang", 60 },
                 { "chieucao", 165 }, { "vongdau", 0 }, { "vongnguc", 0 }, { "madv", "G7D" }, { "maphong", "G7R" }, { "ngaykcb", Vv }, { "sott", 1 }, { "ngaybenh", 2 },
-                { "maxt", "" }, { "mapl", "" }, { "taikhoan", "u" }, { "tenmay", "M1" } };
-            e.Psdangky = new Hashtable { { "loaiqh", "Vo" }, { "hotenqh", "Lan" }, { "diachiqh", "HN" }, { "dienthoaiqh", "09" }, { "ngaydk", Vv } };
-            e.Bangoai = new Hashtable { { "toanthan", "tinh" }, { "bophan", "bung" }, { "kqcls", "" }, { "daxutri", "" }, { "tmh", "" } };
-            e.Hbtsbenh = new Hashtable { { "ngaybenh", 2 }, { "qtbenhly", "sot" }, { "tsbanthan", "" }, { "tsgiadinh", "" } };
+                { "maxt", "" }, { "mapl", "" }, { "taikhoan", "u" }, { "tenmay", "M1" },
+                { "madt", "G7T" }, { "noigt", "" }, { "cdoantd", "" }, { "hb", 12 }, { "fio2", 21 } };
+            e.Psdangky = new Hashtable { { "loaiqh", "Vo" }, { "hotenqh", "Lan" }, { "diachiqh", "HN" }, { "dienthoaiqh", "09" }, { "ngaydk", Vv }, { "bant", 1 } };
+            e.Bangoai = new Hashtable { { "toanthan", "tinh" }, { "bophan", "bung" }, { "kqcls", "" }, { "daxutri", "" }, { "tmh", "" }, { "thangkt", "04" }, { "namkt", "2026" }, { "mahsba", "20" } };
+            e.Hbtsbenh = new Hashtable { { "ngaybenh", 2 }, { "qtbenhly", "sot" }, { "tsbanthan", "" }, { "tsgiadinh", "" }, { "lydovv", "sot" }, { "manv", "G7NV" }, { "mahsba", "20" } };
             return e;
         }
 
@@ -250,6 +251,76 @@ namespace Tests
             Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.tainan WHERE mabn = 'G7N4'"));
             Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N4'"));
             Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.pstenga WHERE mabn = 'G7N4' AND maba IS NOT NULL"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_4_outpatient_file_create_copy_delete()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N5", "G7K5", "", 0);
+            TestDb.Exec("DELETE FROM current.bnnoitru WHERE mabn = 'G7N5'");
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G7KB'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB')");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, macls, thanhtien, dathu, thangkt, namkt) VALUES ('G7N5', 'G7K5', 'G7KB', 30000, 0, '04', '2026')");
+            TestDb.Exec("DELETE FROM current.sobangoai WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
+            TestDb.Exec("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
+            TestDb.Exec("INSERT INTO current.sobangoai(maba, tam, dacap) VALUES ('G7F001', false, false), ('G7F002', false, false)");
+            TestDb.Exec("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB5', false, false)");
+            var bl = new BusinessLogic.BNNoiTru();
+            bl.bnnoitru = Adm("G7N5", "G7K5", "G7F001", new object[] { "G7F001", true, true });
+            bl.bnnoitru.Namvien = 0;
+            Assert.True(bl.InsBANgoaiTru(true, "20"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT bant FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'G7F001' AND namvien = 0"));
+            Assert.Equal("07", TestDb.Scalar("SELECT maxt FROM current.khambenh WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            Assert.Equal(3m, TestDb.Scalar("SELECT luubenh FROM current.psdangky WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
+            Assert.Equal("G7KB", TestDb.Scalar("SELECT sogiuong FROM current.qtdieutri WHERE mabn = 'G7N5' AND iddienbien = 'M1.20260402083000'"));
+            Assert.Equal("M1.20260402083000", TestDb.Scalar("SELECT iddienbien FROM current.chidinhcls WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            bl.bnnoitru.Bangoai["bophan"] = "nguc";
+            Assert.True(bl.InsBANgoaiTru(false, "20"));
+            Assert.Equal("nguc", TestDb.Scalar("SELECT bophan FROM current.bangoai WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+
+            Assert.Equal("NG7F002", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026"));
+            var n = TestDb.Table("SELECT makb, mabatheodoi, ravien FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'NG7F002'").Rows[0];
+            Assert.Equal("G7KB5", n["makb"]);
+            Assert.Equal("G7F001", n["mabatheodoi"]);
+            Assert.Equal("nguc", TestDb.Scalar("SELECT bophan FROM current.bangoai WHERE maba = 'NG7F002'"));
+            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.sokb WHERE makb = 'G7KB5'"));
+            Assert.Equal("", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026")); // no free number left
+
+            Assert.True(new BusinessLogic.BNNoiTru { bnnoitru = new DataAccess.Entities.BNNoiTru { Mabn = "G7N5", Makb = "G7KB5", Maba = "NG7F002" } }.DelNgoaiTru());
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bnnoitru WHERE maba = 'NG7F002'"));
+            Assert.Equal(false, TestDb.Scalar("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F002'"));
+
+            bl.bnnoitru.Soba = new object[] { "G7F001", false, false };
+            Assert.True(bl.DeleteBANT("20"));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N5'"));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bangoai WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            Assert.Equal(0m, TestDb.Scalar("SELECT bant FROM current.psdangky WHERE mabn = 'G7N5' AND makb = 'G7K5'"));
+            Assert.Equal(false, TestDb.Scalar("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_4_UpdBANgoaiTru2ARV_opens_arv_record()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N6", "G7K6", "G7A6", 0);
+            foreach (var t in new[] { "lorrinor_dieutriarv", "lorrinor_gddieutri", "lorrinor_qtdieutri", "lorrinor_gdxutri", "lorrinor_quanhe" })
+                TestDb.Exec("DELETE FROM lorrinor." + t + " WHERE mabn = 'G7N6'");
+            var bl = new BusinessLogic.BNNoiTru();
+            bl.bnnoitru = Adm("G7N6", "G7K6", "G7A6", null);
+            var arv = new Hashtable();
+            foreach (var k in new[] { "nhantu", "loainoigt", "manoigt", "tennoigt", "madv", "huyetap", "id_quanhe", "hotenqh", "diachiqh", "loaibenhnhan", "tenloaibenhnhan", "maicdtd", "maicd", "trieuchung", "manoikhangdinhhiv", "noikhangdinhhiv", "tenphacdobandau", "magd" })
+                arv[k] = "";
+            foreach (var k in new[] { "mach", "nhietdo", "nhiptho", "chieucao", "cannang", "nhiemhiv" }) arv[k] = 0;
+            foreach (var k in new[] { "ngaylamhoso", "ngaygioithieu", "ngaybatdaudt", "ngaydangky", "ngaykhangdinhhiv", "ngaykhoilieuarv" }) arv[k] = Vv;
+            arv["mabn"] = "G7N6"; arv["makb"] = "G7K6"; arv["mabenhan"] = "G7ARV6"; arv["maphacdobandau"] = "1a";
+            bl.bnnoitru.Bafhi = arv;
+            Assert.True(bl.UpdBANgoaiTru2ARV());
+            Assert.Equal("G7ARV6", TestDb.Scalar("SELECT mabenhan FROM current.bnnoitru WHERE mabn = 'G7N6'"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM lorrinor.lorrinor_dieutriarv WHERE mabn = 'G7N6' AND mabenhan = 'G7ARV6'"));
+            Assert.Equal("1a", TestDb.Scalar("SELECT maphacdo FROM lorrinor.lorrinor_gdxutri WHERE mabn = 'G7N6'"));
+            Assert.Equal(2m, TestDb.Scalar("SELECT dieutriopc FROM current.psdangky WHERE mabn = 'G7N6'"));
         }
     }
 }

@@ -47,7 +47,7 @@ namespace DataAccess.Adapters
                 _makb = GetOneValue("SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC", "makb", trans)?.ToString() ?? "";
                 _maba = GetOneValue("SELECT maba FROM " + ClsTableName.tbl_c_sobangoai + " WHERE tam = FALSE and dacap = FALSE ORDER BY maba ASC", "maba", trans)?.ToString() ?? "";
                 // Both numbers must be free. If either is empty nothing is written, the
-                // transaction is left uncommitted and the method returns an empty string rather
+                // transaction is rolled back and the method returns an empty string rather
                 // than throwing.
                 if (_makb != "" && _maba != "")
                 {
@@ -208,6 +208,8 @@ namespace DataAccess.Adapters
                     // only after the commit succeeds.
                     kqstr = "N" + _maba;
                 }
+                else
+                    trans.Rollback();
             }
             catch (Exception ex)
             {

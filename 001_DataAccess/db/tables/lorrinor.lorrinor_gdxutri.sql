@@ -1,0 +1,6 @@
+CREATE TABLE IF NOT EXISTS lorrinor.lorrinor_gdxutri ();
+ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS mabenhan varchar;
+ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS maphacdo varchar;
+ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS maxutri numeric;
+ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS tungay date;
