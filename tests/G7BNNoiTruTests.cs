@@ -322,5 +322,116 @@ namespace Tests
             Assert.Equal("1a", TestDb.Scalar("SELECT maphacdo FROM lorrinor.lorrinor_gdxutri WHERE mabn = 'G7N6'"));
             Assert.Equal(2m, TestDb.Scalar("SELECT dieutriopc FROM current.psdangky WHERE mabn = 'G7N6'"));
         }
+
+        [Fact]
+        public void G7_BNNoiTru_5_department_outpatient_list()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N7", "G7K7", "G7A7", 0);
+            Seed("G7M7", "G7L7", "G7B7", 0);
+            TestDb.Exec("UPDATE current.bnnoitru SET bant = 1, ngaykcb = :p0 WHERE mabn = 'G7N7'", Vv);
+            TestDb.Exec("UPDATE current.khambenh SET madv = 'G7D5' WHERE mabn = 'G7N7'");
+            TestDb.Exec("UPDATE current.bnnoitru SET bant = 0, madv = 'G7D5' WHERE mabn = 'G7M7'");
+            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, maba, loaixn, ngayuong, thangkt, namkt, xoa) VALUES ('G7S7', 'G7N7', 'G7K7', 'G7A7', 'xbb', 5, '04', '2026', 0)");
+            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio) VALUES ('G7M7', 'G7L7', 'G7B7', :p0)", Vv);
+            var bl = new BusinessLogic.BNNoiTru();
+            var dt = bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date, false, false, false, true);
+            Assert.Single(dt.Rows);
+            Assert.Equal("G7A7", dt.Rows[0]["maba"]);
+            Assert.Equal("07/04/2026", dt.Rows[0]["ngayhetthuoc"]);
+            Assert.Equal("Le An", dt.Rows[0]["tennvvv"]);
+            Assert.Empty(bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date.AddDays(1), false, false, false, false).Rows);
+            Assert.Single(bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date.AddDays(1), false, true, false, false).Rows);
+            Assert.Empty(bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date, true, true, false, false).Rows);
+            var q = bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date, false, false, true, true);
+            Assert.Single(q.Rows);
+            Assert.Equal("G7B7", q.Rows[0]["maba"]);
+            Assert.Equal(1, q.Rows[0]["dakham"]);
+        }
+
+        static DataAccess.Entities.BNNoiTru Note(string mabn, string makb, string maba, DateTime ngay) => new DataAccess.Entities.BNNoiTru
+        {
+            Mabn = mabn, Makb = makb, Maba = maba, Madv = "G7D", Maphong = "G7R", Ngaykcb = ngay, Manv = "G7NV", Maicd = "J20", Kqcdoan = "viem phe quan",
+            Mach = 90, Huyetap = "110/70", Nhietdo = 38, Taikhoan = "u", Tenmay = "M1", Thangkt = "04", Namkt = "2026", Mahsba = "20", Macls = "", Dongia = 0,
+            Ngaytaikham = ngay.AddDays(7), Nhommau = "O", Mapl = "", Maxt = "",
+            Qtdieutri = new Hashtable { { "dienbien", "ho, sot" }, { "ghichu", "" } }
+        };
+
+        [Fact]
+        public void G7_BNNoiTru_6_UpdateNgoaiTru_writes_note_and_diagnosis()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N11", "G7K11", "G7A11", 0);
+            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, maba, maphong, iddienbien, ngaylap, dain, xoa) VALUES ('G7S11', 'G7N11', 'G7K11', 'G7A11', 'G7R', 'M1.20260402083000', :p0, 0, 0)", Vv);
+            var bl = new BusinessLogic.BNNoiTru();
+            bl.bnnoitru = Note("G7N11", "G7K11", "G7A11", Vv);
+            Assert.True(bl.UpdateNgoaiTru(0, ""));
+            Assert.Equal("ho, sot", TestDb.Scalar("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
+            Assert.Equal("J20", TestDb.Scalar("SELECT maicd FROM current.bnnoitru WHERE mabn = 'G7N11'"));
+            Assert.Equal("O", TestDb.Scalar("SELECT nhom_mau FROM current.dmbenhnhan WHERE mabn = 'G7N11'"));
+            bl.bnnoitru.Maicd = "J18";
+            bl.bnnoitru.Qtdieutri["dienbien"] = "do sot";
+            TestDb.Setting("toathuoc.chandoan", "0");
+            Assert.True(bl.UpdateNgoaiTru(0, "M1.20260402083000"));
+            Assert.Equal("do sot", TestDb.Scalar("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
+            Assert.Equal(DBNull.Value, TestDb.Scalar("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
+            TestDb.Setting("toathuoc.chandoan", "1");
+            Assert.True(bl.UpdateNgoaiTru(0, "M1.20260402083000"));
+            Assert.Equal("J18", TestDb.Scalar("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
+            TestDb.Setting("toathuoc.chandoan", "0");
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_6_UpdateNgoaiTru_settlement_records_exam()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N12", "G7K12", "G7A12", 0);
+            TestDb.Exec("UPDATE current.khambenh SET dakham = 0 WHERE mabn = 'G7N12'");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maphong, manv, dath, maicd) VALUES ('G7N12', 'G7K12', 'G7R', 'G7NV', 0, '')");
+            TestDb.Setting("yc.chandoan", "1");
+            var bl = new BusinessLogic.BNNoiTru();
+            bl.bnnoitru = Note("G7N12", "G7K12", "G7A12", Vv);
+            Assert.True(bl.UpdateNgoaiTru(1, ""));
+            var kb = TestDb.Table("SELECT manv, maicd, dakham, mach FROM current.khambenh WHERE mabn = 'G7N12'").Rows[0];
+            Assert.Equal("G7NV", kb["manv"]);
+            Assert.Equal("J20", kb["maicd"]);
+            Assert.Equal(1m, kb["dakham"]);
+            Assert.Equal(90m, kb["mach"]);
+            Assert.Equal("J20", TestDb.Scalar("SELECT maicd FROM current.chidinhcls WHERE mabn = 'G7N12'"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N12'"));
+            TestDb.Setting("yc.chandoan", "0");
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_6_progress_notes()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N13", "G7K13", "G7A13", 0);
+            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien, dienbien, manv, madv, maphong, maicd) VALUES "
+                      + "('G7N13', 'G7K13', 'G7A13', '2026-04-02 09:00', 'D1', 'a', 'G7NV', 'G7D', 'G7R2', 'J20'), ('G7N13', 'G7K13', 'G7A13', '2026-04-05 09:00', 'D2', 'b', 'G7NV', 'G7D', 'G7R', 'J20')");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, soluong) VALUES ('G7N13', 'G7K13', 'G7A13', 'G7XN', '2026-04-02 10:00', 1)");
+            var bl = new BusinessLogic.BNNoiTru();
+            var dv = bl.GetQTDieuTriDonVi("G7N13", "G7A13");
+            Assert.Equal(2, dv.Rows.Count);
+            Assert.Equal("D2", dv.Rows[0]["iddienbien"]);
+            Assert.Equal("Le An", dv.Rows[0]["tennv"]);
+            Assert.Single(bl.GetQtDieuTri("G7N13", "G7A13", new DateTime(2026, 4, 1), new DateTime(2026, 4, 3), false).Rows);
+            Assert.Equal(2, bl.GetQtDieuTri("G7N13", "G7A13", DateTime.MinValue, DateTime.MinValue, true).Rows.Count);
+            Assert.True(bl.UpdDienBien("G7N13", "G7A13", "G7K13", "D1", "a2", "gc", new DateTime(2026, 4, 2)));
+            Assert.True(bl.UpdateYLenh("D1", "nghi ngoi"));
+            var r = TestDb.Table("SELECT dienbien, ghichu, ylenh FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'").Rows[0];
+            Assert.Equal("a2", r["dienbien"]);
+            Assert.Equal("nghi ngoi", r["ylenh"]);
+            Assert.True(bl.ThemChanDoan("G7N13", "G7K13", "G7A13", "G7D", "G7R2"));
+            Assert.Equal("J20", TestDb.Scalar("SELECT maicd FROM current.khambenh WHERE mabn = 'G7N13' AND maphong = 'G7R2'"));
+            Assert.True(bl.ThemChanDoan("G7N13", "G7K13", "G7A13", "G7D", "G7R2"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.khambenh WHERE mabn = 'G7N13' AND maphong = 'G7R2'"));
+            bl.bnnoitru = new DataAccess.Entities.BNNoiTru { Mabn = "G7N13", Makb = "G7K13", Maba = "G7A13", Ngaykcb = new DateTime(2026, 4, 6, 9, 0, 0) };
+            Assert.True(bl.Tool(new DateTime(2026, 4, 2)));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND ngaygio = '2026-04-06 09:00'"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.chidinhcls WHERE mabn = 'G7N13' AND ngaykcb = '2026-04-06 09:00'"));
+            Assert.True(bl.DelDienBien("G7N13", "G7A13", "G7K13", "D1", new DateTime(2026, 4, 2)));
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'"));
+        }
     }
 }

@@ -326,8 +326,8 @@ namespace DataAccess.Adapters
                             PgUpdate(ClsTableName.tbl_c_qtdieutri, new string[] { "mabn", "makb", "maba", "iddienbien" }, this.arrField, this.arrType, new object[] { this.bnnoitru.Mabn, this.bnnoitru.Makb, this.bnnoitru.Maba, pIdDienBien, this.bnnoitru.Maphong, this.bnnoitru.Manv, this.bnnoitru.Maicd, this.bnnoitru.Kqcdoan, this.bnnoitru.Maicdp, this.bnnoitru.Kqcdoanp, this.bnnoitru.Qtdieutri["dienbien"], this.bnnoitru.Mach, this.bnnoitru.Huyetap, this.bnnoitru.Nhiptho, this.bnnoitru.Nhietdo, this.bnnoitru.Cannang, this.bnnoitru.Chieucao, this.bnnoitru.Mayhct, this.bnnoitru.Tenyhct, this.bnnoitru.Mapl, this.bnnoitru.Qtdieutri["ghichu"] }, strWhere, trans);
                         }
                         strSqd = "";
-                        // strSqd is rebuilt from empty, so when the setting is not "1" there is
-                        // nothing to run.
+                        // strSqd is rebuilt from empty, so when the setting is not "1" the command
+                        // text stays empty.
                         switch (ClsThamSo.GetThamSo("toathuoc.chandoan"))
                         {
                             case ("1"):
@@ -353,7 +353,7 @@ namespace DataAccess.Adapters
                         AddTextParameter("kqcdoanp", this.bnnoitru.Kqcdoanp);
                         AddTextParameter("maphong", this.bnnoitru.Maphong);
                         AddTextParameter("iddienbien", pIdDienBien);
-                        if (strSqd != "") this.cmd.ExecuteNonQuery();
+                        this.cmd.ExecuteNonQuery();
                     }
                     else
                     {
