@@ -433,5 +433,76 @@ namespace Tests
             Assert.True(bl.DelDienBien("G7N13", "G7A13", "G7K13", "D1", new DateTime(2026, 4, 2)));
             Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'"));
         }
+
+        [Fact]
+        public void G7_BNNoiTru_7_move_orders_between_visit_and_file()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N14", "G7K14", "G7A14", 1);
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho, macha) VALUES ('G7KB', 'KB', 'KB', null), ('G7XN', 'XN', 'XN', null), ('G7XC', 'XN', 'XN', 'G7XN')");
+            string ins = "INSERT INTO current.chidinhcls(mabn, makb, maba, macls, thanhtien, dathu, dain, noitru, xoa, thangkt, namkt) VALUES ('G7N14', 'G7K14', '', :p0, :p1, 0, :p2, 0, 0, '04', '2026')";
+            TestDb.Exec(ins, "G7KB", 20000, 0);
+            TestDb.Exec(ins, "G7XN", 50000, 0);
+            TestDb.Exec(ins, "G7XC", 0, 1);
+            Func<string, object> maba = m => TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N14' AND macls = :p0", m);
+            var bl = new BusinessLogic.BNNoiTru();
+            Assert.True(bl.ChuyenCKNoiTru("G7N14", "G7K14", "G7A14", Vv));
+            Assert.Equal("G7A14", maba("G7KB"));
+            Assert.Equal("", maba("G7XN"));
+            Assert.True(bl.ChuyenCKNgoaiTru("G7N14", "G7K14", "G7A14", Vv));
+            Assert.Equal("", maba("G7KB"));
+            Assert.True(bl.ChuyenClsVaoBA("G7N14", "G7K14", "G7A14", "04", "2026"));
+            Assert.Equal("G7A14", maba("G7XN"));
+            Assert.Equal("G7A14", maba("G7XC")); // printed zero-priced child follows its parent
+            Assert.True(bl.ChuyenClsRaNgoaiTru("G7N14", "G7K14", "04", "2026"));
+            Assert.Equal("", maba("G7XN"));
+            Assert.Equal("", maba("G7XC"));
+            TestDb.Exec("UPDATE current.chidinhcls SET dathu = 1 WHERE mabn = 'G7N14' AND macls = 'G7XN'");
+            TestDb.Setting("nv.clsdathu", "0");
+            Assert.True(bl.ChuyenClsVaoBANT("G7N14", "G7K14", "G7A14", "04", "2026"));
+            Assert.Equal("", maba("G7XN"));
+            TestDb.Setting("nv.clsdathu", "1");
+            Assert.True(bl.ChuyenClsVaoBANT("G7N14", "G7K14", "G7A14", "04", "2026"));
+            Assert.Equal("G7A14", maba("G7XN"));
+            TestDb.Exec("UPDATE current.chidinhcls SET noitru = 1 WHERE mabn = 'G7N14'");
+            TestDb.Exec("UPDATE current.chidinhcls SET iddienbien = 'D1' WHERE mabn = 'G7N14' AND macls = 'G7KB'");
+            TestDb.Exec("INSERT INTO current.phauthuat(mabn, makb, maba, madv, macls) VALUES ('G7N14', 'G7K14', 'G7A14', null, 'G7XN')");
+            TestDb.Exec("UPDATE current.chidinhcls SET madv = 'G7D' WHERE mabn = 'G7N14'");
+            TestDb.Exec("UPDATE current.phauthuat SET madv = 'G7D' WHERE mabn = 'G7N14'");
+            bl.bnnoitru = new DataAccess.Entities.BNNoiTru { Mabn = "G7N14", Makb = "G7K14", Maba = "G7A14" };
+            Assert.True(bl.ChuyenNgoaiTru());
+            Assert.Equal("", maba("G7XN"));
+            Assert.Equal("G7A14", maba("G7KB")); // tied to a progress note
+            Assert.Equal("", TestDb.Scalar("SELECT maba FROM current.phauthuat WHERE mabn = 'G7N14'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT cls FROM current.khambenh WHERE mabn = 'G7N14'"));
+        }
+
+        [Fact]
+        public void G7_BNNoiTru_7_move_prescriptions_and_exams_into_file()
+        {
+            var c = TestDb.Conn;
+            Seed("G7N15", "G7K15", "G7A15", 0);
+            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, madt, dathu, xoa) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 0, 0)");
+            TestDb.Exec("INSERT INTO current.pshdxn(sohd, mabn, makh, madt, mahh) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 'G7H1')");
+            TestDb.Setting("nv.thuocdathu", "0");
+            var bl = new BusinessLogic.BNNoiTru();
+            Assert.True(bl.ChuyenToaThuocVaoBANT("G7N15", "G7K15", "G7A15", true));
+            var ct = TestDb.Table("SELECT makh, maba FROM current.chungtu WHERE sohd = 'G7S15'").Rows[0];
+            Assert.Equal("G7A15", ct["makh"]);
+            Assert.Equal("G7A15", ct["maba"]);
+            Assert.Equal("G7A15", TestDb.Scalar("SELECT maba FROM current.pshdxn WHERE sohd = 'G7S15'"));
+
+            TestDb.Exec("INSERT INTO current.bnnoitru(mabn, makb, maba, namvien, ravien, namkt) VALUES ('G7N15', 'G7K16', 'NG7A16', 0, 0, '2026')");
+            TestDb.Exec("INSERT INTO current.khambenh(mabn, makb, maba, ngaykcb, maicd, madv, maphong, thangkt, namkt) VALUES ('G7N15', 'G7xml1', '', :p0, 'J01', 'G7D', 'G7R', '04', '2026')", Vv);
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, macls, thangkt, namkt) VALUES ('G7N15', 'G7xml1', 'G7XN', '04', '2026')");
+            Assert.True(bl.ChuyenKhamVaoBA("G7N15", "NG7A16", "04", "2026"));
+            var qt = TestDb.Table("SELECT maba, iddienbien, maicd FROM current.qtdieutri WHERE mabn = 'G7N15' AND makb = 'G7xml1'").Rows[0];
+            Assert.Equal("NG7A16", qt["maba"]);
+            Assert.Equal("G7xml1", qt["iddienbien"]);
+            Assert.Equal("J01", qt["maicd"]);
+            Assert.Equal("NG7A16", TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N15' AND makb = 'G7xml1'"));
+            Assert.Equal("NG7A16", TestDb.Scalar("SELECT maba FROM current.khambenh WHERE mabn = 'G7N15' AND makb = 'G7xml1'"));
+        }
     }
 }
