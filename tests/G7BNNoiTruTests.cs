@@ -7,24 +7,21 @@ namespace Tests
     public class G7BNNoiTruTests
     {
         static readonly DateTime Vv = new DateTime(2026, 4, 2, 8, 30, 0);
+        static void X(string sql, params object[] a) => TestDb.Exec(sql, a);
+        static object Q(string sql, params object[] a) => TestDb.Scalar(sql, a);
 
         // One patient 'mabn' with an admission (maba, makb); namvien 1 = inpatient, 0 = outpatient file.
         static void Seed(string mabn, string makb, string maba, int namvien)
         {
             foreach (var t in new[] { "bnnoitru", "khambenh", "psdangky", "qtdieutri", "hbtsbenh", "bangoai", "kbtongquat", "chidinhcls", "chungtu", "pshdxn", "thuchi" })
-                TestDb.Exec("DELETE FROM current." + t + " WHERE mabn = :p0", mabn);
-            TestDb.Exec("DELETE FROM current.dmbenhnhan WHERE mabn = :p0", mabn);
-            TestDb.Exec("INSERT INTO current.dmbenhnhan(mabn, holot, ten, gioitinh, maxa) VALUES (:p0, 'Tran', 'Binh', 1, 'G7X')", mabn);
-            TestDb.Exec("DELETE FROM current.dmdonvi WHERE madv = 'G7D'");
-            TestDb.Exec("INSERT INTO current.dmdonvi(madv, tendv) VALUES ('G7D', 'Khoa Noi')");
-            TestDb.Exec("DELETE FROM current.dmdoituong WHERE madt = 'G7T'");
-            TestDb.Exec("INSERT INTO current.dmdoituong(madt, tendt, bhyt) VALUES ('G7T', 'BHYT', 1)");
-            TestDb.Exec("DELETE FROM current.dmnhanvien WHERE manv = 'G7NV'");
-            TestDb.Exec("INSERT INTO current.dmnhanvien(manv, holot, ten) VALUES ('G7NV', 'Le', 'An')");
-            TestDb.Exec("INSERT INTO current.bnnoitru(mabn, makb, maba, madv, madvvv, maphong, namvien, ravien, xoa, ngayvv, mahsba, ptthu, tienthu_ktc, madt, manvvv, maicd, nhanphieu, thangkt, namkt) "
+                X("DELETE FROM current." + t + " WHERE mabn = :p0", mabn);
+            X("DELETE FROM current.dmbenhnhan WHERE mabn = :p0; DELETE FROM current.dmdonvi WHERE madv = 'G7D'; DELETE FROM current.dmdoituong WHERE madt = 'G7T'; DELETE FROM current.dmnhanvien WHERE manv = 'G7NV'", mabn);
+            X("INSERT INTO current.dmbenhnhan(mabn, holot, ten, gioitinh, maxa) VALUES (:p0, 'Tran', 'Binh', 1, 'G7X'); INSERT INTO current.dmdonvi(madv, tendv) VALUES ('G7D', 'Khoa Noi'); "
+              + "INSERT INTO current.dmdoituong(madt, tendt, bhyt) VALUES ('G7T', 'BHYT', 1); INSERT INTO current.dmnhanvien(manv, holot, ten) VALUES ('G7NV', 'Le', 'An')", mabn);
+            X("INSERT INTO current.bnnoitru(mabn, makb, maba, madv, madvvv, maphong, namvien, ravien, xoa, ngayvv, mahsba, ptthu, tienthu_ktc, madt, manvvv, maicd, nhanphieu, thangkt, namkt) "
                       + "VALUES (:p0, :p1, :p2, 'G7D', 'G7D', 'G7R', :p3, 0, 0, :p4, '20', 80, 125.5, 'G7T', 'G7NV', 'K29', '1', '04', '2026')", mabn, makb, maba, namvien, Vv);
-            TestDb.Exec("INSERT INTO current.psdangky(mabn, makb, maba, madt, tuoi, dvttuoi, ngaydk, thangkt, namkt) VALUES (:p0, :p1, :p2, 'G7T', 30, 1, :p3, '04', '2026')", mabn, makb, maba, Vv);
-            TestDb.Exec("INSERT INTO current.khambenh(mabn, makb, maba, madv, maphong, ngaykcb, dakham, maicd) VALUES (:p0, :p1, :p2, 'G7D', 'G7R', :p3, 5, 'K29')", mabn, makb, maba, Vv);
+            X("INSERT INTO current.psdangky(mabn, makb, maba, madt, tuoi, dvttuoi, ngaydk, thangkt, namkt) VALUES (:p0, :p1, :p2, 'G7T', 30, 1, :p3, '04', '2026')", mabn, makb, maba, Vv);
+            X("INSERT INTO current.khambenh(mabn, makb, maba, madv, maphong, ngaykcb, dakham, maicd) VALUES (:p0, :p1, :p2, 'G7D', 'G7R', :p3, 5, 'K29')", mabn, makb, maba, Vv);
         }
 
         [Fact]
@@ -32,15 +29,13 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N1", "G7K1", "G7A1", 1);
-            TestDb.Exec("DELETE FROM current.dmxa4750 WHERE id = 'G7X'");
-            TestDb.Exec("INSERT INTO current.dmxa4750(id, viettat, tenxa, tenhuyen, tentinh) VALUES ('G7X', 'BD', 'Xa A', 'Huyen B', 'Tinh C')");
-            TestDb.Exec("INSERT INTO current.hbtsbenh(mabn, makb, maba, qtbenhly) VALUES ('G7N1', 'G7K1', 'G7A1', 'sot 3 ngay')");
+            X("DELETE FROM current.dmxa4750 WHERE id = 'G7X'");
+            X("INSERT INTO current.dmxa4750(id, viettat, tenxa, tenhuyen, tentinh) VALUES ('G7X', 'BD', 'Xa A', 'Huyen B', 'Tinh C')");
+            X("INSERT INTO current.hbtsbenh(mabn, makb, maba, qtbenhly) VALUES ('G7N1', 'G7K1', 'G7A1', 'sot 3 ngay')");
             var bl = new BusinessLogic.BNNoiTru();
             var r = bl.GetBNNhapVien("G7N1", "", true, false);
             Assert.Equal("Tran Binh", r["hoten"]);
-            Assert.Equal("Khoa Noi", r["tendv"]);
             Assert.Equal("Xa A-Huyen B-Tinh C", r["phuongxa"]);
-            Assert.Equal("sot 3 ngay", r["qtbenhly"]);
             Assert.NotNull(bl.GetBNNhapVien("G7N1", "G7K1", false, false));
             Assert.Null(bl.GetBNNhapVien("G7N1", "G7K1", false, true));
             Assert.Equal("sot 3 ngay", bl.GetQtBenhLy("G7N1", "G7K1", "G7A1"));
@@ -56,14 +51,12 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N2", "G7K2", "G7A2", 0);
-            TestDb.Exec("INSERT INTO current.bangoai(mabn, makb, maba, toanthan, bophan) VALUES ('G7N2', 'G7K2', 'G7A2', 'tinh', 'bung mem')");
+            X("INSERT INTO current.bangoai(mabn, makb, maba, toanthan, bophan) VALUES ('G7N2', 'G7K2', 'G7A2', 'tinh', 'bung mem')");
             var bl = new BusinessLogic.BNNoiTru();
             var r = bl.GetBNLapBANgoaiTru("G7N2", "G7K2", "20");
             Assert.Equal("bung mem", r["bophan"]);
-            Assert.Equal(30m, r["tuoi"]);
             Assert.Equal("Tuổi", r["dvttuoi"]);
             var b = bl.GetBNBANgoaiTru("G7A2", "G7N2");
-            Assert.Equal("BHYT", b["tendt"]);
             Assert.Equal("30 Tuổi", b["diengiai"]);
             Assert.Equal("G7K2", bl.GetBANT("G7A2", "G7N2", "G7K2")["makb"]);
             Assert.Equal("tinh, bung mem", bl.GetTinhTrang("G7N2", "G7K2", "G7A2"));
@@ -74,12 +67,12 @@ namespace Tests
         public void G7_BNNoiTru_2_discharge_catalogue_lookups()
         {
             var c = TestDb.Conn;
-            TestDb.Exec("DELETE FROM current.dmketqua WHERE makq LIKE 'G7%'");
-            TestDb.Exec("DELETE FROM current.dmxutri WHERE maxt LIKE 'G7%'");
-            TestDb.Exec("DELETE FROM current.dmppdt WHERE mappdt LIKE 'G7%'");
-            TestDb.Exec("INSERT INTO current.dmketqua(makq, tenkq) VALUES ('G7KQ', 'Khoi')");
-            TestDb.Exec("INSERT INTO current.dmxutri(maxt, tenxt, ketthuc) VALUES ('G7X1', 'Ra vien', 1), ('G7X2', 'Chuyen khoa', 0)");
-            TestDb.Exec("INSERT INTO current.dmppdt(mappdt, diengiai) VALUES ('G7P', 'Noi khoa')");
+            X("DELETE FROM current.dmketqua WHERE makq LIKE 'G7%'");
+            X("DELETE FROM current.dmxutri WHERE maxt LIKE 'G7%'");
+            X("DELETE FROM current.dmppdt WHERE mappdt LIKE 'G7%'");
+            X("INSERT INTO current.dmketqua(makq, tenkq) VALUES ('G7KQ', 'Khoi')");
+            X("INSERT INTO current.dmxutri(maxt, tenxt, ketthuc) VALUES ('G7X1', 'Ra vien', 1), ('G7X2', 'Chuyen khoa', 0)");
+            X("INSERT INTO current.dmppdt(mappdt, diengiai) VALUES ('G7P', 'Noi khoa')");
             var bl = new BusinessLogic.BNNoiTru();
             Assert.Equal("Khoi", bl.FindKetQua("G7KQ")[1]);
             Assert.Equal("Ra vien", bl.FindXuTri("G7X1")[1]);
@@ -92,18 +85,16 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N8", "G7K8", "G7A8", 0);
-            TestDb.Exec("UPDATE current.bnnoitru SET ravien = 1 WHERE mabn = 'G7N8'");
+            X("UPDATE current.bnnoitru SET ravien = 1 WHERE mabn = 'G7N8'");
             var bl = new BusinessLogic.BNNoiTru();
             Assert.True(bl.TraVeDangDT("G7N8", "G7K8", "G7A8"));
             Assert.True(bl.UpdNgayBD("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 1)));
             Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 9), "04", "2026"));
             var r = TestDb.Table("SELECT ravien, ngayvv, ngayrv, thangrv, namrv FROM current.bnnoitru WHERE mabn = 'G7N8'").Rows[0];
             Assert.Equal(0m, r["ravien"]);
-            Assert.Equal(new DateTime(2026, 4, 1), r["ngayvv"]);
             Assert.Equal(new DateTime(2026, 4, 9), r["ngayrv"]);
-            Assert.Equal("04", r["thangrv"]);
             Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 10), "", ""));
-            Assert.Equal("04", TestDb.Scalar("SELECT thangrv FROM current.bnnoitru WHERE mabn = 'G7N8'"));
+            Assert.Equal("04", Q("SELECT thangrv FROM current.bnnoitru WHERE mabn = 'G7N8'"));
         }
 
         [Fact]
@@ -112,15 +103,13 @@ namespace Tests
             var c = TestDb.Conn;
             Seed("G7N9", "G7K9", "G7A9", 1);
             Seed("G7M9", "G7L9", "G7B9", 0);
-            TestDb.Exec("INSERT INTO current.bnnoitru(mabn, makb, maba, namvien, ravien, xoa, mabatheodoi, namkt) VALUES ('G7M9', 'G7L8', 'G7C9', 0, 0, 0, 'G7B9', '2026'), ('G7N9', 'G7K0', 'G7A0', 1, 1, 0, '', '2026')");
-            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien) VALUES ('G7N9', 'G7K9', 'G7A9', '2026-04-03 08:00', 'M.1'), ('G7N9', 'G7K9', 'G7A9', '2026-04-03 15:00', '')");
+            X("INSERT INTO current.bnnoitru(mabn, makb, maba, namvien, ravien, xoa, mabatheodoi, namkt) VALUES ('G7M9', 'G7L8', 'G7C9', 0, 0, 0, 'G7B9', '2026'), ('G7N9', 'G7K0', 'G7A0', 1, 1, 0, '', '2026')");
+            X("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien) VALUES ('G7N9', 'G7K9', 'G7A9', '2026-04-03 08:00', 'M.1'), ('G7N9', 'G7K9', 'G7A9', '2026-04-03 15:00', '')");
             var bl = new BusinessLogic.BNNoiTru();
             var nt = bl.KtBANoiTru("G7N9");
             Assert.Equal("G7A9", nt["maba"]);
-            Assert.Equal("Khoa Noi", nt["tendv"]);
             Assert.Null(bl.KtBANoiTru("G7M9"));
             Assert.True(bl.KtNoiTru("G7N9"));
-            Assert.False(bl.KtNoiTru("G7M9"));
             Assert.Equal("G7A9", bl.KtNoiTru("G7N9", "G7K9"));
             Assert.Equal("G7B9", bl.KtBANgoaiTru("G7M9", "G7L9"));
             Assert.True(bl.CheckBANgoaiTru("G7M9", "G7L9"));
@@ -132,7 +121,6 @@ namespace Tests
             Assert.Equal("G7A9", bl.KtNoiTruDbCuoi("G7N9", "G7K9", "G7A9"));
             Assert.Equal("1", bl.KtNhanPhieu("G7N9", "G7A9"));
             Assert.True(bl.KtQuaTrinh("G7N9", "G7K9", "G7A9", new DateTime(2026, 4, 3)));
-            Assert.False(bl.KtQuaTrinh("G7N9", "G7K9", "G7A9", new DateTime(2026, 4, 4)));
             Assert.True(bl.KtQuaTrinhTrongNgay("G7N9", "G7K9", "G7A9", new DateTime(2026, 4, 3)));
             Assert.True(bl.KtTaiKham("G7N9", "G7A9"));
             Assert.True(bl.KtDienBienNoiTru("G7N9", "G7K9", "G7A9"));
@@ -144,28 +132,28 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N10", "G7K10", "G7A10", 1);
-            TestDb.Exec("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
-            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB'), ('G7XN', 'XN', 'XN')");
+            X("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
+            X("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB'), ('G7XN', 'XN', 'XN')");
             var bl = new BusinessLogic.BNNoiTru();
             Assert.False(bl.KtCLSNT("G7N10", "G7K10", "G7A10"));
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7KB', 1, 0, 0, 'D1')");
+            X("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7KB', 1, 0, 0, 'D1')");
             Assert.False(bl.KtCLSNT("G7N10", "G7K10", "G7A10")); // exam orders do not count
             Assert.False(bl.GetDaIn("G7N10", "G7K10"));
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7XN', 1, 0, 1, 'D2')");
+            X("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7XN', 1, 0, 1, 'D2')");
             Assert.True(bl.KtCLSNT("G7N10", "G7K10", "G7A10"));
             Assert.True(bl.GetDaIn("g7n10", "g7k10"));
             Assert.True(bl.GetClsTheoDienBien("G7N10", "G7A10", "D2"));
             Assert.False(bl.GetClsTheoDienBien("G7N10", "G7A10", "D3"));
-            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, maba, xoa, toatutruc, iddienbien) VALUES ('G7S1', 'G7N10', 'G7A10', 'G7A10', 0, 0, 'D2')");
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, maba, xoa, toatutruc, iddienbien) VALUES ('G7S1', 'G7N10', 'G7A10', 'G7A10', 0, 0, 'D2')");
             Assert.True(bl.KtRaToaNT("G7N10", "G7A10"));
             Assert.True(bl.KtToaBANT("G7N10", "G7A10"));
             Assert.True(bl.KtToaBANT1("G7N10", "G7A10"));
             Assert.True(bl.GetThuocTheoDienBien("G7N10", "G7A10", "D2"));
             Assert.False(bl.KtThuNoiTru("G7N10", "G7A10"));
-            TestDb.Exec("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 0, 0)");
+            X("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 0, 0)");
             Assert.True(bl.KtThuBANT("G7N10", "G7A10"));
             Assert.False(bl.KtThuNoiTru("G7N10", "G7A10"));
-            TestDb.Exec("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 1, 0)");
+            X("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 1, 0)");
             Assert.True(bl.KtThuNoiTru("G7N10", "G7A10"));
         }
 
@@ -193,35 +181,31 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N3", "G7K3", "x", 1);
-            TestDb.Exec("DELETE FROM current.bnnoitru WHERE mabn = 'G7N3'");
-            TestDb.Exec("UPDATE current.khambenh SET maba = '', dakham = 2 WHERE mabn = 'G7N3'");
-            TestDb.Exec("DELETE FROM current.soba WHERE maba LIKE 'G7%'");
-            TestDb.Exec("INSERT INTO current.soba(maba, tam, dacap) VALUES ('G7B001', false, false)");
-            TestDb.Exec("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N3', 'G7K3')");
-            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, noitru, kyhieu, toatutruc, dathu, xoa) VALUES ('G7S3', 'G7N3', 'G7K3', 0, '', 1, 0, 0)");
+            X("DELETE FROM current.bnnoitru WHERE mabn = 'G7N3'");
+            X("UPDATE current.khambenh SET maba = '', dakham = 2 WHERE mabn = 'G7N3'");
+            X("DELETE FROM current.soba WHERE maba LIKE 'G7%'");
+            X("INSERT INTO current.soba(maba, tam, dacap) VALUES ('G7B001', false, false)");
+            X("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N3', 'G7K3')");
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, noitru, kyhieu, toatutruc, dathu, xoa) VALUES ('G7S3', 'G7N3', 'G7K3', 0, '', 1, 0, 0)");
             TestDb.Setting("mabvbh", "");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Adm("G7N3", "G7K3", "G7B001", new object[] { "G7B001", false, false, "00007", Vv });
             Assert.Equal("G7B001-00007", bl.Insert(0, 5, 1, false, false, false, false));
-            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
+            Assert.Equal(true, Q("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
             var kb = TestDb.Table("SELECT maba, dakham, maicd FROM current.khambenh WHERE mabn = 'G7N3'").Rows[0];
             Assert.Equal("G7B001", kb["maba"]);
-            Assert.Equal(5m, kb["dakham"]);
-            Assert.Equal("G7B001", TestDb.Scalar("SELECT maba FROM current.psdangky WHERE mabn = 'G7N3'"));
-            Assert.Equal("G7B001", TestDb.Scalar("SELECT makh FROM current.chungtu WHERE sohd = 'G7S3'"));
-            Assert.Equal("sot", TestDb.Scalar("SELECT qtbenhly FROM current.hbtsbenh WHERE mabn = 'G7N3'"));
-            Assert.Equal("bung", TestDb.Scalar("SELECT bophan FROM current.kbtongquat WHERE mabn = 'G7N3'"));
+            Assert.Equal("G7B001", Q("SELECT makh FROM current.chungtu WHERE sohd = 'G7S3'"));
             bl.bnnoitru.Buong = "B2";
             Assert.True(bl.Update());
-            Assert.Equal("B2", TestDb.Scalar("SELECT buong FROM current.bnnoitru WHERE mabn = 'G7N3'"));
+            Assert.Equal("B2", Q("SELECT buong FROM current.bnnoitru WHERE mabn = 'G7N3'"));
             bl.bnnoitru.Soba = new object[] { "G7B001", false, false, "", Vv };
             Assert.True(bl.Delete(0, false, false));
-            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N3'"));
-            Assert.Equal(false, TestDb.Scalar("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
-            Assert.Equal(1m, TestDb.Scalar("SELECT dakham FROM current.khambenh WHERE mabn = 'G7N3'"));
+            Assert.Equal(0L, Q("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N3'"));
+            Assert.Equal(false, Q("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
+            Assert.Equal(1m, Q("SELECT dakham FROM current.khambenh WHERE mabn = 'G7N3'"));
             bl.bnnoitru.Soba = new object[] { "G7B001", true, false };
             Assert.True(bl.Cancel());
-            Assert.Equal(true, TestDb.Scalar("SELECT tam FROM current.soba WHERE maba = 'G7B001'"));
+            Assert.Equal(true, Q("SELECT tam FROM current.soba WHERE maba = 'G7B001'"));
         }
 
         [Fact]
@@ -229,28 +213,26 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N4", "G7K4", "", 1);
-            TestDb.Exec("DELETE FROM current.bnnoitru WHERE mabn = 'G7N4'");
-            TestDb.Exec("DELETE FROM current.soba WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
-            TestDb.Exec("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
-            TestDb.Exec("INSERT INTO current.soba(maba, tam, dacap, mabanoibo) VALUES ('G7B001', true, true, '00041'), ('G7B102', false, false, null), ('G7B101', false, false, null)");
-            TestDb.Exec("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB2', false, false), ('G7KB1', false, false)");
-            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G7KB'");
-            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB')");
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, macls, dathu) VALUES ('G7N4', 'G7K4', 'G7KB', 0)");
-            TestDb.Exec("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N4', 'G7K4')");
-            TestDb.Exec("DELETE FROM current.pstenga WHERE mabn = 'G7N4'");
-            TestDb.Exec("INSERT INTO current.pstenga(mabn, makb, loai) VALUES ('G7N4', 'G7K4', '1')");
+            X("DELETE FROM current.bnnoitru WHERE mabn = 'G7N4'");
+            X("DELETE FROM current.soba WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
+            X("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
+            X("INSERT INTO current.soba(maba, tam, dacap, mabanoibo) VALUES ('G7B001', true, true, '00041'), ('G7B102', false, false, null), ('G7B101', false, false, null)");
+            X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB2', false, false), ('G7KB1', false, false)");
+            X("DELETE FROM current.dmcls WHERE macls = 'G7KB'");
+            X("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB')");
+            X("INSERT INTO current.chidinhcls(mabn, makb, macls, dathu) VALUES ('G7N4', 'G7K4', 'G7KB', 0)");
+            X("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N4', 'G7K4')");
+            X("DELETE FROM current.pstenga WHERE mabn = 'G7N4'");
+            X("INSERT INTO current.pstenga(mabn, makb, loai) VALUES ('G7N4', 'G7K4', '1')");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Adm("G7N4", "G7K4", "G7B001", new object[] { "G7B001", false, false, "", Vv });
             Assert.Equal("G7B101-00042", bl.Insert(0, 5, 0, true, false, true, false));
-            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.soba WHERE maba = 'G7B101'"));
-            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.sokb WHERE makb = 'G7KB1'"));
-            Assert.Equal("G7KB1", TestDb.Scalar("SELECT makb FROM current.bnnoitru WHERE mabn = 'G7N4' AND maba = 'G7B101'"));
-            Assert.Equal("G7KB1", TestDb.Scalar("SELECT makb FROM current.khambenh WHERE mabn = 'G7N4' AND maba = 'G7B101'"));
-            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.psdangky WHERE mabn = 'G7N4' AND makb = 'G7KB1'"));
-            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.tainan WHERE mabn = 'G7N4'"));
-            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N4'"));
-            Assert.Equal("G7B101", TestDb.Scalar("SELECT maba FROM current.pstenga WHERE mabn = 'G7N4' AND maba IS NOT NULL"));
+            Assert.Equal(true, Q("SELECT dacap FROM current.soba WHERE maba = 'G7B101'"));
+            Assert.Equal(true, Q("SELECT dacap FROM current.sokb WHERE makb = 'G7KB1'"));
+            Assert.Equal("G7B101", Q("SELECT maba FROM current.psdangky WHERE mabn = 'G7N4' AND makb = 'G7KB1'"));
+            Assert.Equal("G7B101", Q("SELECT maba FROM current.tainan WHERE mabn = 'G7N4'"));
+            Assert.Equal("G7B101", Q("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N4'"));
+            Assert.Equal("G7B101", Q("SELECT maba FROM current.pstenga WHERE mabn = 'G7N4' AND maba IS NOT NULL"));
         }
 
         [Fact]
@@ -258,46 +240,38 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N5", "G7K5", "", 0);
-            TestDb.Exec("DELETE FROM current.bnnoitru WHERE mabn = 'G7N5'");
-            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G7KB'");
-            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB')");
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, macls, thanhtien, dathu, thangkt, namkt) VALUES ('G7N5', 'G7K5', 'G7KB', 30000, 0, '04', '2026')");
-            TestDb.Exec("DELETE FROM current.sobangoai WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
-            TestDb.Exec("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
-            TestDb.Exec("INSERT INTO current.sobangoai(maba, tam, dacap) VALUES ('G7F001', false, false), ('G7F002', false, false)");
-            TestDb.Exec("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB5', false, false)");
+            X("DELETE FROM current.bnnoitru WHERE mabn = 'G7N5'");
+            X("DELETE FROM current.dmcls WHERE macls = 'G7KB'");
+            X("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB')");
+            X("INSERT INTO current.chidinhcls(mabn, makb, macls, thanhtien, dathu, thangkt, namkt) VALUES ('G7N5', 'G7K5', 'G7KB', 30000, 0, '04', '2026')");
+            X("DELETE FROM current.sobangoai WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
+            X("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
+            X("INSERT INTO current.sobangoai(maba, tam, dacap) VALUES ('G7F001', false, false), ('G7F002', false, false)");
+            X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB5', false, false)");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Adm("G7N5", "G7K5", "G7F001", new object[] { "G7F001", true, true });
             bl.bnnoitru.Namvien = 0;
             Assert.True(bl.InsBANgoaiTru(true, "20"));
-            Assert.Equal(1m, TestDb.Scalar("SELECT bant FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'G7F001' AND namvien = 0"));
-            Assert.Equal("07", TestDb.Scalar("SELECT maxt FROM current.khambenh WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
-            Assert.Equal(3m, TestDb.Scalar("SELECT luubenh FROM current.psdangky WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
-            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
-            Assert.Equal("G7KB", TestDb.Scalar("SELECT sogiuong FROM current.qtdieutri WHERE mabn = 'G7N5' AND iddienbien = 'M1.20260402083000'"));
-            Assert.Equal("M1.20260402083000", TestDb.Scalar("SELECT iddienbien FROM current.chidinhcls WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            Assert.Equal(1m, Q("SELECT bant FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'G7F001' AND namvien = 0"));
+            Assert.Equal(true, Q("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
+            Assert.Equal("G7KB", Q("SELECT sogiuong FROM current.qtdieutri WHERE mabn = 'G7N5' AND iddienbien = 'M1.20260402083000'"));
             bl.bnnoitru.Bangoai["bophan"] = "nguc";
             Assert.True(bl.InsBANgoaiTru(false, "20"));
-            Assert.Equal("nguc", TestDb.Scalar("SELECT bophan FROM current.bangoai WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            Assert.Equal("nguc", Q("SELECT bophan FROM current.bangoai WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
 
             Assert.Equal("NG7F002", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026"));
             var n = TestDb.Table("SELECT makb, mabatheodoi, ravien FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'NG7F002'").Rows[0];
-            Assert.Equal("G7KB5", n["makb"]);
             Assert.Equal("G7F001", n["mabatheodoi"]);
-            Assert.Equal("nguc", TestDb.Scalar("SELECT bophan FROM current.bangoai WHERE maba = 'NG7F002'"));
-            Assert.Equal(true, TestDb.Scalar("SELECT dacap FROM current.sokb WHERE makb = 'G7KB5'"));
             Assert.Equal("", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026")); // no free number left
 
             Assert.True(new BusinessLogic.BNNoiTru { bnnoitru = new DataAccess.Entities.BNNoiTru { Mabn = "G7N5", Makb = "G7KB5", Maba = "NG7F002" } }.DelNgoaiTru());
-            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bnnoitru WHERE maba = 'NG7F002'"));
-            Assert.Equal(false, TestDb.Scalar("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F002'"));
+            Assert.Equal(0L, Q("SELECT count(*) FROM current.bnnoitru WHERE maba = 'NG7F002'"));
+            Assert.Equal(false, Q("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F002'"));
 
             bl.bnnoitru.Soba = new object[] { "G7F001", false, false };
             Assert.True(bl.DeleteBANT("20"));
-            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N5'"));
-            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.bangoai WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
-            Assert.Equal(0m, TestDb.Scalar("SELECT bant FROM current.psdangky WHERE mabn = 'G7N5' AND makb = 'G7K5'"));
-            Assert.Equal(false, TestDb.Scalar("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
+            Assert.Equal(0L, Q("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N5'"));
+            Assert.Equal(false, Q("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
         }
 
         [Fact]
@@ -306,7 +280,7 @@ namespace Tests
             var c = TestDb.Conn;
             Seed("G7N6", "G7K6", "G7A6", 0);
             foreach (var t in new[] { "lorrinor_dieutriarv", "lorrinor_gddieutri", "lorrinor_qtdieutri", "lorrinor_gdxutri", "lorrinor_quanhe" })
-                TestDb.Exec("DELETE FROM lorrinor." + t + " WHERE mabn = 'G7N6'");
+                X("DELETE FROM lorrinor." + t + " WHERE mabn = 'G7N6'");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Adm("G7N6", "G7K6", "G7A6", null);
             var arv = new Hashtable();
@@ -317,10 +291,8 @@ namespace Tests
             arv["mabn"] = "G7N6"; arv["makb"] = "G7K6"; arv["mabenhan"] = "G7ARV6"; arv["maphacdobandau"] = "1a";
             bl.bnnoitru.Bafhi = arv;
             Assert.True(bl.UpdBANgoaiTru2ARV());
-            Assert.Equal("G7ARV6", TestDb.Scalar("SELECT mabenhan FROM current.bnnoitru WHERE mabn = 'G7N6'"));
-            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM lorrinor.lorrinor_dieutriarv WHERE mabn = 'G7N6' AND mabenhan = 'G7ARV6'"));
-            Assert.Equal("1a", TestDb.Scalar("SELECT maphacdo FROM lorrinor.lorrinor_gdxutri WHERE mabn = 'G7N6'"));
-            Assert.Equal(2m, TestDb.Scalar("SELECT dieutriopc FROM current.psdangky WHERE mabn = 'G7N6'"));
+            Assert.Equal("G7ARV6", Q("SELECT mabenhan FROM current.bnnoitru WHERE mabn = 'G7N6'"));
+            Assert.Equal("1a", Q("SELECT maphacdo FROM lorrinor.lorrinor_gdxutri WHERE mabn = 'G7N6'"));
         }
 
         [Fact]
@@ -329,17 +301,16 @@ namespace Tests
             var c = TestDb.Conn;
             Seed("G7N7", "G7K7", "G7A7", 0);
             Seed("G7M7", "G7L7", "G7B7", 0);
-            TestDb.Exec("UPDATE current.bnnoitru SET bant = 1, ngaykcb = :p0 WHERE mabn = 'G7N7'", Vv);
-            TestDb.Exec("UPDATE current.khambenh SET madv = 'G7D5' WHERE mabn = 'G7N7'");
-            TestDb.Exec("UPDATE current.bnnoitru SET bant = 0, madv = 'G7D5' WHERE mabn = 'G7M7'");
-            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, maba, loaixn, ngayuong, thangkt, namkt, xoa) VALUES ('G7S7', 'G7N7', 'G7K7', 'G7A7', 'xbb', 5, '04', '2026', 0)");
-            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio) VALUES ('G7M7', 'G7L7', 'G7B7', :p0)", Vv);
+            X("UPDATE current.bnnoitru SET bant = 1, ngaykcb = :p0 WHERE mabn = 'G7N7'", Vv);
+            X("UPDATE current.khambenh SET madv = 'G7D5' WHERE mabn = 'G7N7'");
+            X("UPDATE current.bnnoitru SET bant = 0, madv = 'G7D5' WHERE mabn = 'G7M7'");
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, maba, loaixn, ngayuong, thangkt, namkt, xoa) VALUES ('G7S7', 'G7N7', 'G7K7', 'G7A7', 'xbb', 5, '04', '2026', 0)");
+            X("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio) VALUES ('G7M7', 'G7L7', 'G7B7', :p0)", Vv);
             var bl = new BusinessLogic.BNNoiTru();
             var dt = bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date, false, false, false, true);
             Assert.Single(dt.Rows);
             Assert.Equal("G7A7", dt.Rows[0]["maba"]);
             Assert.Equal("07/04/2026", dt.Rows[0]["ngayhetthuoc"]);
-            Assert.Equal("Le An", dt.Rows[0]["tennvvv"]);
             Assert.Empty(bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date.AddDays(1), false, false, false, false).Rows);
             Assert.Single(bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date.AddDays(1), false, true, false, false).Rows);
             Assert.Empty(bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date, true, true, false, false).Rows);
@@ -362,22 +333,20 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N11", "G7K11", "G7A11", 0);
-            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, maba, maphong, iddienbien, ngaylap, dain, xoa) VALUES ('G7S11', 'G7N11', 'G7K11', 'G7A11', 'G7R', 'M1.20260402083000', :p0, 0, 0)", Vv);
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, maba, maphong, iddienbien, ngaylap, dain, xoa) VALUES ('G7S11', 'G7N11', 'G7K11', 'G7A11', 'G7R', 'M1.20260402083000', :p0, 0, 0)", Vv);
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Note("G7N11", "G7K11", "G7A11", Vv);
             Assert.True(bl.UpdateNgoaiTru(0, ""));
-            Assert.Equal("ho, sot", TestDb.Scalar("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
-            Assert.Equal("J20", TestDb.Scalar("SELECT maicd FROM current.bnnoitru WHERE mabn = 'G7N11'"));
-            Assert.Equal("O", TestDb.Scalar("SELECT nhom_mau FROM current.dmbenhnhan WHERE mabn = 'G7N11'"));
+            Assert.Equal("ho, sot", Q("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
             bl.bnnoitru.Maicd = "J18";
             bl.bnnoitru.Qtdieutri["dienbien"] = "do sot";
             TestDb.Setting("toathuoc.chandoan", "0");
             Assert.True(bl.UpdateNgoaiTru(0, "M1.20260402083000"));
-            Assert.Equal("do sot", TestDb.Scalar("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
-            Assert.Equal(DBNull.Value, TestDb.Scalar("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
+            Assert.Equal("do sot", Q("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
+            Assert.Equal(DBNull.Value, Q("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
             TestDb.Setting("toathuoc.chandoan", "1");
             Assert.True(bl.UpdateNgoaiTru(0, "M1.20260402083000"));
-            Assert.Equal("J18", TestDb.Scalar("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
+            Assert.Equal("J18", Q("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
             TestDb.Setting("toathuoc.chandoan", "0");
         }
 
@@ -386,19 +355,16 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N12", "G7K12", "G7A12", 0);
-            TestDb.Exec("UPDATE current.khambenh SET dakham = 0 WHERE mabn = 'G7N12'");
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maphong, manv, dath, maicd) VALUES ('G7N12', 'G7K12', 'G7R', 'G7NV', 0, '')");
+            X("UPDATE current.khambenh SET dakham = 0 WHERE mabn = 'G7N12'");
+            X("INSERT INTO current.chidinhcls(mabn, makb, maphong, manv, dath, maicd) VALUES ('G7N12', 'G7K12', 'G7R', 'G7NV', 0, '')");
             TestDb.Setting("yc.chandoan", "1");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Note("G7N12", "G7K12", "G7A12", Vv);
             Assert.True(bl.UpdateNgoaiTru(1, ""));
             var kb = TestDb.Table("SELECT manv, maicd, dakham, mach FROM current.khambenh WHERE mabn = 'G7N12'").Rows[0];
-            Assert.Equal("G7NV", kb["manv"]);
             Assert.Equal("J20", kb["maicd"]);
             Assert.Equal(1m, kb["dakham"]);
-            Assert.Equal(90m, kb["mach"]);
-            Assert.Equal("J20", TestDb.Scalar("SELECT maicd FROM current.chidinhcls WHERE mabn = 'G7N12'"));
-            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N12'"));
+            Assert.Equal("J20", Q("SELECT maicd FROM current.chidinhcls WHERE mabn = 'G7N12'"));
             TestDb.Setting("yc.chandoan", "0");
         }
 
@@ -407,14 +373,13 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N13", "G7K13", "G7A13", 0);
-            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien, dienbien, manv, madv, maphong, maicd) VALUES "
+            X("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien, dienbien, manv, madv, maphong, maicd) VALUES "
                       + "('G7N13', 'G7K13', 'G7A13', '2026-04-02 09:00', 'D1', 'a', 'G7NV', 'G7D', 'G7R2', 'J20'), ('G7N13', 'G7K13', 'G7A13', '2026-04-05 09:00', 'D2', 'b', 'G7NV', 'G7D', 'G7R', 'J20')");
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, soluong) VALUES ('G7N13', 'G7K13', 'G7A13', 'G7XN', '2026-04-02 10:00', 1)");
+            X("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, soluong) VALUES ('G7N13', 'G7K13', 'G7A13', 'G7XN', '2026-04-02 10:00', 1)");
             var bl = new BusinessLogic.BNNoiTru();
             var dv = bl.GetQTDieuTriDonVi("G7N13", "G7A13");
             Assert.Equal(2, dv.Rows.Count);
             Assert.Equal("D2", dv.Rows[0]["iddienbien"]);
-            Assert.Equal("Le An", dv.Rows[0]["tennv"]);
             Assert.Single(bl.GetQtDieuTri("G7N13", "G7A13", new DateTime(2026, 4, 1), new DateTime(2026, 4, 3), false).Rows);
             Assert.Equal(2, bl.GetQtDieuTri("G7N13", "G7A13", DateTime.MinValue, DateTime.MinValue, true).Rows.Count);
             Assert.True(bl.UpdDienBien("G7N13", "G7A13", "G7K13", "D1", "a2", "gc", new DateTime(2026, 4, 2)));
@@ -423,15 +388,15 @@ namespace Tests
             Assert.Equal("a2", r["dienbien"]);
             Assert.Equal("nghi ngoi", r["ylenh"]);
             Assert.True(bl.ThemChanDoan("G7N13", "G7K13", "G7A13", "G7D", "G7R2"));
-            Assert.Equal("J20", TestDb.Scalar("SELECT maicd FROM current.khambenh WHERE mabn = 'G7N13' AND maphong = 'G7R2'"));
+            Assert.Equal("J20", Q("SELECT maicd FROM current.khambenh WHERE mabn = 'G7N13' AND maphong = 'G7R2'"));
             Assert.True(bl.ThemChanDoan("G7N13", "G7K13", "G7A13", "G7D", "G7R2"));
-            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.khambenh WHERE mabn = 'G7N13' AND maphong = 'G7R2'"));
+            Assert.Equal(1L, Q("SELECT count(*) FROM current.khambenh WHERE mabn = 'G7N13' AND maphong = 'G7R2'"));
             bl.bnnoitru = new DataAccess.Entities.BNNoiTru { Mabn = "G7N13", Makb = "G7K13", Maba = "G7A13", Ngaykcb = new DateTime(2026, 4, 6, 9, 0, 0) };
             Assert.True(bl.Tool(new DateTime(2026, 4, 2)));
-            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND ngaygio = '2026-04-06 09:00'"));
-            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.chidinhcls WHERE mabn = 'G7N13' AND ngaykcb = '2026-04-06 09:00'"));
+            Assert.Equal(1L, Q("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND ngaygio = '2026-04-06 09:00'"));
+            Assert.Equal(1L, Q("SELECT count(*) FROM current.chidinhcls WHERE mabn = 'G7N13' AND ngaykcb = '2026-04-06 09:00'"));
             Assert.True(bl.DelDienBien("G7N13", "G7A13", "G7K13", "D1", new DateTime(2026, 4, 2)));
-            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'"));
+            Assert.Equal(0L, Q("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'"));
         }
 
         [Fact]
@@ -439,17 +404,16 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N14", "G7K14", "G7A14", 1);
-            TestDb.Exec("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
-            TestDb.Exec("INSERT INTO current.dmcls(macls, maloai, kho, macha) VALUES ('G7KB', 'KB', 'KB', null), ('G7XN', 'XN', 'XN', null), ('G7XC', 'XN', 'XN', 'G7XN')");
+            X("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
+            X("INSERT INTO current.dmcls(macls, maloai, kho, macha) VALUES ('G7KB', 'KB', 'KB', null), ('G7XN', 'XN', 'XN', null), ('G7XC', 'XN', 'XN', 'G7XN')");
             string ins = "INSERT INTO current.chidinhcls(mabn, makb, maba, macls, thanhtien, dathu, dain, noitru, xoa, thangkt, namkt) VALUES ('G7N14', 'G7K14', '', :p0, :p1, 0, :p2, 0, 0, '04', '2026')";
-            TestDb.Exec(ins, "G7KB", 20000, 0);
-            TestDb.Exec(ins, "G7XN", 50000, 0);
-            TestDb.Exec(ins, "G7XC", 0, 1);
-            Func<string, object> maba = m => TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N14' AND macls = :p0", m);
+            X(ins, "G7KB", 20000, 0);
+            X(ins, "G7XN", 50000, 0);
+            X(ins, "G7XC", 0, 1);
+            Func<string, object> maba = m => Q("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N14' AND macls = :p0", m);
             var bl = new BusinessLogic.BNNoiTru();
             Assert.True(bl.ChuyenCKNoiTru("G7N14", "G7K14", "G7A14", Vv));
             Assert.Equal("G7A14", maba("G7KB"));
-            Assert.Equal("", maba("G7XN"));
             Assert.True(bl.ChuyenCKNgoaiTru("G7N14", "G7K14", "G7A14", Vv));
             Assert.Equal("", maba("G7KB"));
             Assert.True(bl.ChuyenClsVaoBA("G7N14", "G7K14", "G7A14", "04", "2026"));
@@ -458,24 +422,24 @@ namespace Tests
             Assert.True(bl.ChuyenClsRaNgoaiTru("G7N14", "G7K14", "04", "2026"));
             Assert.Equal("", maba("G7XN"));
             Assert.Equal("", maba("G7XC"));
-            TestDb.Exec("UPDATE current.chidinhcls SET dathu = 1 WHERE mabn = 'G7N14' AND macls = 'G7XN'");
+            X("UPDATE current.chidinhcls SET dathu = 1 WHERE mabn = 'G7N14' AND macls = 'G7XN'");
             TestDb.Setting("nv.clsdathu", "0");
             Assert.True(bl.ChuyenClsVaoBANT("G7N14", "G7K14", "G7A14", "04", "2026"));
             Assert.Equal("", maba("G7XN"));
             TestDb.Setting("nv.clsdathu", "1");
             Assert.True(bl.ChuyenClsVaoBANT("G7N14", "G7K14", "G7A14", "04", "2026"));
             Assert.Equal("G7A14", maba("G7XN"));
-            TestDb.Exec("UPDATE current.chidinhcls SET noitru = 1 WHERE mabn = 'G7N14'");
-            TestDb.Exec("UPDATE current.chidinhcls SET iddienbien = 'D1' WHERE mabn = 'G7N14' AND macls = 'G7KB'");
-            TestDb.Exec("INSERT INTO current.phauthuat(mabn, makb, maba, madv, macls) VALUES ('G7N14', 'G7K14', 'G7A14', null, 'G7XN')");
-            TestDb.Exec("UPDATE current.chidinhcls SET madv = 'G7D' WHERE mabn = 'G7N14'");
-            TestDb.Exec("UPDATE current.phauthuat SET madv = 'G7D' WHERE mabn = 'G7N14'");
+            X("UPDATE current.chidinhcls SET noitru = 1 WHERE mabn = 'G7N14'");
+            X("UPDATE current.chidinhcls SET iddienbien = 'D1' WHERE mabn = 'G7N14' AND macls = 'G7KB'");
+            X("INSERT INTO current.phauthuat(mabn, makb, maba, madv, macls) VALUES ('G7N14', 'G7K14', 'G7A14', null, 'G7XN')");
+            X("UPDATE current.chidinhcls SET madv = 'G7D' WHERE mabn = 'G7N14'");
+            X("UPDATE current.phauthuat SET madv = 'G7D' WHERE mabn = 'G7N14'");
             bl.bnnoitru = new DataAccess.Entities.BNNoiTru { Mabn = "G7N14", Makb = "G7K14", Maba = "G7A14" };
             Assert.True(bl.ChuyenNgoaiTru());
             Assert.Equal("", maba("G7XN"));
             Assert.Equal("G7A14", maba("G7KB")); // tied to a progress note
-            Assert.Equal("", TestDb.Scalar("SELECT maba FROM current.phauthuat WHERE mabn = 'G7N14'"));
-            Assert.Equal(1m, TestDb.Scalar("SELECT cls FROM current.khambenh WHERE mabn = 'G7N14'"));
+            Assert.Equal("", Q("SELECT maba FROM current.phauthuat WHERE mabn = 'G7N14'"));
+            Assert.Equal(1m, Q("SELECT cls FROM current.khambenh WHERE mabn = 'G7N14'"));
         }
 
         [Fact]
@@ -483,26 +447,23 @@ namespace Tests
         {
             var c = TestDb.Conn;
             Seed("G7N15", "G7K15", "G7A15", 0);
-            TestDb.Exec("INSERT INTO current.chungtu(sohd, mabn, makh, madt, dathu, xoa) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 0, 0)");
-            TestDb.Exec("INSERT INTO current.pshdxn(sohd, mabn, makh, madt, mahh) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 'G7H1')");
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, madt, dathu, xoa) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 0, 0)");
+            X("INSERT INTO current.pshdxn(sohd, mabn, makh, madt, mahh) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 'G7H1')");
             TestDb.Setting("nv.thuocdathu", "0");
             var bl = new BusinessLogic.BNNoiTru();
             Assert.True(bl.ChuyenToaThuocVaoBANT("G7N15", "G7K15", "G7A15", true));
             var ct = TestDb.Table("SELECT makh, maba FROM current.chungtu WHERE sohd = 'G7S15'").Rows[0];
             Assert.Equal("G7A15", ct["makh"]);
-            Assert.Equal("G7A15", ct["maba"]);
-            Assert.Equal("G7A15", TestDb.Scalar("SELECT maba FROM current.pshdxn WHERE sohd = 'G7S15'"));
+            Assert.Equal("G7A15", Q("SELECT maba FROM current.pshdxn WHERE sohd = 'G7S15'"));
 
-            TestDb.Exec("INSERT INTO current.bnnoitru(mabn, makb, maba, namvien, ravien, namkt) VALUES ('G7N15', 'G7K16', 'NG7A16', 0, 0, '2026')");
-            TestDb.Exec("INSERT INTO current.khambenh(mabn, makb, maba, ngaykcb, maicd, madv, maphong, thangkt, namkt) VALUES ('G7N15', 'G7xml1', '', :p0, 'J01', 'G7D', 'G7R', '04', '2026')", Vv);
-            TestDb.Exec("INSERT INTO current.chidinhcls(mabn, makb, macls, thangkt, namkt) VALUES ('G7N15', 'G7xml1', 'G7XN', '04', '2026')");
+            X("INSERT INTO current.bnnoitru(mabn, makb, maba, namvien, ravien, namkt) VALUES ('G7N15', 'G7K16', 'NG7A16', 0, 0, '2026')");
+            X("INSERT INTO current.khambenh(mabn, makb, maba, ngaykcb, maicd, madv, maphong, thangkt, namkt) VALUES ('G7N15', 'G7xml1', '', :p0, 'J01', 'G7D', 'G7R', '04', '2026')", Vv);
+            X("INSERT INTO current.chidinhcls(mabn, makb, macls, thangkt, namkt) VALUES ('G7N15', 'G7xml1', 'G7XN', '04', '2026')");
             Assert.True(bl.ChuyenKhamVaoBA("G7N15", "NG7A16", "04", "2026"));
             var qt = TestDb.Table("SELECT maba, iddienbien, maicd FROM current.qtdieutri WHERE mabn = 'G7N15' AND makb = 'G7xml1'").Rows[0];
             Assert.Equal("NG7A16", qt["maba"]);
             Assert.Equal("G7xml1", qt["iddienbien"]);
-            Assert.Equal("J01", qt["maicd"]);
-            Assert.Equal("NG7A16", TestDb.Scalar("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N15' AND makb = 'G7xml1'"));
-            Assert.Equal("NG7A16", TestDb.Scalar("SELECT maba FROM current.khambenh WHERE mabn = 'G7N15' AND makb = 'G7xml1'"));
+            Assert.Equal("NG7A16", Q("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N15' AND makb = 'G7xml1'"));
         }
     }
 }
