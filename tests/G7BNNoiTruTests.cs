@@ -233,6 +233,7 @@ namespace Tests
             Assert.Equal("G7B101", Q("SELECT maba FROM current.tainan WHERE mabn = 'G7N4'"));
             Assert.Equal("G7B101", Q("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N4'"));
             Assert.Equal("G7B101", Q("SELECT maba FROM current.pstenga WHERE mabn = 'G7N4' AND maba IS NOT NULL"));
+            X("DELETE FROM current.soba WHERE maba LIKE 'G7%'; DELETE FROM current.sokb WHERE makb LIKE 'G7%'"); // leave no free G7 numbers behind
         }
 
         [Fact]
@@ -272,6 +273,7 @@ namespace Tests
             Assert.True(bl.DeleteBANT("20"));
             Assert.Equal(0L, Q("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N5'"));
             Assert.Equal(false, Q("SELECT dacap FROM current.sobangoai WHERE maba = 'G7F001'"));
+            X("DELETE FROM current.sobangoai WHERE maba LIKE 'G7%'; DELETE FROM current.sokb WHERE makb LIKE 'G7%'");
         }
 
         [Fact]

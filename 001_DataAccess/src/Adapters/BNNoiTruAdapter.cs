@@ -190,10 +190,8 @@ namespace DataAccess.Adapters
                 string strSQL = " SELECT  nt.mabn, nt.maba, nt.madv, dv.tendv, nt.ngayvv";
                 strSQL += " FROM " + ClsTableName.tbl_c_bnnoitru + " as nt";
                 strSQL += " INNER JOIN " + ClsTableName.tbl_dmdonvi + " as dv  on (nt.madv = dv.madv)";
-                // mabn and maba are not qualified with nt, so they must exist only in the nt table
-                // or PostgreSQL rejects the query as ambiguous. The catch then also returns null.
-                strSQL += " WHERE lower(mabn) =lower(:mabn)  and lower(maba) =lower(:maba)";
-                strSQL += "   and namvien = 1  and xoa = 0 ";
+                strSQL += " WHERE lower(nt.mabn) =lower(:mabn)  and lower(nt.maba) =lower(:maba)";
+                strSQL += "   and nt.namvien = 1  and nt.xoa = 0 ";
 
                 cmd = new NpgsqlCommand(strSQL, bsConn);
                 cmd.Parameters.AddWithValue("mabn", pMabn);
