@@ -1441,8 +1441,8 @@ namespace DataAccess.Adapters
                 {
                     string query = "";
                     // This copies the patient's existing rows for this examination number as new
-                    // rows that carry the admission's record number. The source rows stay in place, so running it
-                    // twice duplicates them.
+                    // rows that carry the admission's record number. The source rows stay in place,
+                    // so running it twice duplicates them.
                     query += " INSERT INTO " + ClsTableName.tbl_c_pstenga + " (mabn, makb, nguycocao, capcuunang, chidinhchamsoc, tsdiung, nhiem, khongnguoinha, khuyentat, uutienhotro, ycdichvu, loai, diem, nguycotrungbinh, thuocdiung, maba)";
                     query += " SELECT mabn, makb, nguycocao, capcuunang, chidinhchamsoc, tsdiung, nhiem, khongnguoinha, khuyentat, uutienhotro, ycdichvu, loai, diem, nguycotrungbinh, thuocdiung, :maba ";
                     query += " FROM " + ClsTableName.tbl_c_pstenga;
