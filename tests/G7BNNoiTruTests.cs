@@ -55,6 +55,8 @@ namespace Tests
             var bl = new BusinessLogic.BNNoiTru();
             var r = bl.GetBNLapBANgoaiTru("G7N2", "G7K2", "20");
             Assert.Equal("bung mem", r["bophan"]);
+            foreach (var form in new[] { "21", "22", "26", "99" })
+                Assert.Equal("G7A2", bl.GetBNLapBANgoaiTru("G7N2", "G7K2", form)["maba"]);
             Assert.Equal("Tuổi", r["dvttuoi"]);
             var b = bl.GetBNBANgoaiTru("G7A2", "G7N2");
             Assert.Equal("30 Tuổi", b["diengiai"]);
