@@ -177,10 +177,10 @@ namespace DataAccess.Adapters
                         "SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC",
                         "makb",
                         trans)?.ToString() ?? "";
-                    // The chosen examination number is marked reserved and issued. Only three
-                    // values are passed, so only the first three entries of arrField and arrType
-                    // are used with them: the key, tam and dacap.
-                    PgUpdate(ClsTableName.tbl_c_sokb, new[] {"makb"}, arrField, arrType,
+                    // The chosen examination number is marked reserved and issued: the key, tam
+                    // and dacap.
+                    PgUpdate(ClsTableName.tbl_c_sokb, new[] {"makb"}, new[] {"makb", "tam", "dacap"},
+                             new[] {NpgsqlDbType.Varchar, NpgsqlDbType.Boolean, NpgsqlDbType.Boolean},
                              new object[]
                              {
                                  vMaKB,
@@ -457,8 +457,7 @@ namespace DataAccess.Adapters
                         "vongnguc"
                     };
                     // dakham 5 marks the examination finished. tinhtrang is the inverse of
-                    // Tinhtrangvv: "0" stores "1", and any other value, including null, stores
-                    // "0".
+                    // Tinhtrangvv: "0" stores 1, and any other value, including null, stores 0.
                     object[] valueKhambenh = new object[]
                     {
                         bnnoitru.Mabn,
@@ -479,7 +478,7 @@ namespace DataAccess.Adapters
                         bnnoitru.Khambenh["mapl"],
                         // = 5 , Xong
                         5,
-                        bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                        bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                         bnnoitru.Khambenh["taikhoan"],
                         bnnoitru.Khambenh["tenmay"],
                         bnnoitru.Thangkt,
@@ -604,7 +603,7 @@ namespace DataAccess.Adapters
                                          //dakham = 3
                                          3,
                                          //tinhtrang
-                                         bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                                         bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                                          //"taikhoan"
                                          bnnoitru.Khambenh["taikhoan"],
                                          //"tenmay"
@@ -704,7 +703,7 @@ namespace DataAccess.Adapters
                                         //"dakham" = 5
                                         5,
                                         //"tinhtrang"
-                                        bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                                        bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                                         //"taikhoan"
                                         bnnoitru.Khambenh["taikhoan"],
                                         //"tenmay"
@@ -849,7 +848,7 @@ namespace DataAccess.Adapters
                                          //"dakham" = 5
                                          5,
                                          //"tinhtrang"
-                                         bnnoitru.Tinhtrangvv == "0" ? "1" : "0",
+                                         bnnoitru.Tinhtrangvv == "0" ? 1 : 0,
                                          //"taikhoan"
                                          bnnoitru.Khambenh["taikhoan"],
                                          //"tenmay"
@@ -1310,8 +1309,8 @@ namespace DataAccess.Adapters
                 if (bnnoitru.Tngt == "1")
                 {
                     // This runs only when Tngt is the string "1". It is keyed on the existing
-                    // examination number, and it stores bnnoitru.Maba as supplied on the entity,
-                    // not the number chosen above. It sets ravien 0 and noitru 1.
+                    // examination number, and it stores the record number chosen above. It sets
+                    // ravien 0 and noitru 1.
                     string[] fieldTainan = new[]
                                     {
                                         "mabn",
@@ -1342,7 +1341,7 @@ namespace DataAccess.Adapters
                                                                                             //"makb"
                                                                                             bnnoitru.Makb,
                                                                                             //"maba"
-                                                                                            bnnoitru.Maba,
+                                                                                            pMaBaNoiBo == 1 ? vCaptudong : vMaba,
                                                                                             //"ravien"
                                                                                             0,
                                                                                             //"noitru"
@@ -1402,9 +1401,8 @@ namespace DataAccess.Adapters
                     var cmdTT = new NpgsqlCommand(sql, bsConn);
                     cmdTT.Parameters.Add("mabn", NpgsqlDbType.Varchar).Value = bnnoitru.Mabn;
                     cmdTT.Parameters.Add("makb", NpgsqlDbType.Varchar).Value = bnnoitru.Makb;
-                    // makh is rewritten to bnnoitru.Maba as supplied on the entity, not to vMaba
-                    // or vCaptudong.
-                    cmdTT.Parameters.Add("maba", NpgsqlDbType.Varchar).Value = bnnoitru.Maba;
+                    // makh is rewritten to the record number the admission row was written with.
+                    cmdTT.Parameters.Add("maba", NpgsqlDbType.Varchar).Value = pMaBaNoiBo == 1 ? vCaptudong : vMaba;
                     // The command must join trans; otherwise it would run outside the admission
                     // transaction and survive a rollback.
                     cmdTT.Transaction = trans;
@@ -1427,7 +1425,7 @@ namespace DataAccess.Adapters
                     query += "   and macls in (select macls from " + ClsTableName.tbl_dmcls + " where maloai = 'KB') ";
                     query += "   and dathu = 0 ";
                     cmd = new NpgsqlCommand(query, bsConn, trans);
-                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = bnnoitru.Maba;
+                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = pMaBaNoiBo == 1 ? vCaptudong : vMaba;
                     // Khambenh["ngaykcb"] must hold a DateTime here; the cast throws on any other
                     // value, and the catch then rolls back.
                     cmd.Parameters.Add(new NpgsqlParameter("ngaykcb", NpgsqlDbType.Timestamp)).Value =
@@ -1443,15 +1441,15 @@ namespace DataAccess.Adapters
                 {
                     string query = "";
                     // This copies the patient's existing rows for this examination number as new
-                    // rows that carry bnnoitru.Maba. The source rows stay in place, so running it
-                    // twice duplicates them.
+                    // rows that carry the admission's record number. The source rows stay in place,
+                    // so running it twice duplicates them.
                     query += " INSERT INTO " + ClsTableName.tbl_c_pstenga + " (mabn, makb, nguycocao, capcuunang, chidinhchamsoc, tsdiung, nhiem, khongnguoinha, khuyentat, uutienhotro, ycdichvu, loai, diem, nguycotrungbinh, thuocdiung, maba)";
                     query += " SELECT mabn, makb, nguycocao, capcuunang, chidinhchamsoc, tsdiung, nhiem, khongnguoinha, khuyentat, uutienhotro, ycdichvu, loai, diem, nguycotrungbinh, thuocdiung, :maba ";
                     query += " FROM " + ClsTableName.tbl_c_pstenga;
                     query += " where mabn=:mabn ";
                     query += "   and makb=:makb ";
                     cmd = new NpgsqlCommand(query, bsConn, trans);
-                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = bnnoitru.Maba;
+                    cmd.Parameters.Add(new NpgsqlParameter("maba", NpgsqlDbType.Varchar)).Value = pMaBaNoiBo == 1 ? vCaptudong : vMaba;
                     cmd.Parameters.Add(new NpgsqlParameter("mabn", NpgsqlDbType.Varchar)).Value = bnnoitru.Mabn;
                     cmd.Parameters.Add(new NpgsqlParameter("makb", NpgsqlDbType.Varchar)).Value = bnnoitru.Makb;
                     cmd.ExecuteNonQuery();

@@ -47,10 +47,10 @@ namespace DataAccess.Adapters{
                     arrType = new NpgsqlDbType[]{NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Timestamp, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar,NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar };
                     // Values are positional against colName and arrType, and all three arrays must
                     // keep the same length and order. maxt is always written as "07". tinhtrang is
-                    // the inverse of Tinhtrangvv: "0" gives "1", and any other value, including
-                    // null, gives "0".
+                    // the inverse of Tinhtrangvv: "0" gives 1, and any other value, including
+                    // null, gives 0.
                     this.PgInsert(ClsTableName.tbl_c_khambenh, colName, arrType,
-                        new object[] {bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Madv, bnnoitru.Maphong, bnnoitru.Maba, bnnoitru.Khambenh["ngaykcb"], bnnoitru.Manvvv, "07", bnnoitru.Maicdvv, bnnoitru.Kqcdoanvv, bnnoitru.Maicdpvv, bnnoitru.Kqcdoanpvv,bnnoitru.Tinhtrangvv=="0"?"1":"0",
+                        new object[] {bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Madv, bnnoitru.Maphong, bnnoitru.Maba, bnnoitru.Khambenh["ngaykcb"], bnnoitru.Manvvv, "07", bnnoitru.Maicdvv, bnnoitru.Kqcdoanvv, bnnoitru.Maicdpvv, bnnoitru.Kqcdoanpvv,bnnoitru.Tinhtrangvv=="0"?1:0,
                                        bnnoitru.Thangkt, bnnoitru.Namkt, bnnoitru.Lydovv, bnnoitru.Khambenh["huyetap"], bnnoitru.Khambenh["mach"], bnnoitru.Khambenh["nhiptho"], bnnoitru.Khambenh["chieucao"], bnnoitru.Khambenh["vongdau"], bnnoitru.Khambenh["vongnguc"], bnnoitru.Khambenh["cannang"],
                                        bnnoitru.Khambenh["nhietdo"],bnnoitru.Khambenh["ngaybenh"],bnnoitru.Khambenh["mapl"],bnnoitru.Psdangky["bant"],bnnoitru.Dakham,bnnoitru.Khambenh["sott"],bnnoitru.Mayhct,bnnoitru.Tenyhct,bnnoitru.Khambenh["hb"],bnnoitru.Khambenh["fio2"] }, trans);
                 }else{
@@ -102,7 +102,7 @@ namespace DataAccess.Adapters{
                         new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["tomtat"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
                     }else {
                         this.PgUpdate(ClsTableName.tbl_c_barhm, new string[] { "mabn", "makb", "maba" }, colName, arrType,
-                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Bangoai["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["tomtat"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"], bnnoitru.Barhm["daxuly"] }, trans);
+                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["tomtat"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"], bnnoitru.Barhm["daxuly"] }, trans);
                     }
                 }
                 //Báo tử
@@ -114,7 +114,7 @@ namespace DataAccess.Adapters{
                         new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
                     }else {
                         this.PgUpdate(ClsTableName.tbl_c_batmh, new string[] { "mabn", "makb", "maba" }, colName, arrType,
-                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Bangoai["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
+                        new object[] { bnnoitru.Mabn, bnnoitru.Makb, bnnoitru.Maba, bnnoitru.Barhm["toanthan"], bnnoitru.Barhm["chuyenkhoa"], bnnoitru.Barhm["thangkt"], bnnoitru.Barhm["namkt"], bnnoitru.Barhm["mahsba"],bnnoitru.Barhm["daxuly"] }, trans);
                     }
                 }
                 //Báo y học cổ truyền

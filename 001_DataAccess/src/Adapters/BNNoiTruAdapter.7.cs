@@ -47,7 +47,7 @@ namespace DataAccess.Adapters
                 _makb = GetOneValue("SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC", "makb", trans)?.ToString() ?? "";
                 _maba = GetOneValue("SELECT maba FROM " + ClsTableName.tbl_c_sobangoai + " WHERE tam = FALSE and dacap = FALSE ORDER BY maba ASC", "maba", trans)?.ToString() ?? "";
                 // Both numbers must be free. If either is empty nothing is written, the
-                // transaction is left uncommitted and the method returns an empty string rather
+                // transaction is rolled back and the method returns an empty string rather
                 // than throwing.
                 if (_makb != "" && _maba != "")
                 {
@@ -208,6 +208,8 @@ namespace DataAccess.Adapters
                     // only after the commit succeeds.
                     kqstr = "N" + _maba;
                 }
+                else
+                    trans.Rollback();
             }
             catch (Exception ex)
             {
@@ -469,11 +471,9 @@ namespace DataAccess.Adapters
                 sql += "        bn.diachi, bn.madt as madantoc, bn.manghe, nt.ngaybd, nt.ngaykt, nt.mabvdk, bn.ngaysinh, nt.themoi, nt.tuyen, nt.hangbv, nt.manoigt, nt.noigt, nt.manoicap, nt.mabvkb, nt.ptthu, nt.tngt, nt.cbsv, nt.vanchuyen  ";
                 sql += " FROM  " + ClsTableName.tbl_c_bnnoitru + " as nt ";
                 sql += " LEFT JOIN " + ClsTableName.tbl_dmbenhnhan + " as bn ON nt.mabn = bn.mabn ";
-                // The join condition nt.mabn = nt.mabn compares the case row with itself, so the
-                // registration is matched only on makb and maba. Every join is a LEFT JOIN, so a
-                // case with no patient, registration or category row still returns, with nulls in
-                // those columns.
-                sql += " LEFT JOIN " + ClsTableName.tbl_c_psdangky + " as ps ON (nt.mabn = nt.mabn and nt.makb = ps.makb and nt.maba = ps.maba)  ";
+                // Every join is a LEFT JOIN, so a case with no patient, registration or category
+                // row still returns, with nulls in those columns.
+                sql += " LEFT JOIN " + ClsTableName.tbl_c_psdangky + " as ps ON (nt.mabn = ps.mabn and nt.makb = ps.makb and nt.maba = ps.maba)  ";
                 sql += " LEFT JOIN " + ClsTableName.tbl_dmdoituong + " as dt ON ps.madt = dt.madt  ";
                 sql += " WHERE nt.namvien = 0 and nt.maba=:maba and nt.mabn=:mabn ";
 
