@@ -787,15 +787,12 @@ namespace DataAccess.Adapters
                     AND NV.dakham = TT.dakham 
                     ORDER BY NV.sott ASC", ClsTableName.tbl_c_khambenh, ClsTableName.tbl_c_chuyenphong, pNgay.Day, pNgay.Month, pNgay.Year, ClsTableName.tbl_c_chuyenphong, mSql01);
 
-                // The SQL always names :madv and :maphong in TT, but those parameters are bound
-                // only when a unit and a room are given.
+                // The SQL always names :madv and :maphong in TT, so both are always bound.
                 cmd = new NpgsqlCommand(mSql00, bsConn);
                 cmd.Parameters.Add(new NpgsqlParameter("thangkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pThangKt ?? "";
                 cmd.Parameters.Add(new NpgsqlParameter("namkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pNamkt ?? "";
-                if (!string.IsNullOrEmpty(V_FIL_DV))
-                    cmd.Parameters.Add(new NpgsqlParameter("madv", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMaDv;
-                if (!string.IsNullOrEmpty(V_FIL_PHG))
-                    cmd.Parameters.Add(new NpgsqlParameter("maphong", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMaPhong;
+                cmd.Parameters.Add(new NpgsqlParameter("madv", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMaDv ?? "";
+                cmd.Parameters.Add(new NpgsqlParameter("maphong", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMaPhong ?? "";
                 if (p48h)
                 {
                     cmd.Parameters.Add(new NpgsqlParameter("ngaydk", NpgsqlTypes.NpgsqlDbType.Timestamp)).Value = pNgay;
@@ -1237,9 +1234,9 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_dmbenhnhan;
                 arrField = new string[] { "mabn", "maxa", "diachi", "cmnd", "ngaycap", "noicap" };
 
-                // ngaycap may be null. The other values are written as given.
+                // ngaycap may be null and is then written as NULL. The other values are written as given.
                 PgUpdate(TableName, new string[] { "mabn" }, arrField,
-                         new object[] { pMabn, pMaxa, pDiachi, pCmnd, pNgayCap, pNoiCap }, trans);
+                         new object[] { pMabn, pMaxa, pDiachi, pCmnd, (object)pNgayCap ?? DBNull.Value, pNoiCap }, trans);
                 trans.Commit();
 
                 result = true;
@@ -1289,8 +1286,8 @@ namespace DataAccess.Adapters
                             // Covers month thangkt onward in year namkttruoc, plus every later
                             // year. For example, month 6 and year Y gives months 6 to 12 of Y and
                             // all of Y+1 and after.
-                            mSql += "       and (((PS.thangkt::int)>=:thangkt and PS.namkt=:namkttruoc )               ";
-                            mSql += "        or ((PS.namkt::int) >:namkttruoc))                                        ";
+                            mSql += "       and (((PS.thangkt::int)>=:thangkt::int and PS.namkt=:namkttruoc )               ";
+                            mSql += "        or ((PS.namkt::int) >:namkttruoc::int))                                        ";
                             mSql += " ORDER BY PS.ngaydk DESC";
                         }
                         else //tong ket benh an
@@ -1305,8 +1302,8 @@ namespace DataAccess.Adapters
                             mSql += "       ON KB.mabn= BN.mabn                                                         ";
                             mSql += " WHERE COALESCE(PS.ttkham, 0) > 0 ";
                             mSql += v_where;
-                            mSql += "       AND (((PS.thangkt::int) >=:thangkt and (PS.namkt =:namkttruoc))             ";
-                            mSql += "             OR  ((PS.namkt::int) >:namkttruoc))                                   ";
+                            mSql += "       AND (((PS.thangkt::int) >=:thangkt::int and (PS.namkt =:namkttruoc))             ";
+                            mSql += "             OR  ((PS.namkt::int) >:namkttruoc::int))                                   ";
                             mSql += " ORDER BY PS.ngaydk DESC ";
                         }
                         break;
@@ -1323,8 +1320,8 @@ namespace DataAccess.Adapters
                                 mSql += " FROM " + ClsTableName.tbl_c_bnnoitru + " as PS                                   ";
                                 mSql += " INNER JOIN " + ClsTableName.tbl_dmbenhnhan + "  as BN ON PS.mabn= BN.mabn        ";
                                 mSql += " WHERE                                                                            ";
-                                mSql += "       (((PS.thangkt::int)>=:thangkt and PS.namkt=:namkttruoc )               ";
-                                mSql += "        or ((PS.namkt::int) >:namkttruoc))                                        ";
+                                mSql += "       (((PS.thangkt::int)>=:thangkt::int and PS.namkt=:namkttruoc )               ";
+                                mSql += "        or ((PS.namkt::int) >:namkttruoc::int))                                        ";
                                 mSql += v_where;
                                 mSql += " ORDER BY (PS.maba||':'||'VV:'||to_char(PS.ngayvv, 'dd/MM/yyyy')||'-RV:'||to_char(PS.ngayrv, 'dd/MM/yyyy')) DESC";
                             }
@@ -1336,8 +1333,8 @@ namespace DataAccess.Adapters
                                 mSql += " FROM " + ClsTableName.tbl_c_bnnoitru + " as PS                                    ";
                                 mSql += " INNER JOIN " + ClsTableName.tbl_dmbenhnhan + "  as BN ON PS.mabn= BN.mabn         ";
                                 mSql += " WHERE                                                               ";
-                                mSql += "       (((PS.thangkt::int) >=:thangkt and (PS.namkt =:namkttruoc))             ";
-                                mSql += "        OR  ((PS.namkt::int) >:namkttruoc))                                   ";
+                                mSql += "       (((PS.thangkt::int) >=:thangkt::int and (PS.namkt =:namkttruoc))             ";
+                                mSql += "        OR  ((PS.namkt::int) >:namkttruoc::int))                                   ";
                                 mSql += v_where;
                                 mSql += " ORDER BY (PS.maba||':'||'VV:'||to_char(PS.ngayvv, 'dd/MM/yyyy')||'-RV:'||to_char(PS.ngayrv, 'dd/MM/yyyy')) DESC ";
                             }

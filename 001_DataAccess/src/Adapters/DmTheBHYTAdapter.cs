@@ -136,7 +136,7 @@ namespace DataAccess.Adapters
                 trans = bsConn.BeginTransaction();
                 thebhyt = (DmTheBHYT)entity;
 
-                TableName = "dmthebhyt";
+                TableName = ClsTableName.tbl_dmthebhyt;
                 arrField = new string[] { "mathe", "ngaybd", "ngaykt", "mabvdk", "mabvkb", "macc", "mabn", "ngaycuoi", "songay", "namkt" };
                 arrType = new[] { NpgsqlDbType.Varchar, NpgsqlDbType.Date, NpgsqlDbType.Date, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
                                   NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
@@ -163,8 +163,8 @@ namespace DataAccess.Adapters
             {
                 trans = bsConn.BeginTransaction();
                 thebhyt = (DmTheBHYT)entity;
-                TableName = "dmthebhyt";
-                PgDelete("mathe", TableName, thebhyt.Mathe, trans);
+                TableName = ClsTableName.tbl_dmthebhyt;
+                PgDelete(TableName, "mathe", thebhyt.Mathe, trans);
                 trans.Commit();
                 s = true;
             }

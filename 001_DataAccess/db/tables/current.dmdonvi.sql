@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmdonvi ();
+ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS tendv varchar;

@@ -1,0 +1,4 @@
+CREATE TABLE IF NOT EXISTS current.dmdonvihd ();
+ALTER TABLE current.dmdonvihd ADD COLUMN IF NOT EXISTS madvhd varchar;
+ALTER TABLE current.dmdonvihd ADD COLUMN IF NOT EXISTS tile numeric;
+ALTER TABLE current.dmdonvihd ADD COLUMN IF NOT EXISTS khoa boolean;

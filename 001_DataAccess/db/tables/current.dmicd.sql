@@ -1,0 +1,4 @@
+CREATE TABLE IF NOT EXISTS current.dmicd ();
+ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS maicd varchar;
+ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS tenviet varchar;
+ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS capchuyenmon varchar;

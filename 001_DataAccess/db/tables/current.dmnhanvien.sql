@@ -1,0 +1,4 @@
+CREATE TABLE IF NOT EXISTS current.dmnhanvien ();
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS manv varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS holot varchar;
+ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS ten varchar;

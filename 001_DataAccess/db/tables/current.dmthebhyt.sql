@@ -1,0 +1,12 @@
+CREATE TABLE IF NOT EXISTS current.dmthebhyt ();
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS mathe varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS ngaybd date;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS ngaykt date;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS mabvdk varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS mabvkb varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS manoicap varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS macc varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS ngaycuoi date;
+ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS songay numeric;

@@ -1,0 +1,6 @@
+CREATE TABLE IF NOT EXISTS current.dmxa4750 ();
+ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS id varchar;
+ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS viettat varchar;
+ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tenxa varchar;
+ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tenhuyen varchar;
+ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tentinh varchar;

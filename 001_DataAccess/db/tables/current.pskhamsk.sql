@@ -1,0 +1,11 @@
+CREATE TABLE IF NOT EXISTS current.pskhamsk ();
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS huyetap varchar;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS mach numeric;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS nhiptho numeric;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS chieucao numeric;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS vongdau numeric;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS vongnguc numeric;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS cannang numeric;
+ALTER TABLE current.pskhamsk ADD COLUMN IF NOT EXISTS nhietdo numeric;
