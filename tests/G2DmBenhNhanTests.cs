@@ -154,6 +154,8 @@ namespace Tests
         public void G2_DmBenhNhan_6_day_worklists_of_a_room()
         {
             Clean("G2BN6"); Clean("G2BN6N");
+            // On empty, unanalysed tables the planner's JIT takes about 8 s for each list query.
+            TestDb.Exec("SET jit = off");
             TestDb.Setting("mabvbh", "G2");
             Register("G2BN6", "G2KB6", "G2P6");
             TestDb.Exec("UPDATE current.psdangky SET madvhd = 'G2HD6' WHERE mabn = 'G2BN6'");
@@ -180,6 +182,7 @@ namespace Tests
         public void G2_DmBenhNhan_GetDSBenhNhan_follows_mabvbh_and_runs_without_unit_or_room()
         {
             Clean("G2BN6B");
+            TestDb.Exec("SET jit = off");
             Register("G2BN6B", "G2KB6B", "G2P6B");
             TestDb.Exec("UPDATE current.khambenh SET thangkt = '03', namkt = '2026' WHERE mabn = 'G2BN6B'");
             TestDb.Exec("UPDATE current.psdangky SET maphongbd = 'G2P6S' WHERE mabn = 'G2BN6B'; UPDATE current.dmbenhnhan SET pay_pan = 'x' WHERE mabn = 'G2BN6B'");

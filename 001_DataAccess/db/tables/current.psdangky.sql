@@ -92,3 +92,4 @@ ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS thetam numeric;
 ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS tuyenxml numeric;
 ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS mabshk varchar;
 ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS xoa numeric DEFAULT 0;
+ALTER TABLE current.psdangky ADD COLUMN IF NOT EXISTS tinhtrang numeric;
