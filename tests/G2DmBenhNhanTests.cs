@@ -198,6 +198,20 @@ namespace Tests
         }
 
         [Fact]
+        public void G2_DmBenhNhan_day_lists_of_returning_visits()
+        {
+            Clean("G2BN6H");
+            TestDb.Exec("SET jit = off");
+            Register("G2BN6H", "G2KB6H", "G2P6H");
+            TestDb.Exec("UPDATE current.psdangky SET taikham = 1, ngaybdhen = :p0, ngaytaikham = :p1 WHERE mabn = 'G2BN6H'", Day, Day.AddDays(7));
+            TestDb.Exec("UPDATE current.khambenh SET maxt = '13', dakham = 1 WHERE mabn = 'G2BN6H'");
+            var bn = new BusinessLogic.DmBenhNhan();
+            Assert.Equal("G2KB6H", bn.GetDSBenhNhan(Day.AddDays(7), true, 1, "03", "2026", "G2DV", "G2P6H", false).Rows[0]["makb"]);
+            Assert.Empty(bn.GetDSBenhNhan(Day.AddDays(6), true, 0, "03", "2026", "G2DV", "G2P6H", false).Rows);
+            Assert.Equal("G2KB6H", bn.GetDSBenhNhanCC(Day.AddDays(7), true, 1, "03", "2026", "G2P6H", false).Rows[0]["makb"]);
+        }
+
+        [Fact]
         public void G2_DmBenhNhan_7_UpdateDieuChuyen_moves_only_chosen_visits()
         {
             Clean("G2BN7"); Clean("G2BN7B");
