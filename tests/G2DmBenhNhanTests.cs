@@ -37,7 +37,7 @@ namespace Tests
         {
             Clean("G2BN1");
             TestDb.Exec("DELETE FROM current.sobn WHERE mabn = 'G2BN1'; DELETE FROM current.sokb WHERE makb = 'G2KB1'");
-            TestDb.Exec("INSERT INTO current.sobn VALUES ('G2BN1', true, false); INSERT INTO current.sokb VALUES ('G2KB1', true, false)");
+            TestDb.Exec("INSERT INTO current.sobn(mabn, tam, dacap) VALUES ('G2BN1', true, false); INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G2KB1', true, false)");
             TestDb.Exec("INSERT INTO current.bnnoitru(mabn, maba, makb, ravien) VALUES ('G2BN1', 'G2BA1', 'X', 0)");
             Register("G2BN1", "G2KB1", "G2P1", e =>
             {
@@ -93,7 +93,7 @@ namespace Tests
             }
             Assert.Equal("A", TestDb.Scalar("SELECT nhom_mau FROM current.dmbenhnhan WHERE mabn = 'G2BN2' AND ten = 'Sua'"));
             Assert.Equal(90m, TestDb.Scalar("SELECT mach FROM current.psdangky WHERE mabn = 'G2BN2' AND makb = 'G2KB2'"));
-            Assert.Equal(12m, TestDb.Scalar("SELECT hb FROM current.khambenh WHERE mabn = 'G2BN2' AND makb = 'G2KB2' AND mach = 90"));
+            Assert.Equal("12", TestDb.Scalar("SELECT hb::text FROM current.khambenh WHERE mabn = 'G2BN2' AND makb = 'G2KB2' AND mach = 90"));
             Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.nhatky WHERE taikhoan = 'G2TK2'"));
         }
 
@@ -101,7 +101,7 @@ namespace Tests
         public void G2_DmBenhNhan_3_Cancel_releases_patient_and_visit_numbers()
         {
             TestDb.Exec("DELETE FROM current.sobn WHERE mabn = 'G2BN3'; DELETE FROM current.sokb WHERE makb = 'G2KB3'");
-            TestDb.Exec("INSERT INTO current.sobn VALUES ('G2BN3', true, false); INSERT INTO current.sokb VALUES ('G2KB3', true, false)");
+            TestDb.Exec("INSERT INTO current.sobn(mabn, tam, dacap) VALUES ('G2BN3', true, false); INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G2KB3', true, false)");
             var bn = new BusinessLogic.DmBenhNhan();
             bn.benhnhan.Sobn = new object[] { "G2BN3", false, false };
             bn.benhnhan.Sokb = new object[] { "G2KB3", false, false };
@@ -123,7 +123,7 @@ namespace Tests
             Assert.True(bn.UpdateSinhHieu("G2BN4", "G2KB4", sh));
             Hashtable got = bn.GetSinhHieu("G2KB4");
             Assert.Equal("120/80", got["huyetap"]);
-            Assert.Equal(13m, got["hb"]);
+            Assert.Equal("13", got["hb"].ToString());
             Assert.Equal(70m, TestDb.Scalar("SELECT mach FROM current.psdangky WHERE makb = 'G2KB4'"));
             Assert.Equal("O", TestDb.Scalar("SELECT nhom_mau FROM current.dmbenhnhan WHERE mabn = 'G2BN4'"));
             Assert.Null(bn.GetSinhHieu("G2KB4X"));
@@ -136,9 +136,9 @@ namespace Tests
             Register("G2BN5", "G2KB5", "G2P5", e => e.Maxa = "G2X5");
             TestDb.Exec("UPDATE current.dmbenhnhan SET pay_pan = 'PAN5' WHERE mabn = 'G2BN5'");
             TestDb.Exec("DELETE FROM current.dmxa WHERE maxa = 'G2X5'; INSERT INTO current.dmxa(maxa, tenxa, viettat, mahuyen) VALUES ('G2X5', 'Xa', 'XH', 'G2H5')");
-            TestDb.Exec("DELETE FROM current.dmhuyen WHERE mahuyen = 'G2H5'; INSERT INTO current.dmhuyen VALUES ('G2H5', 'Huyen', 'G2T5')");
-            TestDb.Exec("DELETE FROM current.dmtinh WHERE matinh = 'G2T5'; INSERT INTO current.dmtinh VALUES ('G2T5', 'Tinh')");
-            TestDb.Exec("DELETE FROM current.dmfinger WHERE mabn = 'G2BN5'; INSERT INTO current.dmfinger VALUES ('G2BN5', 3, '<x/>')");
+            TestDb.Exec("DELETE FROM current.dmhuyen WHERE mahuyen = 'G2H5'; INSERT INTO current.dmhuyen(mahuyen, tenhuyen, matinh) VALUES ('G2H5', 'Huyen', 'G2T5')");
+            TestDb.Exec("DELETE FROM current.dmtinh WHERE matinh = 'G2T5'; INSERT INTO current.dmtinh(matinh, tentinh) VALUES ('G2T5', 'Tinh')");
+            TestDb.Exec("DELETE FROM current.dmfinger WHERE mabn = 'G2BN5'; INSERT INTO current.dmfinger(mabn, fingerindex, xml) VALUES ('G2BN5', 3, '<x/>')");
             TestDb.Exec("DELETE FROM public.dinhkem WHERE mabn = 'G2BN5'; INSERT INTO public.dinhkem(mabn) VALUES ('G2BN5')");
             var bn = new BusinessLogic.DmBenhNhan();
             Hashtable h = bn.GetBenhNhan("G2BN5");
@@ -159,13 +159,13 @@ namespace Tests
             TestDb.Setting("mabvbh", "G2");
             Register("G2BN6", "G2KB6", "G2P6");
             TestDb.Exec("UPDATE current.psdangky SET madvhd = 'G2HD6' WHERE mabn = 'G2BN6'");
-            TestDb.Exec("DELETE FROM current.dmdonvihd WHERE madvhd = 'G2HD6'; INSERT INTO current.dmdonvihd VALUES ('G2HD6', 1, false)");
+            TestDb.Exec("DELETE FROM current.dmdonvihd WHERE madvhd = 'G2HD6'; INSERT INTO current.dmdonvihd(madvhd, tile, khoa) VALUES ('G2HD6', 1, false)");
             // An open inpatient record with an N number: its visit is an outpatient-record visit.
             TestDb.Exec("INSERT INTO current.bnnoitru(mabn, maba, makb, madv, maphong, ravien, ngayvv) VALUES ('G2BN6N', 'NG2BA6', 'G2KB6N', 'G2DV', 'G2P6', 0, :p0)", Day);
             Register("G2BN6N", "G2KB6N", "G2P6");
             TestDb.Exec("UPDATE current.psdangky SET bant = 1 WHERE mabn = 'G2BN6N'");
             // AddBenhNhan leaves the exam row's accounting month empty; the room list needs it.
-            TestDb.Exec("UPDATE current.khambenh SET thangkt = '03', namkt = '2026' WHERE mabn LIKE 'G2BN6%'");
+            TestDb.Exec("UPDATE current.khambenh SET thangkt = '03', namkt = '2026', xoa = 0 WHERE mabn LIKE 'G2BN6%'");
             var bn = new BusinessLogic.DmBenhNhan();
             DataTable dt = bn.GetDSBenhNhan(Day, false, 0, "03", "2026", "G2DV", "G2P6", false);
             Assert.Equal(new[] { "G2BN6", "G2BN6N" }, new[] { dt.Rows[0]["mabn"], dt.Rows[1]["mabn"] });
@@ -184,7 +184,7 @@ namespace Tests
             Clean("G2BN6B");
             TestDb.Exec("SET jit = off");
             Register("G2BN6B", "G2KB6B", "G2P6B");
-            TestDb.Exec("UPDATE current.khambenh SET thangkt = '03', namkt = '2026' WHERE mabn = 'G2BN6B'");
+            TestDb.Exec("UPDATE current.khambenh SET thangkt = '03', namkt = '2026', xoa = 0 WHERE mabn = 'G2BN6B'");
             TestDb.Exec("UPDATE current.psdangky SET maphongbd = 'G2P6S' WHERE mabn = 'G2BN6B'; UPDATE current.dmbenhnhan SET pay_pan = 'x' WHERE mabn = 'G2BN6B'");
             var bn = new BusinessLogic.DmBenhNhan();
             TestDb.Setting("mabvbh", "96148");
@@ -204,7 +204,7 @@ namespace Tests
             TestDb.Exec("SET jit = off");
             Register("G2BN6H", "G2KB6H", "G2P6H");
             TestDb.Exec("UPDATE current.psdangky SET taikham = 1, ngaybdhen = :p0, ngaytaikham = :p1 WHERE mabn = 'G2BN6H'", Day, Day.AddDays(7));
-            TestDb.Exec("UPDATE current.khambenh SET maxt = '13', dakham = 1 WHERE mabn = 'G2BN6H'");
+            TestDb.Exec("UPDATE current.khambenh SET maxt = '13', dakham = 1, xoa = 0 WHERE mabn = 'G2BN6H'");
             var bn = new BusinessLogic.DmBenhNhan();
             Assert.Equal("G2KB6H", bn.GetDSBenhNhan(Day.AddDays(7), true, 1, "03", "2026", "G2DV", "G2P6H", false).Rows[0]["makb"]);
             Assert.Empty(bn.GetDSBenhNhan(Day.AddDays(6), true, 0, "03", "2026", "G2DV", "G2P6H", false).Rows);
@@ -264,14 +264,14 @@ namespace Tests
                 "INSERT INTO current.chungtu(mabn, sohd, kqcdoan) VALUES ('G2BN9', 'G2HD9', 'Sot')",
                 "INSERT INTO current.bnnoitru(mabn, makb, maba, madv, maphong, ngayvv, sogiuong) VALUES ('G2BN9', 'G2KB9', 'G2BA9', 'G2DV9', 'G2P9', :p0, 'G12')",
                 "DELETE FROM current.pshdxn WHERE sohd = 'G2HD9'", "INSERT INTO current.pshdxn(sohd, mahh) VALUES ('G2HD9', 'G2H9'), ('G2HD9', 'G2H9B')",
-                "DELETE FROM current.dmthuoc WHERE mahh LIKE 'G2H9%'", "INSERT INTO current.dmthuoc VALUES ('G2H9', 'ThuocA'), ('G2H9B', 'ThuocB')",
+                "DELETE FROM current.dmthuoc WHERE mahh LIKE 'G2H9%'", "INSERT INTO current.dmthuoc(mahh, tenhh) VALUES ('G2H9', 'ThuocA'), ('G2H9B', 'ThuocB')",
                 "DELETE FROM current.dmphong WHERE maphong = 'G2P9'", "INSERT INTO current.dmphong(maphong, tenphong) VALUES ('G2P9', 'Phong9')",
                 "DELETE FROM current.dmdoituong WHERE madt = 'G2DT9'", "INSERT INTO current.dmdoituong(madt, bhyt) VALUES ('G2DT9', 1)",
-                "DELETE FROM current.dmnhanvien WHERE manv = 'G2NV9'", "INSERT INTO current.dmnhanvien VALUES ('G2NV9', 'Bs', 'Chin')",
+                "DELETE FROM current.dmnhanvien WHERE manv = 'G2NV9'", "INSERT INTO current.dmnhanvien(manv, holot, ten) VALUES ('G2NV9', 'Bs', 'Chin')",
                 "DELETE FROM current.dmcls WHERE macls = 'G2C9'", "INSERT INTO current.dmcls(macls, tencls) VALUES ('G2C9', 'XQ')",
-                "DELETE FROM current.dmplbenh WHERE mapl = 'G2PL9'", "INSERT INTO current.dmplbenh VALUES ('G2PL9', 'Nhom9')",
-                "DELETE FROM current.dmdonvi WHERE madv = 'G2DV9'", "INSERT INTO current.dmdonvi VALUES ('G2DV9', 'Khoa9')",
-                "DELETE FROM current.dmbenhvien WHERE mabv = 'G2BV9'", "INSERT INTO current.dmbenhvien VALUES ('G2BV9', 'BV9')" })
+                "DELETE FROM current.dmplbenh WHERE mapl = 'G2PL9'", "INSERT INTO current.dmplbenh(mapl, tenpl) VALUES ('G2PL9', 'Nhom9')",
+                "DELETE FROM current.dmdonvi WHERE madv = 'G2DV9'", "INSERT INTO current.dmdonvi(madv, tendv) VALUES ('G2DV9', 'Khoa9')",
+                "DELETE FROM current.dmbenhvien WHERE mabv = 'G2BV9'", "INSERT INTO current.dmbenhvien(mabv, tenbv) VALUES ('G2BV9', 'BV9')" })
                 TestDb.Exec(s, Day);
             var bn = new BusinessLogic.DmBenhNhan();
             DateTime d = Day.Date;

@@ -35,7 +35,7 @@ namespace Tests
             Clean("G2PS2");
             Register("G2PS2", "G2KP2", "G2Q2", e => { e.Psdangky["mach"] = 75; e.Psdangky["tuoi"] = 36; });
             TestDb.Exec("UPDATE current.psdangky SET tuyen = 1, ptthu = 80, madvhd = 'G2HD2' WHERE mabn = 'G2PS2'");
-            TestDb.Exec("DELETE FROM current.dmdonvihd WHERE madvhd LIKE 'G2HD2%'; INSERT INTO current.dmdonvihd VALUES ('G2HD2', 2, false), ('G2HD2B', NULL, false)");
+            TestDb.Exec("DELETE FROM current.dmdonvihd WHERE madvhd LIKE 'G2HD2%'; INSERT INTO current.dmdonvihd(madvhd, tile, khoa) VALUES ('G2HD2', 2, false), ('G2HD2B', NULL, false)");
             var ps = new BusinessLogic.PsDangKy();
             Assert.NotEmpty(ps.GetPsDangKy().Select("mabn = 'G2PS2'"));
             Assert.Equal(1m, ps.GetPsDangKy("G2PS2", "G2KP2", "03", "2026")["tuyen"]);
@@ -57,7 +57,7 @@ namespace Tests
         {
             Clean("G2PS3");
             Register("G2PS3", "G2KP3", "G2Q3");
-            TestDb.Exec("UPDATE current.psdangky SET mabshk = 'G2BS' WHERE mabn = 'G2PS3'");
+            TestDb.Exec("UPDATE current.psdangky SET mabshk = 'G2BS', xoa = 0 WHERE mabn = 'G2PS3'");
             var ps = new BusinessLogic.PsDangKy();
             Assert.True(ps.HenTaiKham("G2PS3", "G2KP3", Day, Day.AddDays(7)));
             Assert.Equal(Day.AddDays(7), ps.GetNgayHenTaiKham("G2PS3", "G2KP3"));
@@ -115,7 +115,7 @@ namespace Tests
             Clean("G2PS6");
             Register("G2PS6", "G2KP6", "G2Q6");
             TestDb.Exec("DELETE FROM current.qtdieutri WHERE mabn = 'G2PS6'");
-            TestDb.Exec("INSERT INTO current.qtdieutri VALUES ('G2PS6', 'G2KP6', 'G2Q6', :p0), ('G2PS6', 'G2KP6', 'G2Q6', :p1)", Day.AddHours(1), Day.AddHours(2));
+            TestDb.Exec("INSERT INTO current.qtdieutri(mabn, makb, maphong, ngaygio) VALUES ('G2PS6', 'G2KP6', 'G2Q6', :p0), ('G2PS6', 'G2KP6', 'G2Q6', :p1)", Day.AddHours(1), Day.AddHours(2));
             var ps = new BusinessLogic.PsDangKy();
             Assert.True(ps.UpdateNgayDK("G2PS6", "G2KP6", Day.AddDays(1)));
             Assert.Equal(Day.AddDays(1), ps.GetNgayDK("G2PS6", "G2KP6"));
@@ -135,9 +135,9 @@ namespace Tests
             Register("G2PS7", "G2KP7", "G2Q7", e => e.Psdangky["madv"] = "G2DV7");
             TestDb.Exec("UPDATE current.psdangky SET cothe = 0, tuyen = 0 WHERE mabn = 'G2PS7'");
             TestDb.Exec("DELETE FROM current.psdangky WHERE makb = 'G2KP7N'; DELETE FROM current.khambenh WHERE makb = 'G2KP7N'; DELETE FROM current.chidinhcls WHERE makb = 'G2KP7N'");
-            TestDb.Exec("DELETE FROM current.sokb WHERE (tam = false AND dacap = false) OR makb = 'G2KP7N'; INSERT INTO current.sokb VALUES ('G2KP7N', false, false)");
+            TestDb.Exec("DELETE FROM current.sokb WHERE (tam = false AND dacap = false) OR makb = 'G2KP7N'; INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G2KP7N', false, false)");
             TestDb.Exec("DELETE FROM current.dmphong WHERE maphong = 'G2Q7'; INSERT INTO current.dmphong(maphong, succhua) VALUES ('G2Q7', 4)");
-            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd = 'G2I7'; INSERT INTO current.dmicd VALUES ('G2I7', 'Suy than', '')");
+            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd = 'G2I7'; INSERT INTO current.dmicd(maicd, tenviet, capchuyenmon) VALUES ('G2I7', 'Suy than', '')");
             TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G2C7'; INSERT INTO current.dmcls(macls, giadv, giabh, bhyt) VALUES ('G2C7', 500, 300, 1)");
             var ps = new BusinessLogic.PsDangKy();
             DataTable dt = ps.GetBNThanNhanTao(Day.Date, Day.Date, "G2Q7", Day.Date.AddDays(1));
@@ -158,8 +158,8 @@ namespace Tests
         {
             Clean("G2PS8");
             Register("G2PS8", "G2KP8", "G2Q8");
-            TestDb.Exec("DELETE FROM current.dmketqua WHERE makq = 'G2'; INSERT INTO current.dmketqua VALUES ('G2', 'Khoi')");
-            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd = 'G2I8'; INSERT INTO current.dmicd VALUES ('G2I8', 'x', 'CM2')");
+            TestDb.Exec("DELETE FROM current.dmketqua WHERE makq = 'G2'; INSERT INTO current.dmketqua(makq, tenkq) VALUES ('G2', 'Khoi')");
+            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd = 'G2I8'; INSERT INTO current.dmicd(maicd, tenviet, capchuyenmon) VALUES ('G2I8', 'x', 'CM2')");
             var ps = new BusinessLogic.PsDangKy();
             Assert.Equal("", ps.XacNhanKetThucKham("G2PS8", "G2KP8"));
             ps.UpdXacNhanKetThucKham("G2", "G2Q8", "G2DV8", "G2PS8", "G2KP8", "tk", "03", "2026");

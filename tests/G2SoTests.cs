@@ -141,8 +141,8 @@ namespace Tests
         {
             TestDb.Exec("DELETE FROM current.dmthebhyt WHERE mabn = :p0", mabn);
             TestDb.Exec("INSERT INTO current.dmthebhyt(mabn, mathe, ngaybd, ngaykt, mabvdk, mabvkb, manoicap) VALUES (:p0, :p1, current_date - 30, current_date + 30, 'G2BV', 'G2BV', 'G2NC')", mabn, mathe);
-            TestDb.Exec("DELETE FROM current.dmbenhvien WHERE mabv = 'G2BV'; INSERT INTO current.dmbenhvien VALUES ('G2BV', 'BV G2')");
-            TestDb.Exec("DELETE FROM current.dmnoicapthe WHERE manoicap = 'G2NC'; INSERT INTO current.dmnoicapthe VALUES ('G2NC', 'NC G2')");
+            TestDb.Exec("DELETE FROM current.dmbenhvien WHERE mabv = 'G2BV'; INSERT INTO current.dmbenhvien(mabv, tenbv) VALUES ('G2BV', 'BV G2')");
+            TestDb.Exec("DELETE FROM current.dmnoicapthe WHERE manoicap = 'G2NC'; INSERT INTO current.dmnoicapthe(manoicap, tennoicap) VALUES ('G2NC', 'NC G2')");
         }
 
         [Fact]

@@ -1414,8 +1414,10 @@ namespace DataAccess.Adapters
                 mSql += " WHERE (kb.ngaykcb :: date) >=:tungay";
                 mSql += "   AND (kb.ngaykcb :: date) <=:denngay";
                 mSql += "   AND kb.maphong =:maphong";
+                // A bare bhyt here would name an input column (ambiguous once chungtu and pshdxn
+                // have one), so the category column it derives from is named.
                 mSql += " GROUP BY   tenphong, bn.mabn, tenbn, tuoinam, tuoinu, bn.diachi, dk.mathe, noigt, cdoantd, ct.kqcdoan, nhapvien,";
-                mSql += " \t\t     chuyenvien,ratoa,bacsi,thuphi,mienphi,bhyt,hd.sohd";
+                mSql += " \t\t     chuyenvien,ratoa,bacsi,thuphi,mienphi,dt.bhyt,hd.sohd";
                 mSql += " ORDER BY  bn.mabn";
                 cmd = new NpgsqlCommand(mSql, bsConn);
                 cmd.Parameters.Add(new NpgsqlParameter(":tungay", NpgsqlTypes.NpgsqlDbType.Date)).Value = pTuNgay;
