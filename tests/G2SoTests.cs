@@ -170,9 +170,9 @@ namespace Tests
             var c = TestDb.Conn;
             Card("G2T2", "G2THE22");
             var the = new BusinessLogic.DmTheBHYT();
-            the.thebhyt = new DataAccess.Entities.DmTheBHYT("G2THE22", new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), "G2BV", "G2BV", "G2", "G2T2", "2026", new DateTime(2026, 3, 1), 30);
+            the.thebhyt = new DataAccess.Entities.DmTheBHYT("G2THE22", new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), "G2BV", "G2BV", "G2", "G2T2", "2026", null, 30);
             Assert.True(the.Update());
-            Assert.Equal(new DateTime(2026, 12, 31), TestDb.Scalar("SELECT ngaykt FROM current.dmthebhyt WHERE mathe = 'G2THE22' AND songay = 30"));
+            Assert.Equal(new DateTime(2026, 12, 31), TestDb.Scalar("SELECT ngaykt FROM current.dmthebhyt WHERE mathe = 'G2THE22' AND songay = 30 AND ngaycuoi IS NULL"));
             Assert.True(the.Delete());
             Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM current.dmthebhyt WHERE mathe = 'G2THE22'"));
         }
