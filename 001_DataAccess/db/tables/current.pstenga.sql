@@ -15,3 +15,4 @@ ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS diem varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS nguycotrungbinh varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS thuocdiung varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS loai numeric;

@@ -136,12 +136,12 @@ namespace DataAccess.Adapters
                 trans = bsConn.BeginTransaction();
                 thebhyt = (DmTheBHYT)entity;
 
-                TableName = "dmthebhyt";
+                TableName = ClsTableName.tbl_dmthebhyt;
                 arrField = new string[] { "mathe", "ngaybd", "ngaykt", "mabvdk", "mabvkb", "macc", "mabn", "ngaycuoi", "songay", "namkt" };
                 arrType = new[] { NpgsqlDbType.Varchar, NpgsqlDbType.Date, NpgsqlDbType.Date, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
                                   NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
                 PgUpdate(TableName, new[] { "mathe" }, arrField, arrType, new object[] {thebhyt.Mathe, thebhyt.Ngaybd, thebhyt.Ngaykt, thebhyt.Mabvdk, thebhyt.Mabvkb,
-                                  thebhyt.Macc, thebhyt.Mabn, thebhyt.Ngaycuoi, thebhyt.Songay, thebhyt.Namkt}, trans);
+                                  thebhyt.Macc, thebhyt.Mabn, (object)thebhyt.Ngaycuoi ?? DBNull.Value, thebhyt.Songay, thebhyt.Namkt}, trans);
                 trans.Commit();
                 s = true;
             }
@@ -163,8 +163,8 @@ namespace DataAccess.Adapters
             {
                 trans = bsConn.BeginTransaction();
                 thebhyt = (DmTheBHYT)entity;
-                TableName = "dmthebhyt";
-                PgDelete("mathe", TableName, thebhyt.Mathe, trans);
+                TableName = ClsTableName.tbl_dmthebhyt;
+                PgDelete(TableName, "mathe", thebhyt.Mathe, trans);
                 trans.Commit();
                 s = true;
             }
