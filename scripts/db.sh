@@ -25,7 +25,7 @@ if ! asdb "$PGBIN/pg_ctl" -D "$HIS_PGDATA" status >/dev/null 2>&1; then
   [ "$(id -u)" = 0 ] && chown postgres "$HIS_PGDATA"
   asdb "$PGBIN/initdb" -D "$HIS_PGDATA" -U postgres -A trust -E UTF8 --locale=C.UTF-8 >/dev/null
   asdb "$PGBIN/pg_ctl" -D "$HIS_PGDATA" -l "$HIS_PGDATA/log" -w \
-    -o "-c listen_addresses=127.0.0.1 -p $HIS_PGPORT -k $HIS_PGDATA -c fsync=off -c max_connections=300" start >/dev/null
+    -o "-c listen_addresses=127.0.0.1 -p $HIS_PGPORT -k $HIS_PGDATA -c fsync=off -c jit=off -c max_connections=300" start >/dev/null
 fi
 PSQL=(psql -X -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$HIS_PGPORT" -U postgres)
 "${PSQL[@]}" -d postgres -c "DROP DATABASE IF EXISTS $HIS_DBNAME WITH (FORCE)" -c "CREATE DATABASE $HIS_DBNAME"

@@ -216,7 +216,7 @@ namespace Tests
             var c = TestDb.Conn;
             Seed("G7N4", "G7K4", "", 1);
             X("DELETE FROM current.bnnoitru WHERE mabn = 'G7N4'");
-            X("DELETE FROM current.soba WHERE maba LIKE 'G7%' OR (tam = false AND dacap = false)");
+            X("DELETE FROM current.soba WHERE maba LIKE 'G7%' OR mabanoibo IS NOT NULL OR (tam = false AND dacap = false)");
             X("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
             X("INSERT INTO current.soba(maba, tam, dacap, mabanoibo) VALUES ('G7B001', true, true, '00041'), ('G7B102', false, false, null), ('G7B101', false, false, null)");
             X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB2', false, false), ('G7KB1', false, false)");

@@ -5,6 +5,5 @@ ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS ptthu numeric;
 ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS pthotro numeric;
 ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS vanchuyen numeric;
 ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS ngaygiahan date;
-ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS ptthu numeric;
 ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS moi numeric;
 ALTER TABLE current.dmchucai ADD COLUMN IF NOT EXISTS maql varchar;

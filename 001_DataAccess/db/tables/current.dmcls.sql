@@ -58,8 +58,3 @@ ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS ktdentuoi numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS slphimxq numeric;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls_byt varchar;
 ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS macls_td37 varchar;
-ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS dvt varchar;
-ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS giadv numeric;
-ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS giabh numeric;
-ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS giadan numeric;
-ALTER TABLE current.dmcls ADD COLUMN IF NOT EXISTS bhyt numeric;

@@ -7,6 +7,4 @@ ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS tienck numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS tienckdv numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS cothe numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS sdnguonkhac numeric;
-ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS tendt varchar;
-ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmdoituong ADD COLUMN IF NOT EXISTS kttck numeric;

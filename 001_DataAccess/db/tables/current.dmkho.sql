@@ -6,4 +6,3 @@ ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS xoa numeric;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS bhyt numeric;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS ngayhh date;
 ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS giabhyt numeric;
-ALTER TABLE current.dmkho ADD COLUMN IF NOT EXISTS bhyt numeric;

@@ -15,5 +15,4 @@ ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS opc numeric;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS khoakb varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS mack varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS loaphat varchar;
-ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS madv varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS succhua numeric;

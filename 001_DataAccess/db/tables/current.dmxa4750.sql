@@ -7,7 +7,3 @@ ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tenhuyen varchar;
 ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS matinh varchar;
 ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tentinh varchar;
 ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS viettat varchar;
-ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS viettat varchar;
-ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tenxa varchar;
-ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tenhuyen varchar;
-ALTER TABLE current.dmxa4750 ADD COLUMN IF NOT EXISTS tentinh varchar;

@@ -32,5 +32,3 @@ ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS chieucao numeric;
 ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS hb numeric;
 ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS fio2 numeric;
 ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS khamcuoi numeric;
-ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maphong varchar;
-ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS ngaygio timestamp;

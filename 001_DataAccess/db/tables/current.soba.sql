@@ -4,7 +4,3 @@ ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS mabanoibo varchar;
 ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS tam boolean;
 ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS dacap boolean;
 ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS ngaycapso date;
-ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS tam boolean;
-ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS dacap boolean;
-ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS ngaycapso date;
-ALTER TABLE current.soba ADD COLUMN IF NOT EXISTS mabanoibo varchar;

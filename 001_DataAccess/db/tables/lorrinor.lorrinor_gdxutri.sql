@@ -7,4 +7,3 @@ ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS tungay date;
 ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS denngay date;
 ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS maphacdo varchar;
 ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS malydo varchar;
-ALTER TABLE lorrinor.lorrinor_gdxutri ADD COLUMN IF NOT EXISTS maxutri numeric;

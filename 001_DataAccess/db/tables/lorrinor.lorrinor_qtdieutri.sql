@@ -50,6 +50,3 @@ ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS idtinhtrangkt v
 ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS nguoinhalinhthuoc numeric;
 ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS cd4 varchar;
 ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS tlvirus varchar;
-ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS mabn varchar;
-ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS makb varchar;
-ALTER TABLE lorrinor.lorrinor_qtdieutri ADD COLUMN IF NOT EXISTS dakham numeric;
