@@ -1,0 +1,10 @@
+CREATE TABLE IF NOT EXISTS current.cauhinhbacsiksk ();
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_noikhoa varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_ngoaikhoa varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_sanphukhoa varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_mat varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_tmh varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_rhm varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_dalieu varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_cls varchar;
+ALTER TABLE current.cauhinhbacsiksk ADD COLUMN IF NOT EXISTS manv_ketluan varchar;

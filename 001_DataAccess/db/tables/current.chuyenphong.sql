@@ -1,0 +1,15 @@
+CREATE TABLE IF NOT EXISTS current.chuyenphong ();
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS ngaychuyen timestamp;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS madvc varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS mapc varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS madvn varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS mapn varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS taikhoan varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS tenmay varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS ketthuc numeric;
+ALTER TABLE current.chuyenphong ADD COLUMN IF NOT EXISTS ngayvao timestamp;

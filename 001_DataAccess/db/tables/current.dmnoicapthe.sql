@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmnoicapthe ();
+ALTER TABLE current.dmnoicapthe ADD COLUMN IF NOT EXISTS manoicap varchar;
+ALTER TABLE current.dmnoicapthe ADD COLUMN IF NOT EXISTS tennoicap varchar;

@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS current.dmplbenh ();
+ALTER TABLE current.dmplbenh ADD COLUMN IF NOT EXISTS mapl varchar;
+ALTER TABLE current.dmplbenh ADD COLUMN IF NOT EXISTS tenpl varchar;

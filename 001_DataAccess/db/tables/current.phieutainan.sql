@@ -1,0 +1,13 @@
+CREATE TABLE IF NOT EXISTS current.phieutainan ();
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS nghenghiep numeric;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS diadiem numeric;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS bophan numeric;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS nguyennhan numeric;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS dienbien numeric;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS xutri numeric;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.phieutainan ADD COLUMN IF NOT EXISTS ngaylap date;

@@ -1,0 +1,14 @@
+CREATE TABLE IF NOT EXISTS current.pshdxn ();
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid bigserial;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS sohd varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS makh varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mahh varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS theodon numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS cachuong varchar;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS xoa numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS noitru numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS ngaylap timestamp;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS dain numeric;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS sdnguonkhac numeric;

@@ -1,0 +1,17 @@
+CREATE TABLE IF NOT EXISTS current.pstenga ();
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS loai varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS nguycocao varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS nguycotrungbinh varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS diem varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS capcuunang varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS chidinhchamsoc varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS tsdiung varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS nhiem varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS khongnguoinha varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS khuyentat varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS uutienhotro varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS ycdichvu varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS thuocdiung varchar;

@@ -1,0 +1,13 @@
+CREATE TABLE IF NOT EXISTS current.qtdieutri ();
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS mabn varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS makb varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maba varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS madv varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maphong varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS ngaygio timestamp;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS thangkt varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS namkt varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maxt varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maicd varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maicdp varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS iddienbien varchar;
