@@ -107,5 +107,63 @@ namespace Tests
             TestDb.Setting("checktime.bhyt", "0");
             Assert.True(kb.CheckTGKham(now));
         }
+
+        [Fact]
+        public void G4_KhamBenh_3_show_exams_diagnoses_and_results()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN4");
+            TestDb.Exec("DELETE FROM current.dmnhanvien WHERE manv = 'G4NV1'");
+            TestDb.Exec("INSERT INTO current.dmnhanvien(manv,holot,ten) VALUES('G4NV1','Tran','An')");
+            TestDb.Exec("DELETE FROM current.dmphong WHERE maphong = 'G4P1'");
+            TestDb.Exec("INSERT INTO current.dmphong(maphong,tenphong,madv) VALUES('G4P1','Phong G4','G4DV')");
+            TestDb.Exec("DELETE FROM current.dmplbenh WHERE mapl = 'PL1'");
+            TestDb.Exec("INSERT INTO current.dmplbenh(mapl,tenpl) VALUES('PL1','Loai 1')");
+            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd IN ('G4I3','G4I4')");
+            TestDb.Exec("INSERT INTO current.dmicd(maicd,tenviet,xoa) VALUES('G4I3','Viem G4',0),('G4I4','Ho G4',0)");
+            Kb("G4BN4", "G4KB4", "G4P1", D.AddHours(8), 3, "G4I3");
+            Kb("G4BN4", "G4KB4", "G4P2", D.AddHours(9), 1, "G4I4");
+            Kb("G4BN4", "G4KB0", "G4P1", D.AddDays(-10), 3, "G4I4");
+            var kb = new BusinessLogic.KhamBenh();
+            DataTable t = kb.GetKhamBenh(D, "G4BN4", "G4KB4", "G4P1", false);
+            Assert.Single(t.Rows);
+            Assert.Equal("Tran An", t.Rows[0]["hoten"]);
+            Assert.Equal("Loai 1", t.Rows[0]["tenpl"]);
+            Assert.Equal("G4I4", kb.GetKhamBenh(D, "G4BN4", "G4KB4", "G4P1", true).Rows[0]["maicd"]);
+            t = kb.GetThongTinKham("G4BN4", "G4KB4");
+            Assert.Equal(2, t.Rows.Count);
+            Assert.Equal("Phong G4 [G4P1]", t.Rows[0]["tenphong"]);
+            Assert.Equal(2, kb.GetPhongChanDoan("G4BN4", "G4KB4").Rows.Count);
+            Assert.Equal("G4P1", kb.GetTTToaTruoc("G4BN4", "G4KB4")["maphong"]);
+            // the latest diagnosis of another day, named from the ICD catalogue
+            Hashtable h = kb.GetChanDoanCu("G4BN4", D);
+            Assert.Equal("G4I4", h["maicd"]);
+            Assert.Equal("Ho G4", h["kqcdoan"]);
+            TestDb.Exec("INSERT INTO current.qtdieutri(mabn,makb,maba,ngaygio,maicd,maphong,iddienbien) VALUES('G4BN4','G4KB0','G4BA4',:p0,'G4I3','G4P1','1')", D.AddDays(-3));
+            Assert.Equal("Viem G4", kb.GetChanDoanCuBa("G4BN4", D)["kqcdoan"]);
+            // per doctor only the exam with the highest status counts
+            Assert.Equal("KQG4I3(G4I3)", kb.GetChanDoan("G4BN4", D));
+            t = kb.getSoLuongICDP("G4KB4", "G4P1", 0, "");
+            Assert.Single(t.Rows);
+            Assert.Equal("G4P2", t.Rows[0]["maphong"]);
+            Assert.Single(kb.getSoLuongICDP("G4BA4", "", 2, "9").Rows);
+            // day summary of an exam: vital signs, orders and drugs
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G4SA'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls,tencls,kho,maloai,laybo,macha,dvt) VALUES('G4SA','Sieu am G4','CD','CD',0,'','lan')");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maphong,macls,xoa,ngaykcb,dongia,manv) VALUES('G4BN4','G4KB4','G4P1','G4SA',0,:p0,100,'G4NV1')", D.AddHours(8));
+            TestDb.Exec("DELETE FROM current.dmthuoc WHERE mahh = 'G4TH'");
+            TestDb.Exec("DELETE FROM current.chungtu WHERE sohd = 'G4HD4'");
+            TestDb.Exec("INSERT INTO current.dmthuoc(mahh,tenhh,dvt) VALUES('G4TH','Thuoc G4','vien')");
+            TestDb.Exec("INSERT INTO current.chungtu(sohd,mabn,makh,manv,xoa) VALUES('G4HD4','G4BN4','G4KB4','G4NV1',0)");
+            TestDb.Exec("INSERT INTO current.pshdxn(sohd,mabn,makh,mahh,theodon,cachuong,xoa,noitru,ngaylap) VALUES('G4HD4','G4BN4','G4KB4','G4TH',2,'Uong',0,0,:p0)", D.AddHours(8));
+            t = kb.GetQTDieuTriKSKGD("G4BN4", D);
+            Assert.Single(t.Rows);
+            Assert.Contains("- Mạch: 80", t.Rows[0]["dienbien"].ToString());
+            Assert.Contains("Sieu am G4", t.Rows[0]["ylenh"].ToString());
+            Assert.Contains("Thuoc G4 (2 vien) Liều dùng: Uong", t.Rows[0]["ylenh"].ToString());
+            // summary of imaging and lab results
+            TestDb.Exec("INSERT INTO current.pskhamha(mabn,maba,makb,macls,ketluan_plaintext) VALUES('G4BN4','','G4KB4','G4SA','Binh thuong')");
+            Assert.Equal("Sieu am G4: Binh thuong (lan); \n", kb.getTomKQ_CLS("G4BN4", "", "G4KB4")["tomtatkq"]);
+        }
     }
 }

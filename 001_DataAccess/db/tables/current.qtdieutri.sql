@@ -11,3 +11,5 @@ ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maxt varchar;
 ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maicd varchar;
 ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS maicdp varchar;
 ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS iddienbien varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS kqcdoan varchar;
+ALTER TABLE current.qtdieutri ADD COLUMN IF NOT EXISTS kqcdoanp varchar;
