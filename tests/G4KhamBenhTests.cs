@@ -165,5 +165,70 @@ namespace Tests
             TestDb.Exec("INSERT INTO current.pskhamha(mabn,maba,makb,macls,ketluan_plaintext) VALUES('G4BN4','','G4KB4','G4SA','Binh thuong')");
             Assert.Equal("Sieu am G4: Binh thuong (lan); \n", kb.getTomKQ_CLS("G4BN4", "", "G4KB4")["tomtatkq"]);
         }
+
+        static DataAccess.Entities.KhamBenh Exam(string bn, string kb, string phong)
+        {
+            return new DataAccess.Entities.KhamBenh
+            {
+                Mabn = bn, Makb = kb, Madv = "G4DV", Maphong = phong, Ngaykcb = D.AddHours(8), Ngayhethong = D.AddHours(8).AddMinutes(20),
+                Sott = 4, Manv = "G4NV1", Maxt = "01", Mapl = "PL1", Tinhtrang = 1, Taikhoan = "g4", Tenmay = "G4MAY",
+                Thangkt = "03", Namkt = "2026", Lydo = "Sot", Tngt = "0", Uutien = "0"
+            };
+        }
+
+        [Fact]
+        public void G4_KhamBenh_4_create_and_save_an_exam()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN5");
+            TestDb.Exec("DELETE FROM current.khambenh WHERE maphong = 'G4P5'");
+            TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,maphong) VALUES('G4BN5','G4KB5','G4P5')");
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G4KHAM'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls,tencls,kho,maloai) VALUES('G4KHAM','Kham G4','KB','KB')");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maphong,macls,manv,xoa) VALUES('G4BN5','G4KB5','G4P5','G4KHAM','',0)");
+            var kb = new BusinessLogic.KhamBenh();
+            kb.khambenh = Exam("G4BN5", "G4KB5", "G4P5");
+            Assert.True(kb.Insert());
+            Assert.Equal(4d, kb.GetMaxStt("G4P5", D));
+            Assert.Equal(0d, kb.GetMaxStt("G4P5", D.AddDays(1)));
+            // save the conclusion: exam, order of the exam service, registration and an accident record
+            var e = Exam("G4BN5", "G4KB5", "G4P5");
+            e.Maicd = "G4I5"; e.Kqcdoan = "Cum G4"; e.Dakham = 3; e.Tngt = "1";
+            kb.khambenh = e;
+            Assert.True(kb.Update(false));
+            DataTable r = TestDb.Table("SELECT maicd, dakham, ngaykcb FROM current.khambenh WHERE mabn = 'G4BN5'");
+            Assert.Equal("G4I5", r.Rows[0]["maicd"]);
+            Assert.Equal(3m, r.Rows[0]["dakham"]);
+            Assert.Equal(D.AddHours(8).AddMinutes(20), r.Rows[0]["ngaykcb"]);
+            Assert.Equal(2m, TestDb.Scalar("SELECT ttkham FROM current.psdangky WHERE mabn = 'G4BN5'"));
+            Assert.Equal("G4NV1", TestDb.Scalar("SELECT manv FROM current.chidinhcls WHERE mabn = 'G4BN5'"));
+            Assert.Equal("G4I5", TestDb.Scalar("SELECT maicd FROM current.tainan WHERE mabn = 'G4BN5'"));
+            // with orders or prescription already issued only the diagnosis moves on, to the prescription too
+            TestDb.Setting("yc.chandoan", "2");
+            TestDb.Setting("toathuoc.chandoan", "1");
+            TestDb.Exec("INSERT INTO current.chungtu(sohd,mabn,makh,maphong,manv,dain,xoa) VALUES('G4HD5','G4BN5','G4KB5','G4P5','G4NV1',0,0)");
+            e = Exam("G4BN5", "G4KB5", "G4P5");
+            e.Maicd = "G4I6"; e.Kqcdoan = "Ho G4"; e.Dakham = 1; e.Clstoa = true; e.Ngaytaikham = D.AddDays(7);
+            kb.khambenh = e;
+            Assert.True(kb.Update(false));
+            Assert.Equal("G4I6", TestDb.Scalar("SELECT maicd FROM current.khambenh WHERE mabn = 'G4BN5'"));
+            Assert.Equal("G4I6", TestDb.Scalar("SELECT maicd FROM current.chidinhcls WHERE mabn = 'G4BN5'"));
+            Assert.Equal("G4I6", TestDb.Scalar("SELECT maicd FROM current.chungtu WHERE sohd = 'G4HD5'"));
+            Assert.Equal(D.AddDays(7), TestDb.Scalar("SELECT ngaytaikham FROM current.psdangky WHERE mabn = 'G4BN5'"));
+            Assert.Equal("G4NV1", TestDb.Scalar("SELECT mabshk FROM current.psdangky WHERE mabn = 'G4BN5'"));
+            // doctor, days of treatment and status edits
+            Assert.True(kb.UpdBacSiChanDoan("G4BN5", "G4KB5", D, "G4NV9"));
+            Assert.True(kb.UpdSoNgayDt("G4BN5", "G4KB5", "G4P5", D, 7));
+            Assert.Equal(7, kb.SoNgayDt("G4BN5", "G4KB5", "G4P5", D));
+            Assert.True(kb.UpdateDaKham(2, D));
+            Assert.Equal(2, kb.TtKhamBenh("G4BN5", "G4KB5", "G4P5", D));
+            Assert.True(kb.UpdateDaKhamKSK(4));
+            Assert.Equal(4, kb.TtKhamSucKhoe("G4BN5", "G4KB5"));
+            TestDb.Exec("UPDATE current.khambenh SET sohd = 'G4HD5' WHERE mabn = 'G4BN5'");
+            Assert.True(kb.UpdateDaKham("g4hd5"));
+            DataTable k = TestDb.Table("SELECT manv, dakham FROM current.khambenh WHERE mabn = 'G4BN5'");
+            Assert.Equal("G4NV9", k.Rows[0]["manv"]);
+            Assert.Equal(3m, k.Rows[0]["dakham"]);
+        }
     }
 }

@@ -160,7 +160,7 @@ namespace DataAccess.Adapters
                     khambenh.Taikhoan,
                     khambenh.Tenmay,
                     khambenh.Xoa,
-                    khambenh.Ngayxoa,
+                    (object)khambenh.Ngayxoa ?? DBNull.Value,
                     khambenh.Thangkt,
                     khambenh.Namkt
                 }, trans);

@@ -414,7 +414,7 @@ namespace DataAccess.Adapters
                     arrType = new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric };
                     PgUpdate(TableName, new string[] { "mabn", "makb" }, arrField, arrType,
                         new Object[] { khambenh.Mabn, khambenh.Makb, 1, 
-                            khambenh.Tngt, khambenh.Uutien, 
+                            Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien), 
                             khambenh.Tuyenxml}, trans);
 
                 }
@@ -432,7 +432,7 @@ namespace DataAccess.Adapters
                                  arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 2,
                                  0,
                                 khambenh.Ptthu,
-                                khambenh.Tngt, khambenh.Uutien }, trans);
+                                Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien) }, trans);
                     }
                     else
                     {
@@ -440,7 +440,7 @@ namespace DataAccess.Adapters
                         PgUpdate(ClsTableName.tbl_c_psdangky,
                                  new string[] { "mabn", "makb" },
                                  arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 2,                                 
-                                 khambenh.Tngt, khambenh.Uutien }, trans);
+                                 Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien) }, trans);
                     }
 
                 }
@@ -458,8 +458,8 @@ namespace DataAccess.Adapters
                                  arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 1,                                 
                                  0,
                                  khambenh.Ptthu,
-                                 khambenh.Ngaytaikham,                                 
-                                 khambenh.Tngt, khambenh.Uutien,
+                                 (object)khambenh.Ngaytaikham ?? DBNull.Value,                                 
+                                 Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien),
                                  khambenh.Tuyenxml,
                                  mabshk}, trans);
                     }
@@ -468,7 +468,7 @@ namespace DataAccess.Adapters
                         arrField = new string[] { "mabn", "makb", "ttkham", "ngaytaikham", "tngt", "uutien", "mabshk" };
                         PgUpdate(ClsTableName.tbl_c_psdangky,
                                  new string[] { "mabn", "makb" },
-                                 arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 1, khambenh.Ngaytaikham, khambenh.Tngt, khambenh.Uutien, mabshk }, trans);
+                                 arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 1, (object)khambenh.Ngaytaikham ?? DBNull.Value, Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien), mabshk }, trans);
                     }
 
                 }
