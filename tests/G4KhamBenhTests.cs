@@ -230,5 +230,159 @@ namespace Tests
             Assert.Equal("G4NV9", k.Rows[0]["manv"]);
             Assert.Equal(3m, k.Rows[0]["dakham"]);
         }
+
+        [Fact]
+        public void G4_KhamBenh_5_cancel_an_exam()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN6");
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G4KHAM'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls,tencls,kho,maloai) VALUES('G4KHAM','Kham G4','KB','KB')");
+            Kb("G4BN6", "G4KB6", "G4P1", D.AddHours(8), 3, "G4I1");
+            TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,maphong,ttkham) VALUES('G4BN6','G4KB6','G4P1',2)");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maphong,macls,manv,maicd,xoa) VALUES('G4BN6','G4KB6','G4P1','G4KHAM','G4NV1','G4I1',0)");
+            var kb = new BusinessLogic.KhamBenh();
+            // the only exam of the visit: the registration goes back to waiting, the exam order is kept
+            Assert.True(kb.HuyKham("G4BN6", "G4KB6", "G4P1"));
+            DataTable r = TestDb.Table("SELECT maicd, manv, dakham FROM current.khambenh WHERE mabn = 'G4BN6'");
+            Assert.Equal(DBNull.Value, r.Rows[0]["maicd"]);
+            Assert.Equal(0m, r.Rows[0]["dakham"]);
+            Assert.Equal(0m, TestDb.Scalar("SELECT ttkham FROM current.psdangky WHERE mabn = 'G4BN6'"));
+            Assert.Equal("", TestDb.Scalar("SELECT manv FROM current.chidinhcls WHERE mabn = 'G4BN6'"));
+            // an exam ordered in another room too: this room's exam order is cancelled
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maphong,macls,manv,xoa) VALUES('G4BN6','G4KB6','G4P2','G4KHAM','',0)");
+            Assert.True(kb.HuyKham("G4BN6", "G4KB6", "G4P1"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT xoa FROM current.chidinhcls WHERE mabn = 'G4BN6' AND maphong = 'G4P1'"));
+            Assert.Equal(0m, TestDb.Scalar("SELECT xoa FROM current.chidinhcls WHERE mabn = 'G4BN6' AND maphong = 'G4P2'"));
+        }
+
+        [Fact]
+        public void G4_KhamBenh_6_swap_a_specialist_exam_order()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN7");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maphong,macls,manv,xoa,ngaykcb,thangkt,namkt,dongia) VALUES('G4BN7','G4KB7','G4P1','G4CK1','G4NV1',0,:p0,'03','2026',30000)", D.AddHours(8));
+            var kb = new BusinessLogic.KhamBenh();
+            Assert.True(kb.UpdCKChuyenKhoa("G4BN7", "G4KB7", D, "03", "2026", "G4CK1", new Hashtable { { "macls", "G4CK2" } }, false, "G4P1"));
+            DataTable r = TestDb.Table("SELECT macls, xoa, dongia, manv FROM current.chidinhcls WHERE mabn = 'G4BN7' ORDER BY macls");
+            Assert.Equal(2, r.Rows.Count);
+            Assert.Equal(1m, r.Rows[0]["xoa"]);
+            Assert.Equal("G4CK2", r.Rows[1]["macls"]);
+            Assert.Equal(0m, r.Rows[1]["xoa"]);
+            Assert.Equal(30000m, r.Rows[1]["dongia"]);
+            Assert.Equal("G4NV1", r.Rows[1]["manv"]);
+            // no live order of the old service that day: nothing is copied
+            Assert.True(kb.UpdCKChuyenKhoa("G4BN7", "G4KB7", D.AddDays(1), "03", "2026", "G4CK1", new Hashtable { { "macls", "G4CK3" } }, false, "G4P1"));
+            Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.chidinhcls WHERE mabn = 'G4BN7'"));
+        }
+
+        [Fact]
+        public void G4_KhamBenh_10_printed_form_flags()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN8");
+            Kb("G4BN8", "G4KB8", "G4P1", D.AddHours(8), 6);
+            TestDb.Exec("UPDATE current.khambenh SET maba = 'G4BA8' WHERE mabn = 'G4BN8'");
+            Kb("G4BN8", "G4KB8", "G4P2", D.AddHours(9), 3);
+            TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,thangkt,namkt,xoa,dain,bant,ngayinphieu) VALUES('G4BN8','G4KB8','03','2026',0,1,0,:p0)", D.AddHours(10));
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maba,maphong,macls,xoa,dain) VALUES('G4BN8','G4KB8','','G4P2','G4XN',0,0)");
+            var kb = new BusinessLogic.KhamBenh();
+            Assert.False(kb.KTInPhieu("G4BN8", "G4KB8", false));
+            Assert.False(kb.GetDaIn("G4BN8", "G4KB8", ""));
+            Assert.True(kb.UpdateDaIn01("G4BN8", "G4KB8"));
+            Assert.True(kb.KTInPhieu("G4BN8", "G4KB8", false));
+            Assert.False(kb.KTInPhieu("G4BN8", "G4BA8", true));
+            Assert.True(kb.GetDaIn("G4BN8", "G4KB8", ""));
+            Assert.Equal(1m, TestDb.Scalar("SELECT dain FROM current.chidinhcls WHERE mabn = 'G4BN8'"));
+            Assert.True(kb.KtIn01BV("G4BN8", "G4KB8", "03", "2026"));
+            Assert.False(kb.KtIn01BV("G4BN8", "G4KB8", "04", "2026"));
+            // paper forms: admission, referral, outpatient record
+            Assert.False(kb.KtInPhieuNV("G4BN8", "G4KB8", "G4BA8"));
+            Assert.True(kb.UpdateDaInGiay("G4BN8", "G4KB8", "g4ba8"));
+            Assert.True(kb.KtInPhieuNV("G4BN8", "G4KB8", "G4BA8"));
+            Assert.True(kb.KtInPhieuBANT("G4BN8", "G4KB8", "G4BA8"));
+            Assert.False(kb.UpdateDaInGiayBANT("G4BN8", "G4KB8", "G4BAX"));
+            Assert.True(kb.UpdateDaInGiayBANT("G4BN8", "G4KB8", "G4BA8"));
+            Assert.True(kb.GetDaInCV("G4BN8", "G4KB8"));
+            TestDb.Exec("UPDATE current.khambenh SET daingiay = 0 WHERE mabn = 'G4BN8'");
+            Assert.False(kb.KtInPhieuCV("G4BN8", "G4KB8"));
+            Assert.True(kb.UpdateDaInGiayCV("G4BN8", "G4KB8"));
+            Assert.True(kb.KtInPhieuCV("G4BN8", "G4KB8"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.khambenh WHERE mabn = 'G4BN8' AND daingiay = 1"));
+            DataTable t = kb.GetNgayinphieu("G4BN8", "G4KB8");
+            Assert.Equal("05/03/2026 10:00:00", t.Rows[0]["ngayinphieu"]);
+        }
+
+        [Fact]
+        public void G4_KhamBenh_11_doctor_visit_counts_of_the_day()
+        {
+            var c = TestDb.Conn;
+            DateTime d = new DateTime(2026, 3, 7);
+            TestDb.Exec("DELETE FROM current.khambenh WHERE manv = 'G4NV11'");
+            TestDb.Exec("DELETE FROM current.chidinhcls WHERE manv = 'G4NV11'");
+            TestDb.Exec("DELETE FROM current.psdangky WHERE mabn LIKE 'G4C%'");
+            TestDb.Exec("DELETE FROM current.dmdoituong WHERE madt IN ('G4BH','G4TP')");
+            TestDb.Exec("INSERT INTO current.dmdoituong(madt,bhyt) VALUES('G4BH',1),('G4TP',0)");
+            TestDb.Exec("DELETE FROM current.dmcls WHERE macls = 'G4KHAM'");
+            TestDb.Exec("INSERT INTO current.dmcls(macls,tencls,kho,maloai) VALUES('G4KHAM','Kham G4','KB','KB')");
+            string[] bn = { "G4C1", "G4C2", "G4C3" };
+            string[] dt = { "G4BH", "G4TP", "G4BH" };
+            for (int i = 0; i < 3; i++)
+            {
+                Kb(bn[i], "G4CK", "G4P1", d.AddHours(8 + i), 1, "", "G4NV11");
+                TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,madt) VALUES(:p0,'G4CK',:p1)", bn[i], dt[i]);
+                TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,madt,macls,manv,xoa,ngaykcb,thangkt,namkt) VALUES(:p0,'G4CK',:p1,'G4KHAM','G4NV11',0,:p2,'03','2026')", bn[i], dt[i], d.AddHours(8 + i));
+            }
+            var kb = new BusinessLogic.KhamBenh();
+            // other patients than the one being examined; insured only when asked
+            Assert.Equal(2, kb.SoLuotKham("G4NV11", "G4C1", d, "03", "2026", false));
+            Assert.Equal(1, kb.SoLuotKham("G4NV11", "G4C1", d, "03", "2026", true));
+            Assert.Equal(3, kb.SoLuotKham("G4NV11", "", d, "03", "2026", false));
+            Assert.Equal(0, kb.SoLuotKham("G4NV11", "", d.AddDays(1), "03", "2026", false));
+            Assert.Equal(2, kb.SoLuotKhamCK("G4NV11", "G4C1", d, "03", "2026", false));
+            Assert.Equal(2, kb.SoLuotKhamCK("G4NV11", "", d, "03", "2026", true));
+        }
+
+        [Fact]
+        public void G4_KhamBenh_12_fall_risk_assessment()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN9");
+            Kb("G4BN9", "G4KB9", "G4P1", D.AddHours(8), 1);
+            var kb = new BusinessLogic.KhamBenh();
+            Hashtable h = kb.GetXuTriTeNga("G4BN9", "G4KB9", "G4P1");
+            Assert.Equal(DBNull.Value, h["loai"]);
+            var tn = new Hashtable { { "loaitenga", "2" }, { "nguycocao", "1" }, { "capcuunang", "0" }, { "chidinhchamsoc", "1" }, { "tsdiung", "0" }, { "nhiem", "0" },
+                { "khongnguoinha", "1" }, { "khuyentat", "0" }, { "uutienhotro", "1" }, { "ycdichvu", "0" }, { "nguycotrungbinh", "0" }, { "diem", "45" }, { "thuocdiung", "" } };
+            Assert.True(kb.UpdXuTriTeNga("G4BN9", "G4KB9", "G4P1", "Nam nghi", "Goi nguoi nha", tn));
+            tn["diem"] = "50";
+            Assert.True(kb.UpdXuTriTeNga("G4BN9", "G4KB9", "G4P1", "Nam nghi", "Goi nguoi nha", tn));
+            h = kb.GetXuTriTeNga("G4BN9", "G4KB9", "G4P1");
+            Assert.Equal("Nam nghi", h["xutritenga"]);
+            Assert.Equal("Goi nguoi nha", h["tuvankhac"]);
+            Assert.Equal("2", h["loai"]);
+            Assert.Equal("50", h["diem"]);
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.pstenga WHERE mabn = 'G4BN9'"));
+        }
+
+        [Fact]
+        public void G4_KhamBenh_13_covid_other_funding_flag()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN10");
+            TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,maba,dain,sdnguonkhac) VALUES('G4BN10','G4KB10','',0,0)");
+            TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maba,macls,xoa,dathu,dain,sdnguonkhac) VALUES('G4BN10','G4KB10','','G4XN',0,0,0,0),('G4BN10','G4KB10','','G4SA',0,0,0,1)");
+            TestDb.Exec("INSERT INTO current.pshdxn(mabn,makh,maba,mahh,xoa,dain,sdnguonkhac) VALUES('G4BN10','G4KB10','','G4TH',0,0,0)");
+            DataTable cls = TestDb.Table("SELECT oid, (macls = 'G4XN') AS sdnguonkhac FROM current.chidinhcls WHERE mabn = 'G4BN10'");
+            DataTable thuoc = TestDb.Table("SELECT oid, true AS sdnguonkhac FROM current.pshdxn WHERE mabn = 'G4BN10'");
+            var kb = new BusinessLogic.KhamBenh();
+            Assert.True(kb.UpdateDieuTriCovid("G4BN10", "G4KB10", true, cls, thuoc));
+            Assert.Equal(1m, TestDb.Scalar("SELECT sdnguonkhac FROM current.psdangky WHERE mabn = 'G4BN10'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT sdnguonkhac FROM current.chidinhcls WHERE mabn = 'G4BN10' AND macls = 'G4XN'"));
+            Assert.Equal(0m, TestDb.Scalar("SELECT sdnguonkhac FROM current.chidinhcls WHERE mabn = 'G4BN10' AND macls = 'G4SA'"));
+            Assert.Equal(1m, TestDb.Scalar("SELECT sdnguonkhac FROM current.pshdxn WHERE mabn = 'G4BN10'"));
+            Assert.True(kb.UpdateDieuTriCovid("G4BN10", "G4KB10", false, cls.Clone(), thuoc.Clone()));
+            Assert.Equal(0m, TestDb.Scalar("SELECT sdnguonkhac FROM current.psdangky WHERE mabn = 'G4BN10'"));
+        }
     }
 }
