@@ -384,5 +384,82 @@ namespace Tests
             Assert.True(kb.UpdateDieuTriCovid("G4BN10", "G4KB10", false, cls.Clone(), thuoc.Clone()));
             Assert.Equal(0m, TestDb.Scalar("SELECT sdnguonkhac FROM current.psdangky WHERE mabn = 'G4BN10'"));
         }
+
+        // Findings of a health check: every key the three variants read, each holding its own name.
+        static Hashtable Ksk()
+        {
+            var h = new Hashtable();
+            foreach (string k in ("theluc pltheluc manv_noikhoa tuanhoan pltuanhoan hohap plhohap tieuhoa pltieuhoa than plthan noitiet plnoitiet co plco thankinh plthankinh tamthan pltamthan " +
+                "manv_ngoaikhoa ngoaikhoa plngoaikhoa manv_sanphukhoa sanphukhoa plsanphukhoa manv_mat kmatphai kmattrai matphai mattrai matbenh plmat manv_tmh tnoithuong tnoitham noithuong noitham tmhbenh pltmh " +
+                "manv_rhm hamtren hamduoi rhmbenh plrhm manv_dalieu dalieu pldalieu manv_cls kqcls danhgiacls manv_ketluan plsuckhoe cacbenh cangiaiquyet hesonhai ghichu " +
+                "noingoaikhoa diung tsgiadinh tuyenvu amdao tucung ketluan denghi tongtrang khac bophan chucdanh").Split(' '))
+            {
+                h[k] = k;
+                h[k + "_ksk"] = k + "_ksk";
+            }
+            foreach (string k in "manv_ketluan manv_ketluan_ksk manv_noikhoa manv_noikhoa_ksk".Split(' ')) h[k] = "G4NV1";
+            foreach (string k in "chieucao cannang vongnguc vongdau nhietdo mach nhiptho".Split(' ')) h[k] = 160m;
+            h["huyetap"] = "120/80";
+            h["ngayrv"] = D.AddDays(1);
+            return h;
+        }
+
+        [Fact]
+        public void G4_KhamBenh_7_contract_health_check_three_variants()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN11");
+            TestDb.Exec("DELETE FROM current.dmnhanvien WHERE manv = 'G4NV1'");
+            TestDb.Exec("INSERT INTO current.dmnhanvien(manv,holot,ten) VALUES('G4NV1','Tran','An')");
+            var kb = new BusinessLogic.KhamBenh();
+            foreach (string makb in new[] { "G4KO", "G4KD", "G4KN" })
+            {
+                Kb("G4BN11", makb, "G4P1", D.AddHours(8), 0);
+                TestDb.Exec("INSERT INTO current.psdangky(mabn,makb) VALUES('G4BN11',:p0)", makb);
+            }
+            // obstetric variant: findings in the registration, the exam concluded
+            kb.khambenh = Exam("G4BN11", "G4KO", "G4P1");
+            kb.khambenh.Maicd = "G4I7"; kb.khambenh.Kskhopdong = Ksk();
+            Assert.True(kb.UpdateKSK_ObvoLio());
+            DataTable t = kb.GetKSK_ObvoLio("G4BN11", "G4KO");
+            Assert.Equal("ketluan", t.Rows[0]["ketluan_ksk"]);
+            Assert.Equal("khac", t.Rows[0]["khac_ksk"]);
+            Assert.Equal(1m, t.Rows[0]["trangthai_ketluan_ksk"]);
+            Assert.Equal(D.AddDays(1), t.Rows[0]["ngayrv"]);
+            Assert.Equal("Tran An", t.Rows[0]["hoten"]);
+            Assert.Equal("G4I7", t.Rows[0]["maicd"]);
+            Assert.Equal(1m, t.Rows[0]["dakham"]);
+            // per-specialty variant: findings in the registration
+            kb.khambenh = Exam("G4BN11", "G4KD", "G4P1");
+            kb.khambenh.Kskhopdong = Ksk();
+            Assert.True(kb.UpdateKSK_DravaDor());
+            t = kb.GetKSK_DravaDor("G4BN11", "G4KD");
+            Assert.Equal("theluc_ksk", t.Rows[0]["theluc_ksk"]);
+            Assert.Equal("Tran An", t.Rows[0]["hoten_ketluan"]);
+            Assert.Equal("Tran An", t.Rows[0]["hoten_noikhoa"]);
+            Assert.Equal(1m, t.Rows[0]["trangthai_ketluan_ksk"]);
+            Assert.Equal(1m, t.Rows[0]["dakham"]);
+            Assert.Equal("", t.Rows[0]["maicd"]);
+            Assert.Equal(160m, TestDb.Scalar("SELECT chieucao FROM current.psdangky WHERE mabn = 'G4BN11' AND makb = 'G4KD'"));
+            // separate findings table: replaced on each save; the exam is concluded only once
+            kb.khambenh = Exam("G4BN11", "G4KN", "G4P1");
+            kb.khambenh.Maicd = "G4I7"; kb.khambenh.Kskhopdong = Ksk();
+            Assert.True(kb.UpdateKSK_NorriVan());
+            kb.khambenh.Maicd = "G4I8"; kb.khambenh.Kskhopdong["manv_ketluan"] = "";
+            Assert.True(kb.UpdateKSK_NorriVan());
+            t = kb.GetKSK_NorriVan("G4BN11", "G4KN");
+            Assert.Single(t.Rows);
+            Assert.Equal("theluc", t.Rows[0]["theluc"]);
+            Assert.Equal(0m, t.Rows[0]["trangthai_ketluan"]);
+            Assert.Equal("Tran An", t.Rows[0]["hoten_noikhoa"]);
+            Assert.Equal("G4I7", t.Rows[0]["maicd"]);
+            Assert.Equal(160m, TestDb.Scalar("SELECT mach FROM current.khambenh WHERE mabn = 'G4BN11' AND makb = 'G4KN'"));
+            // doctors set up for health checks
+            TestDb.Exec("DELETE FROM current.cauhinhbacsiksk");
+            TestDb.Exec("INSERT INTO current.cauhinhbacsiksk(manv_noikhoa,manv_ketluan) VALUES('G4NV1','G4NV1')");
+            t = kb.GetBacSiKsk();
+            Assert.Single(t.Rows);
+            Assert.Equal("Tran An", t.Rows[0]["hoten_ketluan"]);
+        }
     }
 }
