@@ -461,5 +461,73 @@ namespace Tests
             Assert.Single(t.Rows);
             Assert.Equal("Tran An", t.Rows[0]["hoten_ketluan"]);
         }
+
+        static Hashtable ChuyenVien(string socv, string huongdt)
+        {
+            return new Hashtable { { "socv", socv }, { "noitru", 0 }, { "ngaycv", D.AddHours(10) }, { "phuongtien", "Xe" }, { "manvc", "G4NV1" }, { "dauhieuls", "Sot" },
+                { "tinhtrang", "On" }, { "xetnghiem", "XN" }, { "thuoc", "Thuoc" }, { "lydoct", 1 }, { "huongdt", huongdt }, { "htchuyen", 1 }, { "dudk", 1 },
+                { "chuyenvientrong01nam", 0 }, { "phuongphaptt", "PP" } };
+        }
+
+        static void Patient(string bn)
+        {
+            TestDb.Exec("DELETE FROM current.dmbenhnhan WHERE mabn = :p0", bn);
+            TestDb.Exec("INSERT INTO current.dmbenhnhan(mabn,holot,ten,gioitinh) VALUES(:p0,'Le','Binh',1)", bn);
+        }
+
+        [Fact]
+        public void G4_KhamBenh_8_referral_to_another_hospital()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN12");
+            Patient("G4BN12");
+            TestDb.Exec("DELETE FROM current.dmnhanvien WHERE manv = 'G4NV1'");
+            TestDb.Exec("INSERT INTO current.dmnhanvien(manv,holot,ten) VALUES('G4NV1','Tran','An')");
+            TestDb.Exec("DELETE FROM current.socv");
+            TestDb.Exec("INSERT INTO current.socv(socv,tam,dacap) VALUES('G4CV01',false,false),('G4CV02',false,false),('G4CV03',true,false)");
+            TestDb.Exec("DELETE FROM current.dmbenhvien WHERE mabv = 'G4BV'");
+            TestDb.Exec("INSERT INTO current.dmbenhvien(mabv,tenbv) VALUES('G4BV','Benh vien G4')");
+            TestDb.Exec("DELETE FROM current.dmlydocv WHERE malydocv = 'G4LD'");
+            TestDb.Exec("INSERT INTO current.dmlydocv(malydocv,diengiai) VALUES('G4LD','Vuot kha nang')");
+            Kb("G4BN12", "G4KB12", "G4P1", D.AddHours(8), 0);
+            TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,ttkham) VALUES('G4BN12','G4KB12',1)");
+            var kb = new BusinessLogic.KhamBenh();
+            Assert.False(kb.KtChuyenVien("G4BN12", "G4KB12"));
+            var e = Exam("G4BN12", "G4KB12", "G4P1");
+            e.Dakham = 6; e.Mabv = "G4BV"; e.Malydocv = "G4LD"; e.Maicd = "G4I1"; e.Chuyenvien = ChuyenVien("G4CV01", "Mo");
+            kb.khambenh = e;
+            // a free referral number is claimed; a taken one is replaced by the lowest free number
+            Assert.Equal("G4CV01", kb.InsChuyenVien(false));
+            Assert.Equal("G4CV02", kb.InsChuyenVien(false));
+            Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.socv WHERE dacap"));
+            Assert.True(kb.KtChuyenVien("g4bn12", "G4KB12"));
+            Assert.Equal(2m, TestDb.Scalar("SELECT ttkham FROM current.psdangky WHERE mabn = 'G4BN12'"));
+            DataTable k = TestDb.Table("SELECT dakham, mabv FROM current.khambenh WHERE mabn = 'G4BN12'");
+            Assert.Equal(6m, k.Rows[0]["dakham"]);
+            Assert.Equal("G4BV", k.Rows[0]["mabv"]);
+            DataRow r = kb.GetBNChuyenVien("G4BN12", "G4KB12");
+            Assert.Equal("G4CV02", r["socv"]);
+            Assert.Equal("Le Binh", r["hotenbn"]);
+            Assert.Equal("Benh vien G4", r["tenbv"]);
+            Assert.Equal("Vuot kha nang", r["diengiai"]);
+            Assert.Equal("Tran An", r["hotennvc"]);
+            Assert.Equal("PP", r["phuongphaptt"]);
+            Assert.Equal("G4KB12", kb.GetLSBNChuyenVien("G4BN12")["makb"]);
+            // edit the referral
+            e.Chuyenvien = ChuyenVien("G4CV02", "Noi khoa");
+            e.Lydo = "Nang";
+            Assert.True(kb.UpdChuyenVien(false));
+            Assert.Equal("Noi khoa", kb.GetBNChuyenVien("G4BN12", "G4KB12")["huongdt"]);
+            Assert.Equal("Nang", TestDb.Scalar("SELECT lydo FROM current.khambenh WHERE mabn = 'G4BN12'"));
+            // withdraw both: the exam is back to examined, without hospital
+            Assert.True(kb.DelChuyenVien("G4BN12", "G4KB12", "G4CV02", "G4P1", "G4BV", D.AddHours(11), "0", "03", "2026"));
+            Assert.Equal("G4CV01", kb.GetBNChuyenVien("G4BN12", "G4KB12")["socv"]);
+            Assert.True(kb.DelChuyenVien("G4BN12", "G4KB12", "G4CV01", "G4P1", "G4BV", D.AddHours(11), "0", "03", "2026"));
+            Assert.False(kb.KtChuyenVien("G4BN12", "G4KB12"));
+            Assert.Null(kb.GetBNChuyenVien("G4BN12", "G4KB12"));
+            k = TestDb.Table("SELECT dakham, mabv FROM current.khambenh WHERE mabn = 'G4BN12'");
+            Assert.Equal(1m, k.Rows[0]["dakham"]);
+            Assert.Equal("", k.Rows[0]["mabv"]);
+        }
     }
 }

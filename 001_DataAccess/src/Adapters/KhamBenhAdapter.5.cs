@@ -295,10 +295,10 @@ namespace DataAccess.Adapters
         {
             // Returns the lowest socv that is neither tentative nor allocated, after marking it as
             // both.
+            // Runs inside the transaction InsChuyenVien has open; that caller commits or rolls back.
             string s = "";
             try
             {
-                trans = bsConn.BeginTransaction();
                 //QLTuyen SOCV Khi het socv tu cap ma , socv da ton tai thi khong toa moi
                 string[] arrField = new string[] { "socv", "tam", "dacap" };
                 NpgsqlDbType[] arrType = new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Boolean, NpgsqlDbType.Boolean };
@@ -307,12 +307,9 @@ namespace DataAccess.Adapters
                 s = GetOneValue(@"SELECT socv FROM " + ClsTableName.tbl_c_socv + " WHERE tam = FALSE and dacap = FALSE ORDER BY socv ASC", "socv", trans)?.ToString() ?? "";
                 //Cap nhat
                 PgUpdate(ClsTableName.tbl_c_socv, new string[] { "socv" }, arrField, arrType, new object[] { s, true, true }, trans);
-
-                trans.Commit();
             }
             catch (NpgsqlException ex)
             {
-                trans.Rollback();
                 throw ex;
             }
             return s;
