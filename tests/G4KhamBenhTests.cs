@@ -529,5 +529,32 @@ namespace Tests
             Assert.Equal(1m, k.Rows[0]["dakham"]);
             Assert.Equal("", k.Rows[0]["mabv"]);
         }
+
+        [Fact]
+        public void G4_KhamBenh_9_tb_referral()
+        {
+            var c = TestDb.Conn;
+            Clear("G4BN13");
+            Patient("G4BN13");
+            TestDb.Exec("DELETE FROM current.chuyenvienlao WHERE namkt = '2091'");
+            var kb = new BusinessLogic.KhamBenh();
+            var e = Exam("G4BN13", "G4KB13", "G4P1");
+            e.Namkt = "2091"; e.Mabv = "G4BV"; e.Lydo = "Lao"; e.Chuyenvien = ChuyenVien("", "Lao phoi");
+            kb.khambenh = e;
+            // numbered per accounting year: first of the year, then the next one
+            Assert.Equal("2091000001", kb.InsChuyenVienLao());
+            e.Makb = "G4KB14";
+            Assert.Equal("2091000002", kb.InsChuyenVienLao());
+            DataRow r = kb.GetBNChuyenVienLao("G4BN13", "g4kb13");
+            Assert.Equal("2091000001", r["socv"]);
+            Assert.Equal("Le Binh", r["hotenbn"]);
+            Assert.Equal("Lao phoi", r["huongdt"]);
+            e.Makb = "G4KB13"; e.Chuyenvien = ChuyenVien("2091000001", "Lao mang phoi");
+            Assert.True(kb.UpdChuyenVienLao());
+            Assert.Equal("Lao mang phoi", kb.GetBNChuyenVienLao("G4BN13", "G4KB13")["huongdt"]);
+            Assert.True(kb.DelChuyenVienLao("G4BN13", "G4KB13", "2091000001", "G4P1", "G4BV", D, "0", "03", "2091"));
+            Assert.Null(kb.GetBNChuyenVienLao("G4BN13", "G4KB13"));
+            Assert.NotNull(kb.GetBNChuyenVienLao("G4BN13", "G4KB14"));
+        }
     }
 }
