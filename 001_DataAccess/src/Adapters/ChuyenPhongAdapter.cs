@@ -107,7 +107,7 @@ namespace DataAccess.Adapters
             try
             {
                 // The date is matched by day, month and year parts, so the time of day is ignored.
-                string sql = " SELECT cp.mabn, cp.makb, cp.madvc, cp,mapc, " +
+                string sql = " SELECT cp.mabn, cp.makb, cp.madvc, cp.mapc, " +
                           "          (holot || ' ' || ten ) as hoten, tenphong, mapn " +
                           "       FROM " + ClsTableName.tbl_c_chuyenphong + " AS cp " +
                           "    LEFT JOIN " + ClsTableName.tbl_dmbenhnhan + " AS bn ON cp.mabn = bn.mabn " +
