@@ -405,14 +405,14 @@ namespace Tests
             var kb = new BusinessLogic.KhamBenh();
             Assert.Equal(DBNull.Value, kb.GetXuTriTeNga("G4BN9", "G4KB9", "G4P1")["loai"]);
             var tn = new Hashtable();
-            foreach (string k in "loaitenga nguycocao capcuunang chidinhchamsoc tsdiung nhiem khongnguoinha khuyentat uutienhotro ycdichvu nguycotrungbinh diem thuocdiung".Split(' ')) tn[k] = "1";
+            foreach (string k in "loaitenga nguycocao capcuunang chidinhchamsoc tsdiung nhiem khongnguoinha khuyentat uutienhotro ycdichvu nguycotrungbinh diem thuocdiung".Split(' ')) tn[k] = 1;
             Assert.True(kb.UpdXuTriTeNga("G4BN9", "G4KB9", "G4P1", "Nam nghi", "Goi nguoi nha", tn));
-            tn["diem"] = "50";
+            tn["loaitenga"] = 2;
             Assert.True(kb.UpdXuTriTeNga("G4BN9", "G4KB9", "G4P1", "Nam nghi", "Goi nguoi nha", tn));
             Hashtable h = kb.GetXuTriTeNga("G4BN9", "G4KB9", "G4P1");
             Assert.Equal("Nam nghi", h["xutritenga"]);
             Assert.Equal("Goi nguoi nha", h["tuvankhac"]);
-            Assert.Equal("50", h["diem"]);
+            Assert.Equal(2m, h["loai"]);
             Assert.Equal(1L, G4Db.Q("SELECT count(*) FROM current.pstenga WHERE mabn = 'G4BN9'"));
         }
 
@@ -423,7 +423,7 @@ namespace Tests
             G4Db.Clear("G4BN10");
             TestDb.Exec("INSERT INTO current.psdangky(mabn,makb,maba,dain) VALUES('G4BN10','G4KB10','',0)");
             TestDb.Exec("INSERT INTO current.chidinhcls(mabn,makb,maba,macls,xoa,dathu,dain,sdnguonkhac) VALUES('G4BN10','G4KB10','','G4XN',0,0,0,0),('G4BN10','G4KB10','','G4SA',0,0,0,1)");
-            TestDb.Exec("INSERT INTO current.pshdxn(mabn,makh,maba,xoa,dain) VALUES('G4BN10','G4KB10','',0,0)");
+            TestDb.Exec("INSERT INTO current.pshdxn(oid,mabn,makh,maba,xoa,dain) VALUES(-4010,'G4BN10','G4KB10','',0,0)");
             DataTable cls = TestDb.Table("SELECT oid, (macls = 'G4XN') AS sdnguonkhac FROM current.chidinhcls WHERE mabn = 'G4BN10'");
             DataTable thuoc = TestDb.Table("SELECT oid, true AS sdnguonkhac FROM current.pshdxn WHERE mabn = 'G4BN10'");
             var kb = new BusinessLogic.KhamBenh();

@@ -1,5 +1,5 @@
 CREATE TABLE IF NOT EXISTS current.pshdxn ();
-ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid bigserial;
+ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS oid numeric;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS sohd varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE current.pshdxn ADD COLUMN IF NOT EXISTS makh varchar;

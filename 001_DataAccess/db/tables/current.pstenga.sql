@@ -2,7 +2,7 @@ CREATE TABLE IF NOT EXISTS current.pstenga ();
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS makb varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS maba varchar;
-ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS loai varchar;
+ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS loai numeric;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS nguycocao varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS nguycotrungbinh varchar;
 ALTER TABLE current.pstenga ADD COLUMN IF NOT EXISTS diem varchar;
