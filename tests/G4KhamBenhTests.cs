@@ -412,7 +412,7 @@ namespace Tests
             Hashtable h = kb.GetXuTriTeNga("G4BN9", "G4KB9", "G4P1");
             Assert.Equal("Nam nghi", h["xutritenga"]);
             Assert.Equal("Goi nguoi nha", h["tuvankhac"]);
-            Assert.Equal(2m, h["loai"]);
+            Assert.Equal(2, Convert.ToInt32(h["loai"]));
             Assert.Equal(1L, G4Db.Q("SELECT count(*) FROM current.pstenga WHERE mabn = 'G4BN9'"));
         }
 
