@@ -74,6 +74,7 @@ namespace Tests
             Assert.Equal("PL1", kb.GetPhanLoai("G4BN1", "G4KB1", "G4P1"));
             Assert.Equal(D.AddHours(9), kb.GetNgayKcb("G4BN1", "G4KB1", "G4P2"));
             Assert.Equal(D.AddHours(8.5), kb.GetNgayKcbMax("G4BN1", "G4KB1"));
+            Assert.Equal(D.AddDays(1), kb.GetNgayKcbMin("G4BN1", "G4KB2"));
             Assert.Equal(5, kb.SoNgayDt("G4BN1", "G4KB1", "G4P1", D));
         }
 
