@@ -6,7 +6,6 @@ ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS maba varchar;
 ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS madv varchar;
 ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS maphong varchar;
 ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS noitru numeric;
-ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS maicd varchar;
 ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS kqcdoan varchar;
 ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS maicdp varchar;
 ALTER TABLE current.chuyenvien ADD COLUMN IF NOT EXISTS kqcdoanp varchar;

@@ -8,5 +8,3 @@ ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS dieutri varchar;
 ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS khocp varchar;
 ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS dvyc varchar;
 ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS vietngan varchar;
-ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS dieutri varchar;
-ALTER TABLE current.dmdonvi ADD COLUMN IF NOT EXISTS xoa numeric;

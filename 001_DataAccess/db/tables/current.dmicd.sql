@@ -9,5 +9,4 @@ ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS tenrieng varchar;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS giatri1nam numeric;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS tt26 numeric;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS capchuyenmon varchar;
-ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS xoa numeric;
 ALTER TABLE current.dmicd ADD COLUMN IF NOT EXISTS cdc_loaitru numeric;

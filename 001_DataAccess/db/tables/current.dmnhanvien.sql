@@ -12,4 +12,3 @@ ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS manvnb varchar;
 ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS duockham varchar;
 ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS trangthai integer;
 ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS macc_hanhnghe_cv2348 varchar;
-ALTER TABLE current.dmnhanvien ADD COLUMN IF NOT EXISTS macv varchar;

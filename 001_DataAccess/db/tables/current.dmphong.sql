@@ -16,6 +16,3 @@ ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS khoakb varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS mack varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS loaphat varchar;
 ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS succhua numeric;
-ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS madv varchar;
-ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS succhua numeric;
-ALTER TABLE current.dmphong ADD COLUMN IF NOT EXISTS noingoai numeric;

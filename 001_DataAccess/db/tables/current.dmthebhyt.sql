@@ -10,4 +10,3 @@ ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS macc varchar;
 ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS namkt varchar;
 ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS ngaycuoi date;
 ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS songay numeric;
-ALTER TABLE current.dmthebhyt ADD COLUMN IF NOT EXISTS manoicap varchar;

@@ -8,8 +8,4 @@ ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaycd timestamp;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ngaykcb timestamp;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mamay varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS manv varchar;
-ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS mabn varchar;
 ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS maba varchar;
-ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS makb varchar;
-ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS macls varchar;
-ALTER TABLE current.pskhamha ADD COLUMN IF NOT EXISTS ketluan_plaintext varchar;

@@ -5,6 +5,3 @@ ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS macls varchar;
 ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS ketqua varchar;
 ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS batthuong numeric;
 ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS maba varchar;
-ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS makb varchar;
-ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS macls varchar;
-ALTER TABLE current.psmotaxn ADD COLUMN IF NOT EXISTS ketqua varchar;
