@@ -44,6 +44,7 @@ namespace Tests
         [Fact]
         public void G3_DmBenhVien_2_referral_reasons()
         {
+            TestDb.Exec("DELETE FROM current.dmlydocv"); // the first row by macdinh is read from the whole table
             Put("dmlydocv", "malydocv", "malydocv,diengiai,macdinh", "('G3LD1','Vuot kha nang',99999),('G3LD2','Yeu cau',0)");
             var bl = new DmBenhVien();
             Assert.Equal("Yeu cau", bl.GetLyDoCv("G3LD2")[1]);
