@@ -1,5 +1,0 @@
-CREATE TABLE IF NOT EXISTS current.dmnhomsp ();
-ALTER TABLE current.dmnhomsp ADD COLUMN IF NOT EXISTS manhom varchar;
-ALTER TABLE current.dmnhomsp ADD COLUMN IF NOT EXISTS tennhom varchar;
-ALTER TABLE current.dmnhomsp ADD COLUMN IF NOT EXISTS kho varchar;
-ALTER TABLE current.dmnhomsp ADD COLUMN IF NOT EXISTS ma_nhom_cv2348 varchar;

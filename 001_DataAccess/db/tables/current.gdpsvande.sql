@@ -1,6 +1,0 @@
-CREATE TABLE IF NOT EXISTS current.gdpsvande ();
-ALTER TABLE current.gdpsvande ADD COLUMN IF NOT EXISTS mabn varchar;
-ALTER TABLE current.gdpsvande ADD COLUMN IF NOT EXISTS makb varchar;
-ALTER TABLE current.gdpsvande ADD COLUMN IF NOT EXISTS maba varchar;
-ALTER TABLE current.gdpsvande ADD COLUMN IF NOT EXISTS stt integer;
-ALTER TABLE current.gdpsvande ADD COLUMN IF NOT EXISTS noidung varchar;
