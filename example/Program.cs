@@ -27,7 +27,6 @@ namespace Example
                 bn.benhnhan.Ten = patients[i, 2];
                 bn.benhnhan.Ngaysinh = DateTime.Parse(patients[i, 3]);
                 bn.benhnhan.Gioitinh = i;
-                bn.benhnhan.Madtuong = "";
                 bn.benhnhan.Dmthebhyt = new object[] { patients[i, 0], "" };
                 bn.AddBenhNhan();
             }

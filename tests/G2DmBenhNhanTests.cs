@@ -66,8 +66,8 @@ namespace Tests
             Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.dmbenhnhan WHERE mabn = 'G2BN1B' AND ten = 'Moi'"));
             Assert.Equal("G2THEB", TestDb.Scalar("SELECT string_agg(mathe, ',') FROM current.dmthebhyt WHERE mabn = 'G2BN1B'"));
             Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.psdangky WHERE mabn = 'G2BN1B'"));
-            // A missing registration value fails the whole registration.
-            Assert.ThrowsAny<Exception>(() => Register("G2BN1B", "G2KB1D", "G2P1", e => { e.Ten = "Hong"; e.Psdangky.Remove("ngaydk"); }));
+            // A registration value the column cannot take fails the whole registration.
+            Assert.ThrowsAny<Exception>(() => Register("G2BN1B", "G2KB1D", "G2P1", e => { e.Ten = "Hong"; e.Psdangky["ngaydk"] = "x"; }));
             Assert.Equal("Moi", TestDb.Scalar("SELECT ten FROM current.dmbenhnhan WHERE mabn = 'G2BN1B'"));
         }
 

@@ -766,7 +766,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < arrField.Length; i++)
                 {
-                    dbCommand.Parameters.Add(":" + arrField[i], arrType[i]).Value = values[i];
+                    dbCommand.Parameters.Add(":" + arrField[i], arrType[i]).Value = values[i] ?? DBNull.Value;
                 }
                 dbCommand.ExecuteNonQuery();
                 updated = true;
@@ -806,7 +806,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldsname.Length; i++)
                 {
-                    dbCommand.Parameters.Add(":" + fieldsname[i], pType[i]).Value = values[i];
+                    dbCommand.Parameters.Add(":" + fieldsname[i], pType[i]).Value = values[i] ?? DBNull.Value;
                 }
                 dbCommand.ExecuteNonQuery();
                 return true;
@@ -857,7 +857,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldsname.Length; i++)
                 {
-                    dbCommand.Parameters.AddWithValue(fieldsname[i], values[i]);
+                    dbCommand.Parameters.AddWithValue(fieldsname[i], values[i] ?? DBNull.Value);
                 }
                 dbCommand.Transaction = pTrans;
                 dbCommand.ExecuteNonQuery();
@@ -910,7 +910,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldsname.Length; i++)
                 {
-                    dbCommand.Parameters.AddWithValue(fieldsname[i], values[i]);
+                    dbCommand.Parameters.AddWithValue(fieldsname[i], values[i] ?? DBNull.Value);
                 }
                 dbCommand.Transaction = pTrans;
                 dbCommand.ExecuteNonQuery();
@@ -963,7 +963,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldsname.Length; i++)
                 {
-                    dbCommand.Parameters.Add(":" + fieldsname[i], pType[i]).Value = values[i];
+                    dbCommand.Parameters.Add(":" + fieldsname[i], pType[i]).Value = values[i] ?? DBNull.Value;
                 }
                 dbCommand.Transaction = pTrans;
                 dbCommand.ExecuteNonQuery();
@@ -1113,7 +1113,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < arrField.Length; i++)
                 {
-                    dbCommand.Parameters.Add(":" + arrField[i], arrType[i]).Value = values[i];
+                    dbCommand.Parameters.Add(":" + arrField[i], arrType[i]).Value = values[i] ?? DBNull.Value;
                 }
                 dbCommand.ExecuteNonQuery();
                 return true;
@@ -1150,7 +1150,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldNames.Length; i++)
                 {
-                    dbCommand.Parameters.Add(":" + fieldNames[i], fieldTypes[i]).Value = values[i];
+                    dbCommand.Parameters.Add(":" + fieldNames[i], fieldTypes[i]).Value = values[i] ?? DBNull.Value;
                 }
                 dbCommand.ExecuteNonQuery();
                 return true;
@@ -1183,7 +1183,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldNames.Length; i++)
                 {
-                    dbCommand.Parameters.AddWithValue(fieldNames[i], values[i]);
+                    dbCommand.Parameters.AddWithValue(fieldNames[i], values[i] ?? DBNull.Value);
                 }
                 dbCommand.Transaction = pTrans;
                 dbCommand.ExecuteNonQuery();
@@ -1217,7 +1217,7 @@ namespace DataAccess
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strInsert, bsConn);
                 for (int i = 0; i < fieldNames.Length; i++)
                 {
-                    dbCommand.Parameters.AddWithValue(fieldNames[i], values[i]);
+                    dbCommand.Parameters.AddWithValue(fieldNames[i], values[i] ?? DBNull.Value);
                 }
                 dbCommand.Transaction = pTrans;
                 dbCommand.ExecuteNonQuery();

@@ -1164,7 +1164,7 @@ namespace DataAccess.Adapters
                         NpgsqlTypes.NpgsqlDbType[] arr_type = new NpgsqlTypes.NpgsqlDbType[] { NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Date, NpgsqlTypes.NpgsqlDbType.Numeric };
                         // Both ngaycuoi and songay are set to null. A later getSoNgayThuoc reads
                         // songay as 0 through COALESCE and returns 0.
-                        PgUpdate(ClsTableName.tbl_dmthebhyt, new string[] { "mabn" }, arr_field, arr_type, new object[] { chungtu.Mabn, DBNull.Value, DBNull.Value }, trans);
+                        PgUpdate(ClsTableName.tbl_dmthebhyt, new string[] { "mabn" }, arr_field, arr_type, new object[] { chungtu.Mabn, null, null }, trans);
                     }
                 }
 

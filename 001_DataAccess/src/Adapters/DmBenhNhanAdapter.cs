@@ -1234,9 +1234,9 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_dmbenhnhan;
                 arrField = new string[] { "mabn", "maxa", "diachi", "cmnd", "ngaycap", "noicap" };
 
-                // ngaycap may be null and is then written as NULL. The other values are written as given.
+                // ngaycap may be null. The other values are written as given.
                 PgUpdate(TableName, new string[] { "mabn" }, arrField,
-                         new object[] { pMabn, pMaxa, pDiachi, pCmnd, (object)pNgayCap ?? DBNull.Value, pNoiCap }, trans);
+                         new object[] { pMabn, pMaxa, pDiachi, pCmnd, pNgayCap, pNoiCap }, trans);
                 trans.Commit();
 
                 result = true;

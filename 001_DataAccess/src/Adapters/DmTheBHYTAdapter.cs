@@ -141,7 +141,7 @@ namespace DataAccess.Adapters
                 arrType = new[] { NpgsqlDbType.Varchar, NpgsqlDbType.Date, NpgsqlDbType.Date, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
                                   NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
                 PgUpdate(TableName, new[] { "mathe" }, arrField, arrType, new object[] {thebhyt.Mathe, thebhyt.Ngaybd, thebhyt.Ngaykt, thebhyt.Mabvdk, thebhyt.Mabvkb,
-                                  thebhyt.Macc, thebhyt.Mabn, (object)thebhyt.Ngaycuoi ?? DBNull.Value, thebhyt.Songay, thebhyt.Namkt}, trans);
+                                  thebhyt.Macc, thebhyt.Mabn, thebhyt.Ngaycuoi, thebhyt.Songay, thebhyt.Namkt}, trans);
                 trans.Commit();
                 s = true;
             }

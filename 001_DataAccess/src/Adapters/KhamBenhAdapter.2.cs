@@ -160,7 +160,7 @@ namespace DataAccess.Adapters
                     khambenh.Taikhoan,
                     khambenh.Tenmay,
                     khambenh.Xoa,
-                    (object)khambenh.Ngayxoa ?? DBNull.Value,
+                    khambenh.Ngayxoa,
                     khambenh.Thangkt,
                     khambenh.Namkt
                 }, trans);

@@ -458,7 +458,7 @@ namespace DataAccess.Adapters
                                  arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 1,                                 
                                  0,
                                  khambenh.Ptthu,
-                                 (object)khambenh.Ngaytaikham ?? DBNull.Value,                                 
+                                 khambenh.Ngaytaikham,                                 
                                  Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien),
                                  khambenh.Tuyenxml,
                                  mabshk}, trans);
@@ -468,7 +468,7 @@ namespace DataAccess.Adapters
                         arrField = new string[] { "mabn", "makb", "ttkham", "ngaytaikham", "tngt", "uutien", "mabshk" };
                         PgUpdate(ClsTableName.tbl_c_psdangky,
                                  new string[] { "mabn", "makb" },
-                                 arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 1, (object)khambenh.Ngaytaikham ?? DBNull.Value, Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien), mabshk }, trans);
+                                 arrField, new Object[] { khambenh.Mabn, khambenh.Makb, 1, khambenh.Ngaytaikham, Convert.ToDecimal(khambenh.Tngt), Convert.ToDecimal(khambenh.Uutien), mabshk }, trans);
                     }
 
                 }

@@ -283,7 +283,7 @@ namespace DataAccess.Adapters
                };
                 object[] values ={ pMabn, pMaba, pMakb, pMaCls, pMaLpt, pMaSt, pNgayBd, pNgayKt, pMaicd, pKqCdoan
                                     , pMaicdT, pKqCdoanT, pMaicdS, pKqCdoanS, pTinhhinhPt, pMaPpVc, pLuocDo
-                                    , pDanLuu, pBac, (object)pNgayRC ?? DBNull.Value, (object)pNgayCC ?? DBNull.Value, pKhac, pTrinhTuPt, pMaEkip
+                                    , pDanLuu, pBac, pNgayRC, pNgayCC, pKhac, pTrinhTuPt, pMaEkip
                                     , pMaTb, pMaTgTv, pThangkt, pNamkt, pMaicdPT, pKqCdoanPT, pMaicdPS, pKqCdoanPS,
                                     pNhomMau, pRh, pMadv, pTenMay, pTaiKhoan, pPath , pTheoDoi, pGhiChu
                , pMaMay};
@@ -369,7 +369,7 @@ namespace DataAccess.Adapters
                 // The values follow cols by position; here id is fifth, unlike in Insert.
                 object[] values ={pMabn, pMaba, pMakb, pMaCls, pMaEkip, pMaLpt, pMaSt, pNgayBd, pNgayKt, pMaicd, pKqCdoan
                                     , pMaicdT, pKqCdoanT, pMaicdS, pKqCdoanS, pTinhhinhPt, pMaPpVc, pLuocDo
-                                    , pDanLuu, pBac, (object)pNgayRC ?? DBNull.Value, (object)pNgayCC ?? DBNull.Value, pKhac, pTrinhTuPt
+                                    , pDanLuu, pBac, pNgayRC, pNgayCC, pKhac, pTrinhTuPt
                                     , pMaTb, pMaTgTv, pThangkt, pNamkt, pMaicdPT, pKqCdoanPT, pMaicdPS, pKqCdoanPS,
                                     pNhomMau, pRh, pMadv, pTenMay, pTaiKhoan, pPath, pGhiChu, pMaMay};
 

@@ -142,7 +142,7 @@ namespace DataAccess.Adapters
                         ht["ruouml"], ht["ruoutuan"], ht["ruouthang"], ht["anhhuonggan"], ht["bia"], ht["ruou"],
                         ht["idthoiquenthuoc"], ht["goinam"], ht["dieungay"], ht["dahut"], ht["nghihut"], ht["tsgiadinh"], ht["mota"], ht["kqxetnghiem"], ht["theodoi"], ht["hoichan"], ht["denghi"],
                         ht["timmach"], ht["tieuhoa"], ht["tietnieu"], ht["thankinh"], ht["co"], ht["khac"], ht["hohap"], ht["viemda"], ht["vu"],
-                        ht["hach"], ht["mat"], ht["tmh"], ht["vongbung"], ht["noitiet"], ht["theduc"], ht["phutlan"], ht["tuanlan"], ht["para"], ht["kinh"]?.ToString() == "2" ? DBNull.Value : ht["kinh"], ht["tuoitat"], ht["kinhdeu"], ht["nguathai"],
+                        ht["hach"], ht["mat"], ht["tmh"], ht["vongbung"], ht["noitiet"], ht["theduc"], ht["phutlan"], ht["tuanlan"], ht["para"], ht["kinh"]?.ToString() == "2" ? null : ht["kinh"], ht["tuoitat"], ht["kinhdeu"], ht["nguathai"],
                         ht["phukhoa"], ht["cotucung"], ht["ad"], ht["pap"], ht["hpv"], ht["thinpred"], ht["motaphukhoa"], ht["ngayketthuc"], ht["mabenh"], ht["goinamtung"]}, trans);
 
                 // Returns true only after a successful commit; every failure leaves by the

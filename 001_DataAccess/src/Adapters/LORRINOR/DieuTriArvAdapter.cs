@@ -230,8 +230,8 @@ namespace DataAccess.Adapters.LORRINOR
                 // The entity has no fields for malydo, tenlydoketthuc, manoichuyendi and tennoichuyendi: they are written empty.
                 PgInsert(ClsTableName.tbl_lorrinor_dieutriarv, arrField, arrType, new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
                     dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
-                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, (object)dieutriarv.Ngaykhangdinhhiv ?? DBNull.Value, dieutriarv.Tennoikhangdinhhiv, (object)dieutriarv.Ngaykhoilieuarv ?? DBNull.Value,
-                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, (object)dieutriarv.Ngayketthucdt ?? DBNull.Value, DBNull.Value, DBNull.Value, (object)dieutriarv.Ngaymat ?? DBNull.Value, DBNull.Value, DBNull.Value }, trans);
+                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, dieutriarv.Ngaykhangdinhhiv, dieutriarv.Tennoikhangdinhhiv, dieutriarv.Ngaykhoilieuarv,
+                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, dieutriarv.Ngayketthucdt, DBNull.Value, DBNull.Value, dieutriarv.Ngaymat, DBNull.Value, DBNull.Value }, trans);
 
                 trans.Commit();
             }
@@ -264,8 +264,8 @@ namespace DataAccess.Adapters.LORRINOR
                 // Keyed on mabn, makb and mabenhan, the same triple Delete uses.
                 PgUpdate(ClsTableName.tbl_lorrinor_dieutriarv, new String[] { "mabn", "makb", "mabenhan" }, arrField, arrType, new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
                     dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
-                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, (object)dieutriarv.Ngaykhangdinhhiv ?? DBNull.Value, dieutriarv.Tennoikhangdinhhiv, (object)dieutriarv.Ngaykhoilieuarv ?? DBNull.Value,
-                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, (object)dieutriarv.Ngayketthucdt ?? DBNull.Value, DBNull.Value, DBNull.Value, (object)dieutriarv.Ngaymat ?? DBNull.Value, DBNull.Value, DBNull.Value }, trans);
+                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, dieutriarv.Ngaykhangdinhhiv, dieutriarv.Tennoikhangdinhhiv, dieutriarv.Ngaykhoilieuarv,
+                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, dieutriarv.Ngayketthucdt, DBNull.Value, DBNull.Value, dieutriarv.Ngaymat, DBNull.Value, DBNull.Value }, trans);
 
                 trans.Commit();
                 flag = true;
