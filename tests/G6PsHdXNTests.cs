@@ -74,7 +74,7 @@ namespace Tests
             Assert.Equal(2, t.Rows.Count);
             Assert.Equal("Bác sĩ Sáu (Chẩn đoán: Sốt)", t.Rows[0]["bacsi"]);
             Assert.Equal(2, bl.GetLSThuoc("G6BN1", "", new DateTime(2026, 5, 10), true, "0").Rows.Count);
-            t = bl.GetLSThuoc("G6BN1", "G6BA1", DateTime.MinValue, false, "1");
+            t = bl.GetLSThuoc("G6BN1", "G6BA1", DateTime.MinValue, true, "1"); // the day flag has no part in the inpatient branch
             Assert.Equal(6m, t.Rows.Cast<DataRow>().Single()["soluong"]);
             Assert.Equal("Bác sĩ Sáu (Chẩn đoán: Viêm.Ngày: 12/05/2026)", t.Rows[0]["bacsi"]);
         }

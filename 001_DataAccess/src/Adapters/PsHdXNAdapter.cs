@@ -431,13 +431,9 @@ namespace DataAccess.Adapters
                 cmd = new NpgsqlCommand(x, base.bsConn);
                 cmd.Parameters.AddWithValue("mabn", pMaBN);
 
-                // makb is bound only when the query uses it. The inpatient branch always refers to
-                // :makb, so calling it with pTheoNgay = true leaves that parameter unbound and the
-                // query fails.
-                if (!pTheoNgay)
-                {
-                    cmd.Parameters.AddWithValue("makb", pMaKb);
-                }
+                // makb is bound always: the outpatient branch by visit code and the inpatient
+                // branch refer to it.
+                cmd.Parameters.AddWithValue("makb", pMaKb);
 
                 da = new NpgsqlDataAdapter(cmd);
 
