@@ -83,7 +83,7 @@ namespace Tests
         {
             var c = TestDb.Conn;
             G4Db.Clear("G4BN2"); G4Db.Clear("G4BN3");
-            TestDb.Exec("DELETE FROM current.khambenh WHERE manv = 'G4NV2'");
+            TestDb.Exec("DELETE FROM current.khambenh WHERE manv IN ('G4NV2', 'G4NVX')");
             Kb("G4BN3", "G4KB3", "G4P1", D.AddHours(10), 3, "G4I1", "G4NV2");
             Kb("G4BN2", "G4KB2", "G4P2", D.AddHours(9), 3, "G4I1");
             Kb("G4BN2", "G4KB9", "G4P1", D.AddHours(8), 1, "G4I2");
@@ -115,7 +115,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G4_KhamBenh_2_CheckTGKham_warns_before_the_minimum_time()
+        public void G4_KhamBenh_CheckTGKham_warns_before_the_minimum_time()
         {
             var c = TestDb.Conn;
             TestDb.Setting("checktime.bhyt", "30");
@@ -150,7 +150,9 @@ namespace Tests
             Assert.Equal("Tran An", t.Rows[0]["hoten"]);
             Assert.Equal("Loai 1", t.Rows[0]["tenpl"]);
             Assert.Equal("Phong G4 [G4P1]", kb.GetThongTinKham("G4BN4", "G4KB4").Rows[0]["tenphong"]);
-            Assert.Equal(2, kb.GetPhongChanDoan("G4BN4", "G4KB4").Rows.Count);
+            t = kb.GetPhongChanDoan("G4BN4", "G4KB4");
+            Assert.Equal(2, t.Rows.Count);
+            Assert.Single(t.Select("maphong = 'G4P2' AND maicd = 'G4I4'"));
             Assert.Equal("G4P1", kb.GetTTToaTruoc("G4BN4", "G4KB4")["maphong"]);
             // latest diagnosis of another day, named from the ICD catalogue
             Assert.Equal("Ho G4", kb.GetChanDoanCu("G4BN4", D)["kqcdoan"]);
@@ -194,6 +196,7 @@ namespace Tests
             Assert.Equal("G4NV1", G4Db.Q("SELECT manv FROM current.chidinhcls WHERE mabn = 'G4BN5'"));
             Assert.Equal("G4I5", G4Db.Q("SELECT maicd FROM current.tainan WHERE mabn = 'G4BN5'"));
             // orders or prescription issued: the diagnosis moves to them as the settings say; follow-up date
+            TestDb.Setting("mabvbh", "00000"); // not 94019, which rewrites every exam order of the room
             TestDb.Setting("yc.chandoan", "2");
             TestDb.Setting("toathuoc.chandoan", "1");
             kb.khambenh = Exam("G4BN5", "G4KB5", "G4P5");

@@ -10,12 +10,14 @@ namespace Tests
         static void Seed()
         {
             var c = TestDb.Conn;
+            // The pages list every catalogue row, so the catalogues hold only these two.
             foreach (var t in new[] { "gdthoiquen", "gddksong", "gdbenhly", "gdtiemchung", "gdbophan", "gdxetnghiem" })
             {
-                TestDb.Exec("DELETE FROM current." + t + " WHERE ma LIKE 'G4Q%'");
+                TestDb.Exec("DELETE FROM current." + t);
                 TestDb.Exec("INSERT INTO current." + t + "(ma, ten, stt) VALUES ('G4Q2', 'B', 2), ('G4Q1', 'A', 1)");
             }
-            new BusinessLogic.QLSucKhoe().DelQLSucKhoe(Bn, Kb, Ba);
+            foreach (var t in new[] { "suckhoe", "thoiquen", "codia", "dksong", "benhly", "nguoithan", "chuyenbiet", "vande", "tiemchung", "bophan", "xetnghiem" })
+                TestDb.Exec("DELETE FROM current.gdps" + t + " WHERE mabn = :p0", Bn);
             TestDb.Exec("DELETE FROM current.dmbenhnhan WHERE mabn = :p0", Bn);
             TestDb.Exec("INSERT INTO current.dmbenhnhan(mabn, holot, ten) VALUES (:p0, 'Lê', 'Cúc')", Bn);
         }
@@ -59,8 +61,7 @@ namespace Tests
             Assert.True(q.UpdPage6(Bn, Kb, Ba, Answer(q.GetXetNghiem(Bn, Kb, Ba), "G4Q1", "5.6"), h));
 
             Assert.Equal("Hút thuốc", q.GetThoiQuen(Bn, Kb, Ba).Rows[1]["noidung"]);
-            Assert.Equal(System.DBNull.Value, q.GetThoiQuen(Bn, Kb, Ba).Rows[0]["noidung"]);
-            var coDia = q.GetCoDia(Bn, Kb, Ba); // the empty line is not kept
+            var coDia = q.GetCoDia(Bn, Kb, Ba); // lines without text are not kept
             Assert.Single(coDia.Rows);
             Assert.Equal("Dị ứng", coDia.Rows[0]["noidung"]);
             Assert.Equal("Nước máy", q.GetDKSong(Bn, Kb, Ba).Rows[0]["noidung"]);

@@ -160,8 +160,6 @@ namespace Tests
             var hc = new BusinessLogic.HoiChan();
             Assert.Equal("Khoa A", hc.GetKhoaVV("G4R7", "G4RA7")["tendv"]);
             hc.hoichan = new DataAccess.Entities.HoiChan { Id = "G4HC1", Mabn = "G4R7", Makb = "G4RK7", Maba = "G4RA7", Ngay = D, Mact = "G4NV1", Ketluan = "Mo", Hinhthuc = 2 };
-            foreach (var p in typeof(DataAccess.Entities.HoiChan).GetProperties())
-                if (p.PropertyType == typeof(string) && p.GetValue(hc.hoichan) == null) p.SetValue(hc.hoichan, "");
             Assert.True(hc.Insert());
             hc.hoichan.Ketluan = "Dieu tri noi";
             Assert.True(hc.Update());

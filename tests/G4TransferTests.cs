@@ -54,7 +54,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G4_ChuyenPhong_2_inpatient_transfer_into_a_room_with_an_exam()
+        public void G4_ChuyenPhong_inpatient_transfer_into_a_room_with_an_exam()
         {
             var c = TestDb.Conn;
             var cp = Transfer("G4T2", "G4TK2", "G4BA2");

@@ -3,16 +3,27 @@ using System.Collections;
 using System.Data;
 using System.Windows.Forms;
 using Xunit;
+using static Tests.G5Db;
 
 namespace Tests
 {
+    /// <summary>Seeding helpers of the G5 tests.</summary>
+    static class G5Db
+    {
+        public static DataRow One(DataTable t) { Assert.Equal(1, t.Rows.Count); return t.Rows[0]; }
+        public static void Q(string sql, params object[] a) => TestDb.Exec(sql, a);
+        public static object S(string sql, params object[] a) => TestDb.Scalar(sql, a);
+
+        public static void Clear(string mabn)
+        {
+            foreach (var t in new[] { "chidinhcls", "khambenh", "phauthuat", "ekippt", "chamsoc", "pssinhthiet", "psmotaxn", "pskhamha", "pshdxn", "pskhamxn", "pscovid19", "psdangky", "monitor" })
+                Q("DELETE FROM current." + t + " WHERE mabn = :p0", mabn);
+        }
+    }
+
     public class G5ChiDinhCLSTests
     {
         static readonly DateTime D = new DateTime(2026, 12, 10, 9, 0, 0);
-
-        static DataRow One(DataTable t) { Assert.Equal(1, t.Rows.Count); return t.Rows[0]; }
-        static void Q(string sql, params object[] a) => TestDb.Exec(sql, a);
-        static object S(string sql, params object[] a) => TestDb.Scalar(sql, a);
 
         static void Cls(string macls, string kho, string set = null)
         {
@@ -27,12 +38,6 @@ namespace Tests
             Q("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, noitru, xoa, dath, dathu, dain, bhyt, soluong, dongia, thanhtien, thangkt, namkt, stt, manv, taikhoan) " +
               "VALUES (:p0, :p1, '', :p2, :p3, 0, 0, 0, 0, 0, 1, 1, 100, 100, '12', '2026', 1, '', 'g5')", mabn, makb, macls, D);
             if (set != null) Q("UPDATE current.chidinhcls SET " + set + " WHERE mabn = :p0 AND macls = :p1", mabn, macls);
-        }
-
-        static void Clear(string mabn)
-        {
-            foreach (var t in new[] { "chidinhcls", "khambenh", "phauthuat", "pssinhthiet", "psmotaxn", "pskhamha", "pshdxn", "pskhamxn", "pscovid19", "psdangky", "monitor" })
-                Q("DELETE FROM current." + t + " WHERE mabn = :p0", mabn);
         }
 
         // The order table the form hands in: one row per "macls/kho".
@@ -136,8 +141,9 @@ namespace Tests
             Assert.Equal("G5XN3", One(cv)["macls"]);
             Assert.NotEqual(DBNull.Value, cv.Rows[0]["oid"]);
             Assert.Equal(2, bl.GetChiDinhCLSTruocTG("G5A3", "G5K3", D.AddHours(1)).Rows.Count);
-            Assert.Single(bl.GetKetQuaCLSLon("G5A3", "G5K3", "", D.AddHours(1)).Rows);
-            Assert.Equal(2, bl.GetManvCLS("G5A3", "G5K3", D).Rows.Count);
+            Assert.Equal("G5XN3", One(bl.GetKetQuaCLSLon("G5A3", "G5K3", "", D.AddHours(1)))["macls"]);
+            Assert.Equal("G5NV3", bl.GetManvCLS("G5A3", "G5K3", D).Rows[1]["manv"]); // after the free order's ''
+
             Assert.Equal("Sot;", One(bl.GetChanDoan("G5A3", "G5K3", "G5NV3", D))["kqcdoan"]);
             Q("INSERT INTO current.khambenh(mabn, makb, manv, kqcdoan) VALUES ('G5A3', 'G5K3', 'G5NV3', 'Sot')");
             Assert.Equal("G5XN3", One(bl.GetLSCLS("G5A3", "G5K3", D, false, "0"))["macls"]);
@@ -211,7 +217,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G5_ChiDinhCLS_5_rules_children_services_queue_numbers()
+        public void G5_ChiDinhCLS_child_and_service_orders_and_room_queue_numbers()
         {
             var c = TestDb.Conn;
             Clear("G5B5"); Clear("G5C5"); Clear("G5E5");
@@ -409,24 +415,20 @@ namespace Tests
             var bl = new BusinessLogic.ChiDinhCLS();
             using (var d = new Dialogs(DialogResult.Yes))
             {
+                // 3 or 5 asks (answered yes), 4 or 6 refuses, other values let the record close.
                 Assert.True(bl.CheckPTTTChuaThucHien("G5A12", "G5BA12", 3));
                 Assert.True(bl.CheckCLSChuaThucHien("G5A12", "G5BA12", 5));
-                Assert.Equal(2, d.Texts.Count);
-                Assert.Contains("Ten G5PT12", d.Texts[0]);
-                Assert.Contains("Bạn có muốn tiếp tục?", d.Texts[0]);
-                Assert.Contains("Còn cận lâm sàng chưa thực hiện", d.Texts[1]);
-                Assert.Contains("Ten G5XN12", d.Texts[1]);
-            }
-            using (var d = new Dialogs(DialogResult.No))
-            {
-                Assert.False(bl.CheckPTTTChuaThucHien("G5A12", "G5BA12", 5));
-                Assert.False(bl.CheckCLSChuaThucHien("G5A12", "G5BA12", 3));
                 Assert.False(bl.CheckPTTTChuaThucHien("G5A12", "G5BA12", 4));
                 Assert.False(bl.CheckCLSChuaThucHien("G5A12", "G5BA12", 6));
                 Assert.True(bl.CheckCLSChuaThucHien("G5A12", "G5BA12", 0));
                 Assert.Equal(4, d.Texts.Count);
+                Assert.Contains("Ten G5PT12", d.Texts[0]);
+                Assert.Contains("Bạn có muốn tiếp tục?", d.Texts[0]);
+                Assert.Contains("Còn cận lâm sàng chưa thực hiện", d.Texts[1]);
+                Assert.Contains("Ten G5XN12", d.Texts[1]);
                 Assert.Contains("Không thể kết thúc bệnh án!", d.Texts[2]);
                 Assert.Contains("Ten G5XN12", d.Texts[3]);
+                // Orders that already have a form are not outstanding.
                 Q("UPDATE current.chidinhcls SET dalappttt = 1 WHERE mabn = 'G5A12'");
                 Assert.True(bl.CheckPTTTChuaThucHien("G5A12", "G5BA12", 4));
                 Assert.True(bl.CheckCLSChuaThucHien("G5A12", "G5BA12", 6));

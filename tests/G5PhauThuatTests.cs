@@ -2,21 +2,13 @@ using System;
 using System.Collections;
 using System.Data;
 using Xunit;
+using static Tests.G5Db;
 
 namespace Tests
 {
     public class G5PhauThuatTests
     {
         static readonly DateTime D = new DateTime(2026, 12, 10, 8, 5, 0);
-
-        static void Q(string sql, params object[] a) => TestDb.Exec(sql, a);
-        static object S(string sql, params object[] a) => TestDb.Scalar(sql, a);
-
-        static void Clear(string mabn)
-        {
-            foreach (var t in new[] { "chidinhcls", "phauthuat", "ekippt", "chamsoc" })
-                Q("DELETE FROM current." + t + " WHERE mabn = :p0", mabn);
-        }
 
         // The catalogues the surgery form reads: one code per list, named G5xx.
         static void Codes()
@@ -174,6 +166,5 @@ namespace Tests
             Assert.NotNull(S("SELECT ngayxoa FROM current.chamsoc WHERE mabn = 'G5C1' AND xoa = 1"));
         }
 
-        static DataRow One(DataTable t) { Assert.Equal(1, t.Rows.Count); return t.Rows[0]; }
     }
 }
