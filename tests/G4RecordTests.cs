@@ -14,8 +14,8 @@ namespace Tests
             return new DataAccess.Entities.TaiNan
             {
                 Mabn = bn, Makb = "G4RK", Ngaytn = D.AddHours(7), Diachitn = "QL1", Mabp = "G4B", Mann = mann, Madb = "G4D", Maxt = "G4X", Madd = "G4A",
-                Manv = "G4NV1", Lydotn = "Va cham", Maicd = "S00", Kqcdoan = "", Maicdp = "", Kqcdoanp = "", Capcuu = 1, Tinhtrangvv = "", Tinhtrangrv = "",
-                Taikhoan = "g4", Tenmay = "G4MAY", Thangkt = "03", Namkt = "2092", Xacnhan = 1, Dieutri = "", Cdtamthan = "Tram cam"
+                Manv = "G4NV1", Lydotn = "Va cham", Maicd = "S00", Capcuu = 1, Taikhoan = "g4", Tenmay = "G4MAY", Thangkt = "03", Namkt = "2092", Xacnhan = 1,
+                Cdtamthan = "Tram cam"
             };
         }
 

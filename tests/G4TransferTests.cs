@@ -96,8 +96,7 @@ namespace Tests
             var ct = new BusinessLogic.ChuyenTiep();
             ct.chuyentiep = new DataAccess.Entities.ChuyenTiep
             {
-                Mabn = "G4T4", Makb = "G4TK4", Manv = "G4NV1", Noinhan = "PK ngoai tru", Arv = 1, Soluong1 = 60, Thuoc1 = "TDF",
-                Ngaychuyen = D, Ngaychamsoc = D, Pdbdtu = D, Cottu = D, Cotden = D, Pdsdtu = D, Pdsdden = D, Arvtu = D, Arvden = D, Ngayxoa = D
+                Mabn = "G4T4", Makb = "G4TK4", Manv = "G4NV1", Noinhan = "PK ngoai tru", Arv = 1, Soluong1 = 60, Thuoc1 = "TDF", Ngaychuyen = D
             };
             Assert.True(ct.InsChuyenTiep());
             DataRow r = ct.GetBNChuyenTiep("G4T4", "G4TK4");
@@ -118,7 +117,7 @@ namespace Tests
             var ct = new BusinessLogic.ChuyenTiepLao();
             ct.chuyentieplao = new DataAccess.Entities.ChuyenTiepLao
             {
-                Mabn = "G4T5", Makb = "G4TK5", Maba = "", Manv = "G4NV1", Phacdo = "2RHZE/4RH", Ngaychuyen = D, Thuoctungay = D, Thuocdenngay = D, Ngayxoa = D
+                Mabn = "G4T5", Makb = "G4TK5", Maba = "", Manv = "G4NV1", Phacdo = "2RHZE/4RH", Ngaychuyen = D
             };
             Assert.True(ct.InsChuyenTiep());
             Assert.Equal("Le Binh", ct.GetBNChuyenTiepLao("G4T5", "G4TK5", "")["hotenbn"]);
