@@ -401,6 +401,9 @@ namespace Tests
             DataTable cd = Rows(1, "G5XN11/XN", "G5HA11/HA");
             DataTable hd = bl.GetPhieuHuongDanCls(cd, D, false);
             Assert.Equal(new[] { "G5KVB", "G5KVC" }, new[] { hd.Rows[0]["makv"], hd.Rows[1]["makv"] });
+            // With patients routed that day only those count, and an area with none of them is the least busy.
+            Q("INSERT INTO current.psphanluong(makv, trangthai, ngaylamviec) VALUES ('G5KVB', 0, :p0)", D);
+            Assert.Equal("G5KVA", bl.GetPhieuHuongDanCls(Rows(1, "G5XN11/XN"), D, false).Rows[0]["makv"]);
             Assert.Equal("G5", One(bl.GetDMDieuPhoi("SELECT 'G5' AS x"))["x"]);
         }
 

@@ -3297,7 +3297,8 @@ namespace DataAccess.Adapters
 
         /// <summary>
         /// One subquery that returns the area of this kind with the fewest routing rows. LIMIT 1
-        /// keeps only the least busy area.
+        /// keeps only the least busy area. The day's conditions sit in the join, so an area with
+        /// no rows counts 0 instead of dropping out.
         /// </summary>
         private static string BuildSubQuery(string kho, int loai, bool pPhongDichVu, bool bPsPhanLuong, string sNgay)
         {
@@ -3305,9 +3306,9 @@ namespace DataAccess.Adapters
                 (SELECT kv.makv, kv.tenkv, kv.loai, count(ps.makv) as soluot
                 FROM current.dmkhuvuc as kv
                 LEFT JOIN current.psphanluong as ps on kv.makv = ps.makv
-                WHERE kv.loai = {loai}
                 {(bPsPhanLuong ? " AND " + sNgay : "")}
-                {(pPhongDichVu ? " AND ps.makv in (select distinct makv from " + ClsTableName.tbl_dmphong + " where COALESCE(dichvu, 0) = 1 and COALESCE(makv, '') !='')" : "")}
+                WHERE kv.loai = {loai}
+                {(pPhongDichVu ? " AND kv.makv in (select distinct makv from " + ClsTableName.tbl_dmphong + " where COALESCE(dichvu, 0) = 1 and COALESCE(makv, '') !='')" : "")}
                 GROUP BY kv.makv, kv.tenkv, kv.loai
                 ORDER BY soluot
                 LIMIT 1)";
