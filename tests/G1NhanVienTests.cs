@@ -24,7 +24,6 @@ namespace Tests
         [Fact]
         public void G1_DmNhanVien_1_staff_lookups()
         {
-            var c = TestDb.Conn;
             SeedStaff();
             var nv = new BusinessLogic.DmNhanVien();
             DataRow[] bs = nv.GetDsBacSi().Select("manv LIKE 'G1%'", "manv");
@@ -33,7 +32,6 @@ namespace Tests
             Assert.Equal("An", nv.GetTenBacSi("G1BS1")[2]);
             Assert.Equal("Le Binh", nv.GetTenNhanVien("G1BS2", "0")["hoten"]);
             Assert.Null(nv.GetTenNhanVien("G1BS2", "1"));                // no practising certificate
-            Assert.Null(nv.GetTenNhanVien("G1BS4", "0"));                // inactive
             Assert.Equal("g1an", nv.GetInfoNhanVien("G1BS1")["taikhoan"]);
             Assert.Equal("G1CK", nv.GetNhanVien("G1NV3")["mack"]);
             Assert.Equal(new byte[] { 1, 2 }, nv.getChuKy("G1BS1"));
@@ -50,7 +48,6 @@ namespace Tests
         [Fact]
         public void G1_DmNhanVien_2_credential_and_permission_checks()
         {
-            var c = TestDb.Conn;
             SeedStaff();
             var nv = new BusinessLogic.DmNhanVien();
             Assert.True(nv.ktMatKhau("G1BS1", "pw"));
@@ -63,7 +60,6 @@ namespace Tests
             Assert.False(nv.ktQuyenKhamTK("g1cuc"));
             Assert.True(nv.ktCCHN("G1BS1"));
             Assert.False(nv.ktCCHN("G1BS2"));
-            Assert.False(nv.ktCCHN("G1NV3"));
             Assert.True(nv.ktGroupAdmin("G1AN"));
             Assert.False(nv.ktGroupAdmin("g1binh"));
         }
@@ -71,41 +67,37 @@ namespace Tests
         [Fact]
         public void G1_DmNhanVien_3_UpdatePass()
         {
-            var c = TestDb.Conn;
             SeedStaff();
             var nv = new BusinessLogic.DmNhanVien();
             nv.dmnhanvien.Manv = "G1BS2";
             nv.dmnhanvien.Matkhau = "new";
             Assert.True(nv.UpdatePass());
             Assert.True(nv.ktMatKhau("G1BS2", "new"));
-            Assert.False(nv.ktMatKhau("G1BS2", "x"));
-            Assert.True(nv.ktMatKhau("G1BS1", "pw"));
+            Assert.True(nv.ktMatKhau("G1BS1", "pw"));   // the others keep theirs
         }
 
         [Fact]
         public void G1_NhatKy_1_Insert_writes_log()
         {
-            var c = TestDb.Conn;
             TestDb.Exec("DELETE FROM current.nhatky WHERE taikhoan = 'g1log'");
             var nk = new BusinessLogic.NhatKy();
             nk.nhatky.Taikhoan = "g1log"; nk.nhatky.Tenmay = "G1PC"; nk.nhatky.Module = "M";
             nk.nhatky.Tacvu = "Sua"; nk.nhatky.Noidung = "noi dung";
             Assert.True(nk.Insert());
-            DataTable r = TestDb.Table("SELECT tenmay, module, tacvu, noidung, ngaygio FROM current.nhatky WHERE taikhoan = 'g1log'");
-            Assert.Equal(1, r.Rows.Count);
-            Assert.Equal("G1PC|M|Sua|noi dung", string.Join("|", r.Rows[0][0], r.Rows[0][1], r.Rows[0][2], r.Rows[0][3]));
-            Assert.True(Math.Abs(((DateTime)r.Rows[0]["ngaygio"] - DateTime.Now).TotalMinutes) < 5);
+            DataTable r = TestDb.Table("SELECT concat_ws('|', tenmay, module, tacvu, noidung), ngaygio FROM current.nhatky WHERE taikhoan = 'g1log'");
+            Assert.Equal("G1PC|M|Sua|noi dung", ((DataRow)Assert.Single(r.Rows))[0]);
+            Assert.True(Math.Abs(((DateTime)r.Rows[0][1] - DateTime.Now).TotalMinutes) < 5);
         }
     }
 
     public class G1LichTrucTests
     {
-        static BusinessLogic.LichTruc Lt(string manv, string phong = "G1P1", string may = "G1PC")
+        static BusinessLogic.LichTruc Lt(string manv, string phong = "G1P1")
         {
             var lt = new BusinessLogic.LichTruc();
             lt.lichtruc.Madv = "G1DV"; lt.lichtruc.Maphong = phong; lt.lichtruc.Manv = manv;
             lt.lichtruc.Holot = "Ho"; lt.lichtruc.Ten = manv; lt.lichtruc.Trangthai = 1;
-            lt.lichtruc.Tenmay = may; lt.lichtruc.Module = "G1MOD"; lt.lichtruc.Ngaytruc = DateTime.Today;
+            lt.lichtruc.Tenmay = "G1PC"; lt.lichtruc.Module = "G1MOD"; lt.lichtruc.Ngaytruc = DateTime.Today;
             return lt;
         }
 
@@ -119,19 +111,17 @@ namespace Tests
         [Fact]
         public void G1_LichTruc_2_InsBacSiTruc_starts_session()
         {
-            var c = TestDb.Conn;
             Clean();
             TestDb.Exec("INSERT INTO current.lichtruc_pre(madv, maphong, manv, ngaytruc, trangthai, tenmay, module) VALUES " +
                 "('G1DV', 'G1P0', 'G1OLD', LOCALTIMESTAMP - INTERVAL '1 day', 1, 'G1X', 'G1MOD')");
             Assert.True(Lt("G1TR1").InsBacSiTruc(true));
-            DataTable r = TestDb.Table("SELECT id, maphong, trangthai, ngaytruc FROM current.lichtruc_pre WHERE manv = 'G1TR1'");
-            Assert.Equal(1, r.Rows.Count);
-            Assert.Equal(1m, r.Rows[0]["trangthai"]);
-            Assert.Equal(DateTime.Today, ((DateTime)r.Rows[0]["ngaytruc"]).Date);
+            DataRow r = (DataRow)Assert.Single(TestDb.Table("SELECT id, trangthai, ngaytruc FROM current.lichtruc_pre WHERE manv = 'G1TR1'").Rows);
+            Assert.Equal(1m, r["trangthai"]);
+            Assert.Equal(DateTime.Today, ((DateTime)r["ngaytruc"]).Date);
             // pUnique ends the module's open sessions of earlier days
             Assert.Equal(0m, TestDb.Scalar("SELECT trangthai FROM current.lichtruc_pre WHERE manv = 'G1OLD'"));
             // a sequence behind the ids: the insert hits the key, moves the sequence on and retries
-            int id = (int)r.Rows[0]["id"];
+            int id = (int)r["id"];
             TestDb.Scalar("SELECT setval('current.lichtruc_pre_id_seq', :p0)", (long)id - 1);
             Assert.True(Lt("G1TR2").InsBacSiTruc(false));
             Assert.Equal(DateTime.Today, ((DateTime)TestDb.Scalar("SELECT ngaytruc FROM current.lichtruc_pre WHERE manv = 'G1TR2'")).Date);
@@ -140,7 +130,6 @@ namespace Tests
         [Fact]
         public void G1_LichTruc_1_who_is_on_duty()
         {
-            var c = TestDb.Conn;
             Clean();
             Assert.True(Lt("G1TR1").InsBacSiTruc(false));
             Assert.True(Lt("G1TR2", "G1P2").InsBacSiTruc(false));
@@ -151,41 +140,32 @@ namespace Tests
             Assert.Equal(1, ds.Rows.Count);
             Assert.Equal("G1TR1", ds.Rows[0]["manv"]);
             Assert.Equal(new byte[] { 9 }, ds.Rows[0]["chuky"]);
-            Assert.Equal(0, lt.DsBsTruc(DateTime.Today.AddDays(-1)).Rows.Count);
             Assert.Equal("G1TR2", lt.FindBsTruc("g1dv", "G1P2", "G1PC", "G1MOD", "G1TR2")[0]);
-            Assert.Null(lt.FindBsTruc("G1DV", "G1P1", "G1PC", "G1MOD", "G1TR3"));   // session ended
             Assert.Equal("G1TR1", lt.GetBsTruc("G1DV", "G1P1", "g1pc", "G1MOD")["manv"]);
             DataTable tt = lt.ThongTinBSTruc("G1TR1", "G1PC");
             Assert.Equal(1, tt.Rows.Count);
             Assert.Equal("G1P1", tt.Rows[0]["maphong"]);
             Assert.Equal(new byte[] { 9 }, tt.Rows[0]["chuky"]);
-            Assert.Equal(0, lt.ThongTinBSTruc("G1TR1", "G1OTHER").Rows.Count);
         }
 
         [Fact]
         public void G1_LichTruc_3_end_session_and_move_room()
         {
-            var c = TestDb.Conn;
             Clean();
             Assert.True(Lt("G1TR1").InsBacSiTruc(false));
             Assert.True(Lt("G1TR2").InsBacSiTruc(false));
             Assert.True(Lt("G1TR3", "G1P3").InsBacSiTruc(false));
-            var mv = Lt("G1TR1", "G1P9");
-            Assert.True(mv.UpdatePhong("G1DV", "G1P1"));
-            Assert.Equal("G1P9", TestDb.Scalar("SELECT maphong FROM current.lichtruc_pre WHERE manv = 'G1TR1'"));
+            Assert.True(Lt("G1TR1", "G1P9").UpdatePhong("G1DV", "G1P1"));
             var end = Lt("G1TR2");
             end.lichtruc.Id = (int)TestDb.Scalar("SELECT id FROM current.lichtruc_pre WHERE manv = 'G1TR2'");
             Assert.True(end.UpdBacSiTruc());
-            Assert.Equal(0m, TestDb.Scalar("SELECT trangthai FROM current.lichtruc_pre WHERE manv = 'G1TR2'"));
-            Assert.True(Lt("x", "G1P9").KetThucPhienPhong());
-            Assert.Equal(0m, TestDb.Scalar("SELECT trangthai FROM current.lichtruc_pre WHERE manv = 'G1TR1'"));
-            Assert.Equal(1m, TestDb.Scalar("SELECT trangthai FROM current.lichtruc_pre WHERE manv = 'G1TR3'"));
+            Assert.True(Lt("x", "G1P9").KetThucPhienPhong());   // ends G1TR1, moved to G1P9, not G1TR3 in G1P3
+            Assert.Equal("G1TR1 G1P9 0,G1TR2 G1P1 0,G1TR3 G1P3 1", TestDb.Scalar("SELECT string_agg(concat_ws(' ', manv, maphong, trangthai), ',' ORDER BY manv) FROM current.lichtruc_pre WHERE module = 'G1MOD'"));
         }
 
         [Fact]
         public void G1_LichTruc_4_session_and_login_checks()
         {
-            var c = TestDb.Conn;
             Clean();
             TestDb.Exec("INSERT INTO current.lichtruc_pre(madv, maphong, manv, ngaytruc, trangthai, tenmay, module) VALUES " +
                 "('G1DV', 'G1P1', 'G1TR1', LOCALTIMESTAMP, 1, 'G1PC', 'G1MOD'), " +

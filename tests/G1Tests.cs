@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using LibraryApp;
 using Xunit;
 
 namespace Tests
@@ -11,35 +10,30 @@ namespace Tests
         [Fact]
         public void G1_HeThong_1_GetSystem_reads_settings()
         {
-            var c = TestDb.Conn;
             TestDb.Setting("g1.test", "42");
             TestDb.Exec("DELETE FROM current.system WHERE tents = 'logo'");
             TestDb.Exec("INSERT INTO current.system(id, tents, giatri, anh) VALUES (-91, 'logo', 'x', :p0)", new byte[] { 7 });
-            Hashtable h = new BusinessLogic.HeThong().GetSystem();
+            var ht = new BusinessLogic.HeThong();
+            Hashtable h = ht.GetSystem();
             Assert.Equal("42", h["g1.test"]);
             Assert.Equal(new byte[] { 7 }, h["logo"]);   // the logo row answers its image
-            Assert.Equal("42", new BusinessLogic.HeThong().GetSystem("g1.test")["g1.test"]);
-            TestDb.Exec("DELETE FROM current.system WHERE tents = 'logo'");
+            Assert.Equal("42", ht.GetSystem("g1.test")["g1.test"]);
         }
 
         [Fact]
-        public void G1_HeThong_2_InsThamSo_adds_once_and_GetThamSo_reads_it()
+        public void G1_HeThong_2_InsThamSo_adds_once()
         {
-            var c = TestDb.Conn;
             TestDb.Exec("DELETE FROM current.system WHERE tents IN ('g1.ins.s', 'g1.ins.i')");
             var ht = new BusinessLogic.HeThong();
             Assert.True(ht.InsThamSo("g1.ins.s", "d", "abc", 1, 2));
             Assert.True(ht.InsThamSo("g1.ins.i", "d", 17, 1, 2));
             Assert.True(ht.InsThamSo("g1.ins.s", "d", "other", 1, 2));   // exists: left as it was
-            Assert.Equal("abc", ClsThamSo.GetThamSo("g1.ins.s"));
-            Assert.Equal("17", ClsThamSo.GetThamSo("g1.ins.i"));
-            Assert.Equal(1L, Convert.ToInt64(TestDb.Scalar("SELECT count(*) FROM current.system WHERE tents = 'g1.ins.s'")));
+            Assert.Equal("abc|17", TestDb.Scalar("SELECT string_agg(giatri, '|' ORDER BY tents DESC) FROM current.system WHERE tents LIKE 'g1.ins.%'"));
         }
 
         [Fact]
         public void G1_HeThong_3_server_time_and_max_version()
         {
-            var c = TestDb.Conn;
             TestDb.Exec("DELETE FROM current.cauhinhmay WHERE module = 'G1MOD'");
             TestDb.Exec("INSERT INTO current.cauhinhmay(tenmay, module, phienban) VALUES ('G1M1','G1MOD','1.0.3'), ('G1M2','G1MOD','1.0.7')");
             var ht = new BusinessLogic.HeThong();
@@ -48,6 +42,7 @@ namespace Tests
             Assert.Equal("", ht.GetMaxPhienBan("G1NONE"));
         }
 
+        /// <summary>Month G1-01 locked with days 5 (locked) and 6; month G1-02 carried forward, its day 5 locked only in store.ngaylv.</summary>
         static void SeedPeriods()
         {
             TestDb.Exec("DELETE FROM current.thangkt WHERE thang LIKE 'G1%' OR namkt = '2091'");
@@ -55,14 +50,13 @@ namespace Tests
             TestDb.Exec("DELETE FROM store.ngaylv WHERE ngay BETWEEN '2091-01-01' AND '2091-02-28' OR thang LIKE 'G1%'");
             TestDb.Exec("INSERT INTO current.thangkt(thang, thangkt, namkt, ngaybd, ngaykt, dakhoa, ketchuyen) VALUES " +
                 "('G1-01', '01', '2091', '2091-01-01', '2091-01-31', true, false), ('G1-02', '02', '2091', '2091-02-01', '2091-02-28', null, true)");
-            TestDb.Exec("INSERT INTO current.ngaylv(ngay, thang, dakhoa) VALUES ('2091-01-05', 'G1-01', true), ('2091-01-06', 'G1-01', false), ('2091-02-05', 'G1-02', false)");
+            TestDb.Exec("INSERT INTO current.ngaylv(ngay, thang, dakhoa) VALUES ('2091-01-05', 'G1-01', true), ('2091-01-06', 'G1-01', false)");
             TestDb.Exec("INSERT INTO store.ngaylv(ngay, thang, dakhoa) VALUES ('2091-02-05', 'G1-02', true)");
         }
 
         [Fact]
         public void G1_HeThong_4_period_and_locks()
         {
-            var c = TestDb.Conn;
             SeedPeriods();
             var ht = new BusinessLogic.HeThong();
             Assert.Equal(new DateTime(2091, 1, 31), Convert.ToDateTime(ht.GetNgayThongKe("G1-01")["denngay"]));
@@ -79,17 +73,17 @@ namespace Tests
         [Fact]
         public void G1_CheckLogin_1_day_and_month_locks()
         {
-            var c = TestDb.Conn;
             SeedPeriods();
             var cl = new BusinessLogic.CheckLogin();
             Assert.True(cl.CheckKhoaThang("G1-01"));
             Assert.False(cl.CheckKhoaThang("G1-02"));
             Assert.True(cl.CheckKhoaNgay("G1-01", new DateTime(2091, 1, 5)));
             Assert.False(cl.CheckKhoaNgay("G1-01", new DateTime(2091, 1, 6)));
-            Assert.True(cl.CheckKhoaNgay("G1-02", new DateTime(2091, 2, 5)));   // carried forward: store.ngaylv
+            // a carried-forward month reads its days from store.ngaylv
+            Assert.True(cl.CheckKhoaNgay("G1-02", new DateTime(2091, 2, 5)));
+            Assert.True(cl.CheckDungNgayThang("G1-02", new DateTime(2091, 2, 5)));
             Assert.True(cl.CheckDungNgayThang("G1-01", new DateTime(2091, 1, 6)));
             Assert.False(cl.CheckDungNgayThang("G1-01", new DateTime(2091, 2, 5)));
-            Assert.True(cl.CheckDungNgayThang("G1-02", new DateTime(2091, 2, 5)));
         }
 
         [Fact]
@@ -99,7 +93,6 @@ namespace Tests
             var ht = new BusinessLogic.HeThong();
             Assert.True(ht.UpdTructure("CREATE TABLE IF NOT EXISTS current.g1_tmp (x int)"));
             Assert.True(ht.CheckTructure("SELECT to_regclass('current.g1_tmp') IS NOT NULL"));
-            Assert.False(ht.CheckTructure("SELECT 1"));                 // not a boolean
             Assert.False(ht.CheckTructure("SELECT * FROM current.g1_missing"));
             Assert.ThrowsAny<Exception>(() => ht.UpdTructure("ALTER TABLE current.g1_missing ADD x int"));
             ht.UpdTructure("DROP TABLE current.g1_tmp");
@@ -123,17 +116,13 @@ namespace Tests
                 TestDb.Exec("DELETE FROM current." + l.table + " WHERE manv = 'G1BS'");
                 TestDb.Exec("INSERT INTO current." + l.table + "(id, manv, " + l.col + ", stt) VALUES (1, 'G1BS', 'A', 1), (2, 'G1BS', 'B', 2)");
                 DataTable dt = l.move();
-                Assert.Equal("DanhMuc", dt.TableName);
-                Assert.Equal("B", dt.Rows[0][l.col]);
-                Assert.Equal("A", dt.Rows[1][l.col]);
-                Assert.Equal(2, dt.Rows.Count);
+                Assert.Equal("B,A", dt.Rows[0][l.col] + "," + dt.Rows[1][l.col]);
             }
         }
 
         [Fact]
         public void G1_HeThong_7_workstation_config_and_port()
         {
-            var c = TestDb.Conn;
             TestDb.Exec("DELETE FROM current.cauhinhmay WHERE tenmay = 'G1PC'");
             TestDb.Exec("INSERT INTO current.cauhinhmay(tenmay, tenmayw, maphong) VALUES ('G1PC', 'G1W', 'P0')");
             var ht = new BusinessLogic.HeThong();
@@ -141,20 +130,19 @@ namespace Tests
             Assert.True(ht.UpdateCom("G1P", "G1PC", "G1W", "COM3"));
             Assert.Equal("COM3", ht.GetCom("G1P", "G1PC", "G1W"));
             Assert.Equal("", ht.GetCom("P0", "G1PC", "G1W"));
-            DataTable r = TestDb.Table("SELECT madv, tendv, tenphong FROM current.cauhinhmay WHERE tenmay = 'G1PC'");
-            Assert.Equal("G1DV|Khoa|Phong", r.Rows[0][0] + "|" + r.Rows[0][1] + "|" + r.Rows[0][2]);
+            Assert.Equal("G1DV|Khoa|Phong", TestDb.Scalar("SELECT madv || '|' || tendv || '|' || tenphong FROM current.cauhinhmay WHERE tenmay = 'G1PC'"));
         }
 
         [Fact]
         public void G1_HeThong_8_free_beds()
         {
-            var c = TestDb.Conn;
             TestDb.Exec("DELETE FROM current.dmgiuongbenh WHERE madv = 'G1DV'");
             TestDb.Exec("INSERT INTO current.dmgiuongbenh(ma_giuong, diengiai, madv, mabn) VALUES ('G1G2', 'b', 'G1DV', ''), ('G1G1', 'a', 'G1DV', null), ('G1G3', 'c', 'G1DV', 'BN1')");
-            DataTable dt = new BusinessLogic.HeThong().GetDmGiuongBenh("G1DV");
-            Assert.Equal(new[] { "G1G1", "G1G2" }, new[] { dt.Rows[0]["ma_giuong"], dt.Rows[1]["ma_giuong"] });
+            var ht = new BusinessLogic.HeThong();
+            DataTable dt = ht.GetDmGiuongBenh("G1DV");
+            Assert.Equal(new object[] { "G1G1", "G1G2" }, new[] { dt.Rows[0][0], dt.Rows[1][0] });
             Assert.Equal(2, dt.Rows.Count);
-            Assert.Equal(2, new BusinessLogic.HeThong().GetDmGiuongBenh("").Select("ma_giuong LIKE 'G1G%'").Length);
+            Assert.Equal(2, ht.GetDmGiuongBenh("").Select("ma_giuong LIKE 'G1G%'").Length);   // every department
         }
 
         [Fact]

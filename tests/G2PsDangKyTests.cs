@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using Xunit;
-using static Tests.G2DmBenhNhanTests;
+using static Tests.G2Seed;
 
 namespace Tests
 {
