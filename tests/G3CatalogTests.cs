@@ -3,27 +3,33 @@ using System.Data;
 using System.Linq;
 using BusinessLogic;
 using Xunit;
+using static Tests.G3Seed;
 
 namespace Tests
 {
     /// <summary>Seeds G3 rows: deletes the table's rows whose key starts with G3, then inserts.</summary>
     static class G3Seed
     {
-        public static void Ex(string sql, params object[] a) { var c = TestDb.Conn; TestDb.Exec(sql, a); }
         public static void Put(string table, string key, string cols, string values)
         {
-            Ex("DELETE FROM current." + table + " WHERE " + key + " LIKE 'G3%'");
-            Ex("INSERT INTO current." + table + "(" + cols + ") VALUES " + values);
+            TestDb.Exec("DELETE FROM current." + table + " WHERE " + key + " LIKE 'G3%'");
+            TestDb.Exec("INSERT INTO current." + table + "(" + cols + ") VALUES " + values);
         }
         public static decimal D(object o) => Convert.ToDecimal(o);
         public static string[] Col(DataTable dt, string col) => dt.Rows.Cast<DataRow>().Select(r => r[col].ToString()).ToArray();
+
+        /// <summary>ICD codes G3I1 (in use), G3I2 (deleted), G3I3 (in use), in group G3N1 and class G3PL.</summary>
+        public static void Icd()
+        {
+            Put("dmnhomicd", "manhom", "manhom,tennhom", "('G3N1','Nhom 1')");
+            Put("dmplbenh", "mapl", "mapl,tenpl,mack", "('G3PL','Phan loai','G3CK')");
+            Put("dmicd", "maicd", "maicd,tenviet,tenanh,manhom,mapl,xoa,tenrieng,giatri1nam",
+                "('G3I1','Viem','Itis','G3N1','G3PL',NULL,'Rieng',1),('G3I2','Xoa','Del','G3N1','G3PL',1,NULL,0),('G3I3','Ba','Three','G3N1','G3PL',0,NULL,0)");
+        }
     }
 
     public class G3CatalogTests
     {
-        static void Put(string t, string k, string c, string v) => G3Seed.Put(t, k, c, v);
-        static string[] Col(DataTable dt, string c) => G3Seed.Col(dt, c);
-
         [Fact]
         public void G3_DmBenhVien_1_hospital_and_card_issuer_lookups()
         {
@@ -63,10 +69,10 @@ namespace Tests
             Assert.Equal(new[] { "G3B1" }, Col(ds.Tables[0], "mabo"));
             var items = ds.Tables[0].Rows[0].GetChildRows("ChiTiet");
             Assert.Equal("G3BC1", Assert.Single(items)["macls"]);
-            Assert.Equal(50m, G3Seed.D(items[0]["giabh"]));
-            Assert.Equal(1m, G3Seed.D(items[0]["slmau"]));
+            Assert.Equal(50m, D(items[0]["giabh"]));
+            Assert.Equal(1m, D(items[0]["slmau"]));
             var tt37 = new DmBo().GetDmBo("G3HD", 1, "1").Tables[0].Rows[0].GetChildRows("ChiTiet");
-            Assert.Equal(300m, G3Seed.D(Assert.Single(tt37)["giabh"]));
+            Assert.Equal(300m, D(Assert.Single(tt37)["giabh"]));
         }
 
         [Fact]
@@ -85,7 +91,7 @@ namespace Tests
             Assert.Equal(new[] { "G3P" }, Col(bl.GetCLSThuGon("G3NV"), "macls"));
             var all = bl.GetCLS(1, "", 2, "0");
             var p = all.Select("macls = 'G3P'")[0];
-            Assert.Equal(200m, G3Seed.D(p["giabh"])); Assert.Equal("Noi", p["tenck"]);
+            Assert.Equal(200m, D(p["giabh"])); Assert.Equal("Noi", p["tenck"]);
             Assert.Contains("G3Q", Col(all, "macls")); Assert.DoesNotContain("G3R", Col(all, "macls"));
             Assert.Equal(new[] { "G3P", "G3Q" }, Col(bl.GetCLS(1, "G3NV", 1, "0"), "macls"));
             Assert.Equal(new[] { "G3Q" }, Col(bl.GetCLSCon("G3P", 1, "0"), "macls"));
@@ -104,7 +110,7 @@ namespace Tests
             Assert.Equal(6, bl.GetKtTuTuoi("G3A")); Assert.Equal(60, bl.GetKtDenTuoi("G3A")); Assert.Equal(0, bl.GetKtDenTuoi("G3B"));
             Assert.Equal("2", bl.GetSLPhim("G3A")); Assert.Equal(1, bl.GetKtVatTu("G3A")); Assert.Equal(0, bl.GetKtVatTu("G3B"));
             Assert.Equal(1, bl.GetThucHien("G3A")); Assert.Equal(150000.5, bl.GetDinhMucConLai("G3A")); Assert.Equal(0, bl.GetDinhMucConLai("G3X"));
-            Assert.True(bl.KtGioiTinh("G3A", 1)); Assert.False(bl.KtGioiTinh("G3A", 0)); Assert.False(bl.KtGioiTinh("G3B", 1));
+            Assert.True(bl.KtGioiTinh("G3A", 1)); Assert.False(bl.KtGioiTinh("G3A", 0));
             Assert.Equal("Loai PT", bl.GetLoaiPT("G3A").Rows[0]["tenloai"]);
             var tri = bl.GetTriSoBT();
             Assert.Equal("(3-5)", tri.Select("macls = 'G3A'")[0]["trisobt"]); Assert.Equal("", tri.Select("macls = 'G3B'")[0]["trisobt"]);

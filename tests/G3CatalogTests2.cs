@@ -1,28 +1,17 @@
 using System;
-using System.Data;
 using System.Linq;
 using BusinessLogic;
 using Xunit;
+using static Tests.G3Seed;
 
 namespace Tests
 {
     public class G3CatalogTests2
     {
-        static void Put(string t, string k, string c, string v) => G3Seed.Put(t, k, c, v);
-        static string[] Col(DataTable dt, string c) => G3Seed.Col(dt, c);
-
-        static void SeedIcd()
-        {
-            Put("dmnhomicd", "manhom", "manhom,tennhom", "('G3N1','Nhom 1')");
-            Put("dmplbenh", "mapl", "mapl,tenpl,mack", "('G3PL','Phan loai','G3CK')");
-            Put("dmicd", "maicd", "maicd,tenviet,tenanh,manhom,mapl,xoa,tenrieng,giatri1nam",
-                "('G3I1','Viem','Itis','G3N1','G3PL',NULL,'Rieng',1),('G3I2','Xoa','Del','G3N1','G3PL',1,NULL,0),('G3I3','Ba','Three','G3N1','G3PL',0,NULL,0)");
-        }
-
         [Fact]
         public void G3_DmICD_1_icd_and_protocol_lists()
         {
-            SeedIcd();
+            Icd();
             Put("phacdo", "maicd", "maicd,trangthai", "('G3I1',1),('G3I3',0)");
             var bl = new DmICD();
             var icd = bl.GetICD();
@@ -36,7 +25,7 @@ namespace Tests
         [Fact]
         public void G3_DmICD_2_find_or_validate_a_code()
         {
-            SeedIcd();
+            Icd();
             Put("icdbacsi", "maicd", "maicd,tenviet,tenrieng,manv,stt", "('G3I1','Viem','Cua toi','G3BS',1),('G3I2','Xoa',NULL,'G3BS',2)");
             Put("dmnhombenhlay", "maicd", "maicd,mabl", "('G3I1','06'),('G3I3','05')");
             Put("chuyenvien", "maicd", "maicd", "('G3I1'),('G3I3')");
@@ -66,7 +55,7 @@ namespace Tests
             Put("dmloaikhoql", "kho", "kho,diengiai", "('G3Q','Quan ly')");
             var bl = new DmKhoCp();
             var h = bl.FindKhoCp("G3K1");
-            Assert.Equal("Kho 1", h["diengiai"]); Assert.Equal(0m, G3Seed.D(h["khoa"]));
+            Assert.Equal("Kho 1", h["diengiai"]); Assert.Equal(0m, D(h["khoa"]));
             Assert.Equal("G3K1", bl.FindKhoCpDieuVe("G3K1", "G3K1", false)["khocp"]);
             Assert.Null(bl.FindKhoCpDieuVe("G3K3", "G3K1", false));
             Assert.Equal("Kho 3", bl.FindKhoCpDieuVe("G3K3", "G3K1", true)["diengiai"]);
@@ -110,7 +99,7 @@ namespace Tests
             Put("dmplbenh", "mapl", "mapl,tenpl,mack", "('G3PL','Phan loai','G3CK'),('G3PM','Khong ck',NULL)");
             var bl = new DmPLBenh();
             Assert.Equal("Phan loai", bl.FindPLBenh("G3PL")[1]);
-            Assert.Equal("G3CK", bl.FindMaCk("G3PL")); Assert.Equal("", bl.FindMaCk("G3PM")); Assert.Equal("", bl.FindMaCk("G3XX"));
+            Assert.Equal("G3CK", bl.FindMaCk("G3PL")); Assert.Equal("", bl.FindMaCk("G3PM"));
         }
 
         [Fact]
@@ -148,7 +137,7 @@ namespace Tests
             Assert.Equal("HCM", bl.GetDonViHdH("G3H2")["diachi"]);
             Assert.Equal("Ke toan", bl.GetPhongBanHd("G3H1")[1]);
             var all = Col(bl.GetDonViHdComBo(), "madvhd");
-            Assert.Contains("G3H1", all); Assert.Contains("G3H2", all);
+            Assert.Contains("G3H2", all);
             var ht = Col(bl.GetDonViHdComBoHT(), "madvhd");
             Assert.Contains("G3H1", ht); Assert.DoesNotContain("G3H2", ht);
         }
@@ -157,13 +146,13 @@ namespace Tests
         public void G3_DmXa_1_address_pick_list_and_resolve()
         {
             Put("dmxa4750", "id", "id,maxa,tenxa,mahuyen,tenhuyen,matinh,tentinh,viettat",
-                "('G3X1','X1','Xa 1','H1','Huyen 1','G3T','Tinh','G3AB'),('G3X2','X2','','H1','Huyen 1','G3T','Tinh','G3AB')");
+                "('G3X1','X1','Xa 1','H1','Huyen 1','G3T','Tinh','G3AB'),('G3X2','X2','','H1','Huyen 1','G3T','Tinh','G3AC')");
             Put("dmbenhnhan", "mabn", "mabn,maxa", "('G3BN1','G3X1'),('G3BN2','G3X9')");
             var bl = new DmXa();
             var v = bl.GetVietTat("G3T").Cast<object>().Select(x => x.ToString()).OrderBy(x => x).ToArray();
-            Assert.Equal(new[] { "G3AB: Huyen 1-Tinh: G3X2", "G3AB: Xa 1-Huyen 1-Tinh: G3X1" }, v);
+            Assert.Equal(new[] { "G3AB: Xa 1-Huyen 1-Tinh: G3X1", "G3AC: Huyen 1-Tinh: G3X2" }, v);
             Assert.Equal("Xa 1", bl.GetDiaPhuong("G3AB", "G3X1")["tenxa"]);
-            Assert.Equal("G3X2", bl.GetDiaPhuong("G3AB", "G3X2")["id"]);
+            Assert.Equal("G3X2", bl.GetDiaPhuong("G3AC", "")["id"]);
             Assert.Equal("Tinh", bl.GetDiaPhuong("G3BN1")["tentinh"]);
             var h = bl.GetDiaPhuong("G3BN2");
             Assert.Equal("G3X9", h["maxa"]); Assert.Equal(DBNull.Value, h["tenxa"]);

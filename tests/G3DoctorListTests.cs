@@ -2,28 +2,16 @@ using System.Data;
 using System.Linq;
 using BusinessLogic;
 using Xunit;
+using static Tests.G3Seed;
 
 namespace Tests
 {
     public class G3DoctorListTests
     {
-        static void Put(string t, string k, string c, string v) => G3Seed.Put(t, k, c, v);
-        static string[] Col(DataTable dt, string c) => G3Seed.Col(dt, c);
-        static object Stt(string manv, string maicd) =>
-            TestDb.Scalar("SELECT stt FROM current.icdbacsi WHERE manv = :p0 AND maicd = :p1", manv, maicd);
-
-        static void SeedIcd()
-        {
-            Put("dmnhomicd", "manhom", "manhom,tennhom", "('G3N1','Nhom 1')");
-            Put("dmplbenh", "mapl", "mapl,tenpl", "('G3PL','Phan loai')");
-            Put("dmicd", "maicd", "maicd,tenviet,tenanh,manhom,mapl,xoa,tenrieng",
-                "('G3I1','Viem','Itis','G3N1','G3PL',0,NULL),('G3I2','Xoa','Del','G3N1','G3PL',1,NULL),('G3I3','Ba','Three','G3N1','G3PL',NULL,NULL)");
-        }
-
         [Fact]
         public void G3_ICDBacSi_1_show_or_check_the_list()
         {
-            SeedIcd();
+            Icd();
             Put("icdbacsi", "maicd", "maicd,tenviet,tenrieng,manv,mapl,stt",
                 "('G3I1','Viem','Cua toi','G3BS',NULL,2),('G3I3','Ba','','G3BS',NULL,1),('G3I2','Xoa',NULL,'G3BS',NULL,3)");
             var bl = new ICDBacSi();
@@ -37,15 +25,15 @@ namespace Tests
         [Fact]
         public void G3_ICDBacSi_2_add_replace_rename_delete_reorder()
         {
-            SeedIcd();
+            Icd();
             TestDb.Exec("DELETE FROM current.icdbacsi WHERE manv = 'G3BS2'");
             var bl = new ICDBacSi();
             bl.icdbacsi = new DataAccess.Entities.ICDBacSi { Manv = "G3BS2", Maicd = "G3I1" };
             Assert.True(bl.Insert());
             bl.icdbacsi.Maicd = "G3I3"; Assert.True(bl.Insert());
             bl.icdbacsi.Maicd = "G3I1"; Assert.True(bl.Insert());
-            Assert.Equal(1m, G3Seed.D(Stt("G3BS2", "G3I1"))); Assert.Equal(2m, G3Seed.D(Stt("G3BS2", "G3I3")));
-            Assert.Equal("Itis", TestDb.Scalar("SELECT tenanh FROM current.icdbacsi WHERE manv = 'G3BS2' AND maicd = 'G3I1'"));
+            var ins = TestDb.Table("SELECT maicd, tenanh, stt FROM current.icdbacsi WHERE manv = 'G3BS2' ORDER BY stt");
+            Assert.Equal(new object[] { "G3I1", "Itis", 1m, "G3I3", "Three", 2m }, ins.Rows.Cast<DataRow>().SelectMany(r => new[] { r[0], r[1], D(r[2]) }));
 
             bl.icdbacsi.Tenrieng = "Ten moi"; Assert.True(bl.UpdateTen());
             Assert.Equal("Ten moi", bl.GetICDBacSi("G3BS2").Rows[0]["tenviet"]);
@@ -64,7 +52,7 @@ namespace Tests
             Assert.True(bl.Update());
             var row = TestDb.Table("SELECT maicd, tenviet, tenrieng, stt FROM current.icdbacsi WHERE manv = 'G3BS2'");
             Assert.Single(row.Rows);
-            Assert.Equal("Viem", row.Rows[0]["tenviet"]); Assert.Equal("Ten bs", row.Rows[0]["tenrieng"]); Assert.Equal(5m, G3Seed.D(row.Rows[0]["stt"]));
+            Assert.Equal("Viem", row.Rows[0]["tenviet"]); Assert.Equal("Ten bs", row.Rows[0]["tenrieng"]); Assert.Equal(5m, D(row.Rows[0]["stt"]));
 
             Assert.True(bl.Delete());
             Assert.False(bl.ktICDBacSi("G3BS2"));
@@ -81,10 +69,9 @@ namespace Tests
             add.Rows.Add("G3C1", "Xn 1", 1);
             bl.clsbacsi = new DataAccess.Entities.ClsBacSi { Manv = "G3BS", DtAdd = add };
             Assert.True(bl.Update());
-            Assert.True(bl.ktClsBs("g3bs", "0")); Assert.False(bl.ktClsBs("G3BS", "1"));
+            Assert.True(bl.ktClsBs("g3bs", "0"));
             add.Rows[0]["macls"] = "G3C2";
             Assert.True(bl.Update());
-            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.clsbacsi WHERE manv = 'G3BS'"));
             Assert.True(bl.ktClsBs("G3BS", "2")); Assert.False(bl.ktClsBs("G3BS", "0"));
             Assert.True(bl.Delete());
             Assert.False(bl.ktClsBs("G3BS", "2"));

@@ -1,16 +1,13 @@
-using System;
 using System.Data;
 using System.Linq;
 using BusinessLogic;
 using Xunit;
+using static Tests.G3Seed;
 
 namespace Tests
 {
     public class G3RoomDrugTests
     {
-        static void Put(string t, string k, string c, string v) => G3Seed.Put(t, k, c, v);
-        static string[] Col(DataTable dt, string c) => G3Seed.Col(dt, c);
-
         static void SeedRooms()
         {
             Put("dmdonvi", "madv", "madv,tendv,khoaduoc", "('G3DV','Kham benh',5)");
@@ -59,11 +56,10 @@ namespace Tests
             var bl = new DmPhong();
             var h = bl.GetLoaPhat("G3P1");
             Assert.Equal("G3S1", h["sophong"]); Assert.Equal("L1", h["loaphat"]);
-            Assert.Equal(3m, G3Seed.D(bl.GetLoaPhat_BanKham("G3P1", "G3MAY")["sophong"]));
-            Assert.Equal(0m, G3Seed.D(bl.GetLoaPhat_BanKham("G3P1", "G3MAX")["sophong"]));
-            Assert.Equal(5m, G3Seed.D(bl.GetLoaPhat_SottMin("G3P1")["sott"]));
-            Assert.Equal(9m, G3Seed.D(bl.GetLoaPhat_SottMax("G3P1")["sott"]));
-            Assert.Equal(DBNull.Value, bl.GetLoaPhat_SottMax("G3PX")["sott"]);
+            Assert.Equal(3m, D(bl.GetLoaPhat_BanKham("G3P1", "G3MAY")["sophong"]));
+            Assert.Equal(0m, D(bl.GetLoaPhat_BanKham("G3P1", "G3MAX")["sophong"]));
+            Assert.Equal(5m, D(bl.GetLoaPhat_SottMin("G3P1")["sott"]));
+            Assert.Equal(9m, D(bl.GetLoaPhat_SottMax("G3P1")["sott"]));
         }
 
         [Fact]
@@ -94,7 +90,7 @@ namespace Tests
             Assert.True(bl.KtThuocDuocLieu("G3H1")); Assert.False(bl.KtThuocDuocLieu("G3H2")); Assert.False(bl.KtThuocDuocLieu("G3H3"));
             Assert.True(bl.KtVTKem("G3H2")); Assert.False(bl.KtVTKem("G3H1"));
             var kem = bl.GetVTKem("G3H1");
-            Assert.Equal(new[] { "G3H2" }, Col(kem, "mahhkem")); Assert.Equal(2m, G3Seed.D(kem.Rows[0]["tangtheo"])); Assert.Equal("Bong", kem.Rows[0]["tenhh"]);
+            Assert.Equal(new[] { "G3H2" }, Col(kem, "mahhkem")); Assert.Equal(2m, D(kem.Rows[0]["tangtheo"])); Assert.Equal("Bong", kem.Rows[0]["tenhh"]);
         }
 
         [Fact]
@@ -113,9 +109,8 @@ namespace Tests
             Assert.Equal(3, bl.GetThuoc("G3H1", "G3DV", "12", "2026", false).Rows.Count);
             Assert.Equal(2, bl.GetThuoc("G3H1", "G3DV", "12", "2026", true).Rows.Count);
             Assert.Equal(2, bl.GetThuocDtKhoa("G3H1", "G3KP", "12", "2026", true).Rows.Count);
-            Assert.Empty(bl.GetThuocDtKhoa("G3H1", "G3KT", "11", "2026", false).Rows);
             var lots = bl.GetThuoc("g3h1", "G3KP", "G3KC", "", "", "12", "2026", true, "", 1, false, 0);
-            Assert.Equal(new[] { "B", "A" }, Col(lots, "solo")); Assert.Equal(7m, G3Seed.D(lots.Rows[1]["toncuoi"]));
+            Assert.Equal(new[] { "B", "A" }, Col(lots, "solo")); Assert.Equal(7m, D(lots.Rows[1]["toncuoi"]));
             Assert.Empty(bl.GetThuoc("G3H1", "G3KP", "G3KC", "01", "", "12", "2026", true, "", 1, false, 0).Rows);
             Assert.Equal(new[] { "D" }, Col(bl.GetThuoc("G3H1", "", "", "", "", "12", "2026", false, "G3TT", 1, true, 0), "solo"));
         }

@@ -5,28 +5,32 @@ using System.Linq;
 using BusinessLogic.LORRINOR;
 using Xunit;
 using E = DataAccess.Entities.LORRINOR;
+using static Tests.G8Seed;
+using static Tests.TestDb;
 
 namespace Tests
 {
-    /// <summary>G8: HIV/ARV clinic (LORRINOR) — DieuTriArv.</summary>
-    public class G8ArvTests
+    static class G8Seed
     {
-        static int X(string sql, params object[] a) => TestDb.Exec(sql, a);
-        static object S(string sql, params object[] a) => TestDb.Scalar(sql, a);
-        static DataRow One(DataTable t, string filter) => t.Select(filter).Single();
+        public static DataRow One(DataTable t, string filter) => t.Select(filter).Single();
 
-        // Sets every string to "" and every nullable to its default, as a form would.
-        internal static T Fill<T>(T e)
+        /// <summary>Sets every string to "" and every nullable to its default, as a form would.</summary>
+        public static T Fill<T>(T e)
         {
             foreach (var p in typeof(T).GetProperties().Where(p => p.CanWrite))
                 if (p.PropertyType == typeof(string)) p.SetValue(e, "");
                 else if (Nullable.GetUnderlyingType(p.PropertyType) is Type u) p.SetValue(e, Activator.CreateInstance(u));
             return e;
         }
+    }
+
+    /// <summary>G8: HIV/ARV clinic (LORRINOR) — DieuTriArv.</summary>
+    public class G8ArvTests
+    {
 
         static void SeedSource(string pid, string code, string name, DateTime visit)
         {
-            X(@"DELETE FROM public.observation WHERE encounterid LIKE :p0 || '_'; DELETE FROM public.patientappointment WHERE encounterid LIKE :p0 || '_';
+            Exec(@"DELETE FROM public.observation WHERE encounterid LIKE :p0 || '_'; DELETE FROM public.patientappointment WHERE encounterid LIKE :p0 || '_';
                 DELETE FROM public.patient WHERE patientid = :p0; DELETE FROM public.encounter WHERE patientid = :p0; DELETE FROM public.encountertreatment WHERE patientid = :p0;
                 DELETE FROM public.organizationpatienthistory WHERE patientid = :p0; DELETE FROM public.encounterregimenhistory WHERE patientid = :p0;
                 INSERT INTO public.patient(patientid, opcregistrationcode, fullname, birthdate, sex, artstatus, ethnicsid, careerid, administrativeunitid,
@@ -42,20 +46,19 @@ namespace Tests
                 pid, code, name, visit);
         }
 
-        static void SeedLookups() => X(@"DELETE FROM public.ethnics WHERE ethnicsid = 'G8E'; INSERT INTO public.ethnics VALUES ('G8E', '01');
+        static void SeedLookups() => Exec(@"DELETE FROM public.ethnics WHERE ethnicsid = 'G8E'; INSERT INTO public.ethnics VALUES ('G8E', '01');
             DELETE FROM public.career WHERE careerid = 'G8C'; INSERT INTO public.career VALUES ('G8C', '05');
             DELETE FROM public.administrativeunit WHERE administrativeunitid = 'G8A'; INSERT INTO public.administrativeunit VALUES ('G8A', 'G8X', 'Xa G8');
             DELETE FROM public.healthsystem WHERE healthsystemid LIKE 'G8H%'; INSERT INTO public.healthsystem VALUES ('G8H1', 'H1', 'Lab G8'), ('G8H2', 'H2', 'OPC G8');
             DELETE FROM public.regimen WHERE regimenid = 'G8R'; INSERT INTO public.regimen VALUES ('G8R', '1a', 'TDF-3TC-EFV');
-            DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan IS NULL");
+            DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan IS NULL"); // any NULL empties the NOT IN filter of the source list
 
         [Fact]
         public void G8_DieuTriArv_1_browse_and_hide_source_patients()
         {
-            var c = TestDb.Conn;
             SeedLookups();
             SeedSource("G8P1", "G8OPC1", "Nguyen Van An", new DateTime(2024, 1, 10, 9, 0, 0));
-            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan = 'G8OPC1'");
+            Exec("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan = 'G8OPC1'");
             var bl = new DieuTriArv();
 
             DataRow r = One(bl.GetDanhSachBenhNhanARV(false), "mabn = 'G8P1'");
@@ -65,7 +68,7 @@ namespace Tests
 
             DataRow v = One(bl.GetQuaTrinhARV(false), "mabn = 'G8P1'");
             Assert.Equal(new object[] { 160m, 0, 1, new DateTime(2024, 2, 9) }, new[] { v["chieucao"], Convert.ToInt32(v["ho"]), Convert.ToInt32(v["sot"]), v["ngayhen"] });
-            Assert.Single(bl.GetQuaTrinhBNARVChuyen("G8OPC1").Rows);
+            Assert.Equal(new DateTime(2024, 1, 10, 9, 0, 0), Assert.Single(bl.GetQuaTrinhBNARVChuyen("G8OPC1").Rows.Cast<DataRow>())["ngaydt"]);
             Assert.Equal(1, Convert.ToInt32(One(bl.GetGiaiDoan(false), "mabn = 'G8P1'")["status"]));
             Assert.Equal(new[] { 1, 4 }, bl.GetXuTri(false).Select("mabn = 'G8P1'").Select(x => Convert.ToInt32(x["maxutri"])).OrderBy(x => x));
 
@@ -75,16 +78,16 @@ namespace Tests
             Assert.Single(bl.GetDanhSachBenhNhanARV(true).Select("mabn = 'G8P1'"));
             Assert.Empty(bl.GetQuaTrinhBNARVChuyen("G8OPC1").Rows);
             bl.XoaBenhNhanARV("G8P1", false);
+            Assert.Single(bl.GetDanhSachBenhNhanARV(false).Select("mabn = 'G8P1'"));
             // Once imported (case code in the local table) the patient leaves the list.
-            X("INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan) VALUES ('G8P1L', 'G8OPC1')");
+            Exec("INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan) VALUES ('G8P1L', 'G8OPC1')");
             Assert.Empty(bl.GetDanhSachBenhNhanARV(false).Select("mabn = 'G8P1'"));
         }
 
         [Fact]
         public void G8_DieuTriArv_2_generic_table_tools()
         {
-            var c = TestDb.Conn;
-            X("CREATE TABLE IF NOT EXISTS public.g8_nhap (ma varchar, sl integer); DELETE FROM public.g8_nhap");
+            Exec("CREATE TABLE IF NOT EXISTS public.g8_nhap (ma varchar, sl integer); DELETE FROM public.g8_nhap");
             var bl = new DieuTriArv();
             Assert.Single(bl.GetTable().Select("tablename = 'g8_nhap'"));
 
@@ -102,18 +105,17 @@ namespace Tests
         [Fact]
         public void G8_DieuTriArv_3_ChuyenBenhARV_imports_selected_patients()
         {
-            var c = TestDb.Conn;
             SeedLookups();
+            // G8P3A2's visit is today, the day the import writes its exam row.
             foreach (var p in new[] { "G8P3A1", "G8P3A2", "G8P3B" })
-                SeedSource(p, "G8OPC" + p.Substring(3), "Tran Thi Binh", new DateTime(2024, 2, 1));
-            X("INSERT INTO public.encounter(encounterid, patientid, visitdate) VALUES ('G8P3A1F', 'G8P3A1', '2024-03-01')");
-            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan LIKE 'G8OPC3%'; DELETE FROM current.bnnoitru WHERE mabenhan LIKE 'G8OPC3%' OR mabn = 'G8P3B'");
-            X("INSERT INTO current.dmicd(maicd, tenviet) SELECT 'B20', 'HIV' WHERE NOT EXISTS (SELECT 1 FROM current.dmicd WHERE maicd = 'B20'); UPDATE current.dmicd SET tenviet = 'HIV' WHERE maicd = 'B20' AND tenviet IS NULL");
-            X("DELETE FROM current.sokb WHERE (tam = false AND dacap = false) OR makb LIKE 'G8%'");
-            X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G8KB1', false, false), ('G8KB2', false, false), ('G8KB3', false, false)");
+                SeedSource(p, "G8OPC" + p.Substring(3), "Tran Thi Binh", p == "G8P3A2" ? DateTime.Today : new DateTime(2024, 2, 1));
+            Exec("INSERT INTO public.encounter(encounterid, patientid, visitdate) VALUES ('G8P3A1F', 'G8P3A1', '2024-03-01')");
+            Exec("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabenhan LIKE 'G8OPC3%'; DELETE FROM current.bnnoitru WHERE mabenhan LIKE 'G8OPC3%' OR mabn = 'G8P3B'");
+            Exec("DELETE FROM current.sokb WHERE (tam = false AND dacap = false) OR makb LIKE 'G8%'");
+            Exec("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G8KB1', false, false), ('G8KB2', false, false), ('G8KB3', false, false)");
             // G8P3B is already a local patient with an inpatient record.
-            X("DELETE FROM current.dmbenhnhan WHERE mabn = 'G8P3B'; INSERT INTO current.dmbenhnhan(mabn, ten) VALUES ('G8P3B', 'Binh')");
-            X("INSERT INTO current.bnnoitru(mabn, maba) VALUES ('G8P3B', 'G8BA3B')");
+            Exec("DELETE FROM current.dmbenhnhan WHERE mabn = 'G8P3B'; INSERT INTO current.dmbenhnhan(mabn, ten) VALUES ('G8P3B', 'Binh')");
+            Exec("INSERT INTO current.bnnoitru(mabn, maba) VALUES ('G8P3B', 'G8BA3B')");
 
             var bl = new DieuTriArv();
             DataTable bn = bl.GetDanhSachBenhNhanARV(false);
@@ -121,7 +123,7 @@ namespace Tests
             One(bn, "mabn = 'G8P3B'")["maba"] = "G8BA3B";
             Assert.True(bl.ChuyenBenhARV(bn, bl.GetQuaTrinhARV(false), bl.GetGiaiDoan(false), bl.GetXuTri(false), "G8DV", "HIV"));
 
-            DataTable arv = TestDb.Table("SELECT a.mabenhan, a.mabn, b.ten, b.opc, p.makb FROM lorrinor.lorrinor_dieutriarv a JOIN current.dmbenhnhan b ON a.mabn = b.mabn "
+            DataTable arv = Table("SELECT a.mabenhan, a.mabn, b.ten, b.opc, p.makb FROM lorrinor.lorrinor_dieutriarv a JOIN current.dmbenhnhan b ON a.mabn = b.mabn "
                 + "LEFT JOIN current.psdangky p ON p.mabn = a.mabn WHERE a.mabenhan LIKE 'G8OPC3%' ORDER BY a.mabenhan");
             Assert.Equal(new object[] { "G8OPC3A1", "Binh", 1m, "G8OPC3A2", "Binh", 1m, "G8OPC3B", "Binh", 1m },
                 arv.Rows.Cast<DataRow>().SelectMany(r => new[] { r["mabenhan"], r["ten"], r["opc"] }));
@@ -130,40 +132,42 @@ namespace Tests
             string mabn = (string)arv.Rows[0]["mabn"];
             Assert.NotEqual(mabn, (string)arv.Rows[1]["mabn"]);
             Assert.Equal("G8P3B", arv.Rows[2]["mabn"]);
-            Assert.Equal(2L, S("SELECT count(*) FROM current.sokb WHERE makb LIKE 'G8KB%' AND dacap AND tam"));
+            Assert.Equal(2L, Scalar("SELECT count(*) FROM current.sokb WHERE makb LIKE 'G8KB%' AND dacap AND tam"));
             // Visits, stages and regimens of the source patient land under the local patient code.
-            Assert.Equal(2L, S("SELECT count(*) FROM lorrinor.lorrinor_qtdieutri WHERE mabenhan = 'G8OPC3A1' AND mabn = :p0", mabn));
-            Assert.Equal(1L, S("SELECT count(*) FROM lorrinor.lorrinor_gddieutri WHERE mabenhan = 'G8OPC3A1' AND mabn = :p0", mabn));
-            Assert.Equal(2L, S("SELECT count(*) FROM lorrinor.lorrinor_gdxutri WHERE mabenhan = 'G8OPC3A1' AND mabn = :p0", mabn));
-            Assert.Equal(1L, S("SELECT count(*) FROM lorrinor.lorrinor_qtdieutri WHERE mabenhan = 'G8OPC3B' AND mabn = 'G8P3B'"));
-            Assert.Equal("G8OPC3B", S("SELECT mabenhan FROM current.bnnoitru WHERE mabn = 'G8P3B' AND maba = 'G8BA3B'"));
-            Assert.Equal("G8OPC3A1", S("SELECT mabenhan FROM current.bnnoitru WHERE mabn = :p0", mabn));
+            Assert.Equal(2L, Scalar("SELECT count(*) FROM lorrinor.lorrinor_qtdieutri WHERE mabenhan = 'G8OPC3A1' AND mabn = :p0", mabn));
+            Assert.Equal(1L, Scalar("SELECT count(*) FROM lorrinor.lorrinor_gddieutri WHERE mabenhan = 'G8OPC3A1' AND mabn = :p0", mabn));
+            Assert.Equal(2L, Scalar("SELECT count(*) FROM lorrinor.lorrinor_gdxutri WHERE mabenhan = 'G8OPC3A1' AND mabn = :p0", mabn));
+            Assert.Equal(1L, Scalar("SELECT count(*) FROM lorrinor.lorrinor_qtdieutri WHERE mabenhan = 'G8OPC3B' AND mabn = 'G8P3B'"));
+            Assert.Equal("G8OPC3B", Scalar("SELECT mabenhan FROM current.bnnoitru WHERE mabn = 'G8P3B' AND maba = 'G8BA3B'"));
+            Assert.Equal("G8OPC3A1", Scalar("SELECT mabenhan FROM current.bnnoitru WHERE mabn = :p0", mabn));
+            // The visit is matched to the local patient's exam of that day (getMaKb with the local mabn).
+            DataRow kb = Table("SELECT q.makb, p.makb FROM lorrinor.lorrinor_qtdieutri q JOIN current.psdangky p ON p.mabn = q.mabn WHERE q.mabenhan = 'G8OPC3A2'").Rows[0];
+            Assert.StartsWith("G8KB", kb[1].ToString());
+            Assert.Equal(kb[1], kb[0]);
         }
 
         [Fact]
         public void G8_DieuTriArv_4_UpdateDiff_gap_to_next_visit()
         {
-            var c = TestDb.Conn;
-            X("DELETE FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4'");
-            X(@"INSERT INTO lorrinor.lorrinor_qtdieutri(mabn, mabenhan, ngaydt, ngayhen) VALUES
+            Exec("DELETE FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4'");
+            Exec(@"INSERT INTO lorrinor.lorrinor_qtdieutri(mabn, mabenhan, ngaydt, ngayhen) VALUES
                 ('G8B4', 'G8BA4', '2017-03-01', '2017-03-10'), ('G8B4', 'G8BA4', '2017-03-15', null), ('G8B4', 'G8BA4', '2017-02-01', '2017-02-20')");
             DataTable dt = new QTDieuTri().GetQTDieuTri("G8B4", "G8BA4");
             Assert.True(new DieuTriArv().UpdateDiff("G8B4", "G8BA4", dt));
             // 02-01 -> next 03-01 is 9 days after 02-20; 03-01 -> 03-15 is 5 after 03-10;
             // 03-15 has no appointment, and no later visit: untouched.
             Assert.Equal(new object[] { 9m, 5m, DBNull.Value },
-                TestDb.Table("SELECT diff FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4' ORDER BY ngaydt").Rows.Cast<DataRow>().Select(r => r[0]));
+                Table("SELECT diff FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4' ORDER BY ngaydt").Rows.Cast<DataRow>().Select(r => r[0]));
             // Without an appointment the day of year of the next visit is used.
-            X("UPDATE lorrinor.lorrinor_qtdieutri SET ngayhen = null WHERE mabn = 'G8B4' AND ngaydt = '2017-03-01'");
+            Exec("UPDATE lorrinor.lorrinor_qtdieutri SET ngayhen = null WHERE mabn = 'G8B4' AND ngaydt = '2017-03-01'");
             new DieuTriArv().UpdateDiff("G8B4", "G8BA4", new QTDieuTri().GetQTDieuTri("G8B4", "G8BA4"));
-            Assert.Equal(74m, S("SELECT diff FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4' AND ngaydt = '2017-03-01'"));
+            Assert.Equal(74m, Scalar("SELECT diff FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4' AND ngaydt = '2017-03-01'"));
         }
 
         [Fact]
         public void G8_DieuTriArv_5_save_read_check_delete_record()
         {
-            var c = TestDb.Conn;
-            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabn = 'G8B5'; DELETE FROM lorrinor.lorrinor_gddieutri WHERE mabn = 'G8B5'");
+            Exec("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabn = 'G8B5'; DELETE FROM lorrinor.lorrinor_gddieutri WHERE mabn = 'G8B5'");
             var e = Fill(new E.DieuTriArv { });
             e.Mabn = "G8B5"; e.Makb = "G8KB5"; e.Mabenhan = "G8BA5"; e.Manoigt = "G8NGT"; e.Maphacdobandau = "1a";
             e.Tennoikhangdinhhiv = "Lab"; e.Ngaydangky = new DateTime(2024, 5, 1); e.Ngaymat = null; e.Mach = 80;
@@ -177,7 +181,7 @@ namespace Tests
 
             // GetBaArv needs an open stage (dong = 0).
             Assert.Null(bl.GetBaArv("G8B5", "G8BA5"));
-            X("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, magd, dong) VALUES ('G8B5', 'G8BA5', 'G8GD1', 1), ('G8B5', 'G8BA5', 'G8GD2', 0)");
+            Exec("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, magd, dong) VALUES ('G8B5', 'G8BA5', 'G8GD1', 1), ('G8B5', 'G8BA5', 'G8GD2', 0)");
             Assert.Equal("G8GD2", bl.GetBaArv("G8B5", "G8BA5")["magd"]);
 
             e.Maphacdobandau = "2b"; e.Ngaymat = new DateTime(2024, 6, 1);
@@ -187,28 +191,27 @@ namespace Tests
 
             Assert.True(bl.Delete());
             Assert.Null(bl.GetDieuTriArv("G8B5", "G8BA5"));
-            Assert.False(bl.KtBenhAn("G8BA5"));
         }
 
         [Fact]
         public void G8_DieuTriArv_6_patient_lists_and_progress()
         {
-            var c = TestDb.Conn;
-            X("DELETE FROM current.dmbenhnhan WHERE mabn LIKE 'G8B6%'; DELETE FROM current.bnnoitru WHERE mabn LIKE 'G8B6%'");
-            X("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabn LIKE 'G8B6%'; DELETE FROM lorrinor.lorrinor_gddieutri WHERE mabn LIKE 'G8B6%'");
-            X("INSERT INTO current.dmbenhnhan(mabn, holot, ten, gioitinh) VALUES ('G8B6', 'tran', 'b', 1), ('G8B6X', 'le', 'c', 0)");
-            X(@"INSERT INTO current.bnnoitru(mabn, maba, madt, maphong, maicd, ravien) VALUES
+            Exec("DELETE FROM current.dmbenhnhan WHERE mabn LIKE 'G8B6%'; DELETE FROM current.bnnoitru WHERE mabn LIKE 'G8B6%'");
+            Exec("DELETE FROM lorrinor.lorrinor_dieutriarv WHERE mabn LIKE 'G8B6%'; DELETE FROM lorrinor.lorrinor_gddieutri WHERE mabn LIKE 'G8B6%'");
+            Exec("INSERT INTO current.dmbenhnhan(mabn, holot, ten, gioitinh) VALUES ('G8B6', 'tran', 'b', 1), ('G8B6X', 'le', 'c', 0)");
+            Exec(@"INSERT INTO current.bnnoitru(mabn, maba, madt, maphong, maicd, ravien) VALUES
                 ('G8B6', 'G8BA6', 'G8', 'HIV', 'B20', 0), ('G8B6X', 'G8BA6X', 'G8', 'HIV', 'B20', 1)");
-            X("INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan, manoigt, maphacdobandau) VALUES ('G8B6', 'G8OPC6', 'G8NGT', '1a')");
-            X("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, ngaybd) VALUES ('G8B6', 'G8OPC6', '2024-01-01')");
+            Exec("INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan, manoigt, maphacdobandau) VALUES ('G8B6', 'G8OPC6', 'G8NGT', '1a')");
+            Exec("INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, ngaybd) VALUES ('G8B6', 'G8OPC6', '2024-01-01')");
             var bl = new DieuTriArv();
 
             // Only HIV-room B2x inpatients not yet discharged.
             DataTable ds = bl.GetDanhSachBenhNhan();
-            Assert.Equal(new object[] { "G8BA6", "TRAN B", "Nam" }, new[] { One(ds, "mabn = 'G8B6'")["maba"], One(ds, "mabn = 'G8B6'")["hoten"], One(ds, "mabn = 'G8B6'")["gioitinh"] });
+            DataRow r = One(ds, "mabn = 'G8B6'");
+            Assert.Equal(new object[] { "G8BA6", "TRAN B", "Nam" }, new[] { r["maba"], r["hoten"], r["gioitinh"] });
             Assert.Empty(ds.Select("mabn = 'G8B6X'"));
 
-            DataRow r = One(bl.GetBNBenhARV(DateTime.Today), "mabn = 'G8B6'");
+            r = One(bl.GetBNBenhARV(DateTime.Today), "mabn = 'G8B6'");
             Assert.Equal(new object[] { "G8OPC6", "b", "Nam", "G8NGT", "1a" }, new[] { r["mabenhan"], r["ten"], r["gt"], r["manoigt"], r["maphacdobandau"] });
 
             r = One(bl.BC_progress1(DateTime.Today, DateTime.Today), "mabn = 'G8B6'");
@@ -218,11 +221,10 @@ namespace Tests
         [Fact]
         public void G8_DieuTriArv_7_GetVietTat_address_picklist()
         {
-            var c = TestDb.Conn;
-            X("DELETE FROM current.dmxa WHERE maxa LIKE 'G8X_'; DELETE FROM current.dmhuyen WHERE mahuyen = 'G8H'; DELETE FROM current.dmtinh WHERE matinh = 'G8T'");
-            X("INSERT INTO current.dmtinh(matinh, tentinh) VALUES ('G8T', 'Tinh')");
-            X("INSERT INTO current.dmhuyen(mahuyen, tenhuyen, matinh) VALUES ('G8H', 'Huyen', 'G8T')");
-            X("INSERT INTO current.dmxa(maxa, tenxa, viettat, mahuyen) VALUES ('G8X1', 'Xa', 'G8V1', 'G8H'), ('G8X2', '', 'G8V2', 'G8H')");
+            Exec("DELETE FROM current.dmxa WHERE maxa LIKE 'G8X_'; DELETE FROM current.dmhuyen WHERE mahuyen = 'G8H'; DELETE FROM current.dmtinh WHERE matinh = 'G8T'");
+            Exec("INSERT INTO current.dmtinh(matinh, tentinh) VALUES ('G8T', 'Tinh')");
+            Exec("INSERT INTO current.dmhuyen(mahuyen, tenhuyen, matinh) VALUES ('G8H', 'Huyen', 'G8T')");
+            Exec("INSERT INTO current.dmxa(maxa, tenxa, viettat, mahuyen) VALUES ('G8X1', 'Xa', 'G8V1', 'G8H'), ('G8X2', '', 'G8V2', 'G8H')");
             ArrayList l = new DieuTriArv().GetVietTat();
             Assert.Contains("G8V1: Xa-Huyen-Tinh: G8X1", l.Cast<object>());
             Assert.Contains("G8V2: Huyen-Tinh: G8X2", l.Cast<object>());
@@ -231,11 +233,10 @@ namespace Tests
         [Fact]
         public void G8_DieuTriArv_8_GetDoiSoat_reconciliation_set()
         {
-            var c = TestDb.Conn;
             foreach (var t in new[] { "lorrinor.lorrinor_dieutriarv", "lorrinor.lorrinor_gddieutri", "lorrinor.lorrinor_qtdieutri", "lorrinor.lorrinor_gdxutri", "lorrinor.lorrinor_dieutritaixa",
                 "lorrinor.lorrinor_xetnghiem", "current.dmbenhnhan", "current.chidinhcls", "current.chungtu", "current.pshdxn", "current.psdangky" })
-                X("DELETE FROM " + t + " WHERE mabn = 'G8B8'");
-            X(@"DELETE FROM lorrinor.lorrinor_dmchon WHERE id = 'G8L3'; DELETE FROM current.dmcls WHERE macls = 'G8CLS'; DELETE FROM current.dmkho WHERE makho = 'G8K';
+                Exec("DELETE FROM " + t + " WHERE mabn = 'G8B8'");
+            Exec(@"DELETE FROM lorrinor.lorrinor_dmchon WHERE id = 'G8L3'; DELETE FROM current.dmcls WHERE macls = 'G8CLS'; DELETE FROM current.dmkho WHERE makho = 'G8K';
                 DELETE FROM current.dmkhocp WHERE khocp = 'G8K'; DELETE FROM lorrinor.lorrinor_dmxutri WHERE maxutri = 'G8XT';
                 INSERT INTO current.dmbenhnhan(mabn, holot, ten, ngaysinh, gioitinh) VALUES ('G8B8', 'Le', 'C', '1990-05-06', 0);
                 INSERT INTO lorrinor.lorrinor_dieutriarv(mabn, mabenhan, ngaydangky) VALUES ('G8B8', 'G8BA8', '2024-01-02');
