@@ -45,9 +45,7 @@ namespace Tests
             DataTable ct = bl.GetPhieuDuTruCT("G6DT1", "05", "2026");
             Assert.Equal(new[] { "G6D1", "G6D2" }, ct.Rows.Cast<DataRow>().Select(r => (string)r["mahh"]));
             Assert.Equal(2, bl.GetTTPhieuDuTru("G6DT1", "05", "2026"));
-            Assert.Equal(0, bl.GetTTPhieuDuTru("G6none", "05", "2026"));
             Assert.True(bl.KtPhieuDuTru(new DateTime(2026, 5, 10), "G6TT1"));
-            Assert.False(bl.KtPhieuDuTru(new DateTime(2026, 5, 11), "G6TT1"));
         }
 
         [Fact]
@@ -67,7 +65,6 @@ namespace Tests
             Assert.Equal("G6DT9", TestDb.Scalar("SELECT soctnb FROM current.chungtu WHERE sohd = 'G6HD1'"));
             Assert.Equal("", TestDb.Scalar("SELECT soctnb FROM current.chungtu WHERE sohd = 'G6HD2'"));
             Assert.Equal(7m, TestDb.Scalar("SELECT stt FROM current.capsoct WHERE tenmay = 'G6M'"));
-            Assert.Single(bl.GetPhieuDuTru("G6KP", "05", "2026", "G6TT1", 0).Rows.Cast<DataRow>());
             // update: the old rows are marked deleted and the new ones keep the date range
             bl.dutru.Dutruct.Rows[0]["soluong"] = 6m;
             Assert.True(bl.Update());

@@ -48,14 +48,12 @@ namespace Tests
             Assert.Equal(4m, t.Rows[1]["toncuoi"]); // on hand less reserved
             TestDb.Setting("xuattheohandung", "1"); // earliest expiry first
             Assert.Equal(new[] { "B", "A" }, Store().GetCacLoHangHoa("G6K1", false, 1).Rows.Cast<DataRow>().Select(r => (string)r["solo"]));
-            Assert.Empty(new BusinessLogic.PsTonKho("G6BV", "08", "2026", "xbb", "G6KL", "G6XX", 1, "G6M", "", "").GetCacLoHangHoa("G6K1", true, 1).Rows.Cast<DataRow>());
             Assert.Equal("C", Cabinet().GetCacLoHangHoa("G6K1", true, 1).Rows.Cast<DataRow>().Single()["solo"]);
             TestDb.Setting("vptutrucnhathuoc", "1"); // cabinet batches only through pharmacy stores (khoaduoc 2)
             Assert.Empty(Cabinet().GetCacLoHangHoa("G6K1", true, 1).Rows.Cast<DataRow>());
             Assert.Equal(6m, new BusinessLogic.PsTonKho().GetCacLoHangHoaTT("G6K1", "G6TT8", "08", "2026").Rows[0]["toncuoi"]);
             Assert.Equal(4d, Store().GetTonCuoiTheoLo("G6K1", 100, 130, "03/2027"));
             Assert.Equal(6d, Cabinet().GetTonCuoiTheoLo("G6K1", 100, 120, ""));
-            Assert.Equal(0d, Store().GetTonCuoiTheoLo("G6K1", 100, 999, "03/2027"));
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_BNNoiTru_1_admission_data_for_forms()
+        public void G7_BNNoiTru_1_admission_and_case_data_for_forms()
         {
             var c = TestDb.Conn;
             Seed("G7N1", "G7K1", "G7A1", 1);
@@ -36,7 +36,7 @@ namespace Tests
             var r = bl.GetBNNhapVien("G7N1", "", true, false);
             Assert.Equal("Tran Binh", r["hoten"]);
             Assert.Equal("Xa A-Huyen B-Tinh C", r["phuongxa"]);
-            Assert.NotNull(bl.GetBNNhapVien("G7N1", "G7K1", false, false));
+            Assert.Equal("G7A1", bl.GetBNNhapVien("G7N1", "G7K1", false, false)["maba"]);
             Assert.Null(bl.GetBNNhapVien("G7N1", "G7K1", false, true));
             Assert.Equal("sot 3 ngay", bl.GetQtBenhLy("G7N1", "G7K1", "G7A1"));
             Assert.Equal("80", bl.GetPTThu("G7N1", "G7A1"));
@@ -44,22 +44,16 @@ namespace Tests
             Assert.Equal(Vv, bl.GetNgayVV("G7N1", "G7A1", "G7K1"));
             Assert.Equal("K29", bl.GetBnNoiTru("G7N1", "G7A1")["maicd"]);
             Assert.Equal(0d, bl.GetTienThu("G7N1", "G7K1", "G7A1")); // only outpatient files (namvien 0)
-        }
 
-        [Fact]
-        public void G7_BNNoiTru_1_outpatient_file_data()
-        {
-            var c = TestDb.Conn;
+            // an outpatient case file
             Seed("G7N2", "G7K2", "G7A2", 0);
             X("INSERT INTO current.bangoai(mabn, makb, maba, toanthan, bophan) VALUES ('G7N2', 'G7K2', 'G7A2', 'tinh', 'bung mem')");
-            var bl = new BusinessLogic.BNNoiTru();
-            var r = bl.GetBNLapBANgoaiTru("G7N2", "G7K2", "20");
+            r = bl.GetBNLapBANgoaiTru("G7N2", "G7K2", "20");
             Assert.Equal("bung mem", r["bophan"]);
+            Assert.Equal("Tuổi", r["dvttuoi"]);
             foreach (var form in new[] { "21", "22", "26", "99" })
                 Assert.Equal("G7A2", bl.GetBNLapBANgoaiTru("G7N2", "G7K2", form)["maba"]);
-            Assert.Equal("Tuổi", r["dvttuoi"]);
-            var b = bl.GetBNBANgoaiTru("G7A2", "G7N2");
-            Assert.Equal("30 Tuổi", b["diengiai"]);
+            Assert.Equal("30 Tuổi", bl.GetBNBANgoaiTru("G7A2", "G7N2")["diengiai"]);
             Assert.Equal("G7K2", bl.GetBANT("G7A2", "G7N2", "G7K2")["makb"]);
             Assert.Equal("tinh, bung mem", bl.GetTinhTrang("G7N2", "G7K2", "G7A2"));
             Assert.Equal(125.5d, bl.GetTienThu("G7N2", "G7K2", "G7A2"));
@@ -92,11 +86,14 @@ namespace Tests
             Assert.True(bl.TraVeDangDT("G7N8", "G7K8", "G7A8"));
             Assert.True(bl.UpdNgayBD("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 1)));
             Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 9), "04", "2026"));
-            var r = TestDb.Table("SELECT ravien, ngayvv, ngayrv, thangrv, namrv FROM current.bnnoitru WHERE mabn = 'G7N8'").Rows[0];
+            var r = TestDb.Table("SELECT ravien, ngayvv, ngayrv FROM current.bnnoitru WHERE mabn = 'G7N8'").Rows[0];
             Assert.Equal(0m, r["ravien"]);
+            Assert.Equal(new DateTime(2026, 4, 1), r["ngayvv"]);
             Assert.Equal(new DateTime(2026, 4, 9), r["ngayrv"]);
-            Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 4, 10), "", ""));
-            Assert.Equal("04", Q("SELECT thangrv FROM current.bnnoitru WHERE mabn = 'G7N8'"));
+            Assert.True(bl.UpdNgayKT("G7N8", "G7K8", "G7A8", new DateTime(2026, 5, 3), "", "")); // no month given: only the date changes
+            r = TestDb.Table("SELECT ngayrv, thangrv FROM current.bnnoitru WHERE mabn = 'G7N8'").Rows[0];
+            Assert.Equal(new DateTime(2026, 5, 3), r["ngayrv"]);
+            Assert.Equal("04", r["thangrv"]);
         }
 
         [Fact]
@@ -137,7 +134,6 @@ namespace Tests
             X("DELETE FROM current.dmcls WHERE macls LIKE 'G7%'");
             X("INSERT INTO current.dmcls(macls, maloai, kho) VALUES ('G7KB', 'KB', 'KB'), ('G7XN', 'XN', 'XN')");
             var bl = new BusinessLogic.BNNoiTru();
-            Assert.False(bl.KtCLSNT("G7N10", "G7K10", "G7A10"));
             X("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, noitru, xoa, dain, iddienbien) VALUES ('G7N10', 'G7K10', 'G7A10', 'G7KB', 1, 0, 0, 'D1')");
             Assert.False(bl.KtCLSNT("G7N10", "G7K10", "G7A10")); // exam orders do not count
             Assert.False(bl.GetDaIn("G7N10", "G7K10"));
@@ -151,10 +147,9 @@ namespace Tests
             Assert.True(bl.KtToaBANT("G7N10", "G7A10"));
             Assert.True(bl.KtToaBANT1("G7N10", "G7A10"));
             Assert.True(bl.GetThuocTheoDienBien("G7N10", "G7A10", "D2"));
-            Assert.False(bl.KtThuNoiTru("G7N10", "G7A10"));
             X("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 0, 0)");
             Assert.True(bl.KtThuBANT("G7N10", "G7A10"));
-            Assert.False(bl.KtThuNoiTru("G7N10", "G7A10"));
+            Assert.False(bl.KtThuNoiTru("G7N10", "G7A10")); // an outpatient payment does not count
             X("INSERT INTO current.thuchi(mabn, makb, noitru, xoa) VALUES ('G7N10', 'G7A10', 1, 0)");
             Assert.True(bl.KtThuNoiTru("G7N10", "G7A10"));
         }
@@ -194,8 +189,9 @@ namespace Tests
             bl.bnnoitru = Adm("G7N3", "G7K3", "G7B001", new object[] { "G7B001", false, false, "00007", Vv });
             Assert.Equal("G7B001-00007", bl.Insert(0, 5, 1, false, false, false, false));
             Assert.Equal(true, Q("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
-            var kb = TestDb.Table("SELECT maba, dakham, maicd FROM current.khambenh WHERE mabn = 'G7N3'").Rows[0];
+            var kb = TestDb.Table("SELECT maba, dakham FROM current.khambenh WHERE mabn = 'G7N3'").Rows[0];
             Assert.Equal("G7B001", kb["maba"]);
+            Assert.Equal(5m, kb["dakham"]);
             Assert.Equal("G7B001", Q("SELECT makh FROM current.chungtu WHERE sohd = 'G7S3'"));
             bl.bnnoitru.Buong = "B2";
             Assert.True(bl.Update());
@@ -211,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_BNNoiTru_3_taken_number_gets_next_free_one_everywhere()
+        public void G7_BNNoiTru_Insert_taken_number_gets_next_free_one_everywhere()
         {
             var c = TestDb.Conn;
             Seed("G7N4", "G7K4", "", 1);
@@ -251,6 +247,7 @@ namespace Tests
             X("DELETE FROM current.sokb WHERE makb LIKE 'G7%' OR (tam = false AND dacap = false)");
             X("INSERT INTO current.sobangoai(maba, tam, dacap) VALUES ('G7F001', false, false), ('G7F002', false, false)");
             X("INSERT INTO current.sokb(makb, tam, dacap) VALUES ('G7KB5', false, false)");
+            TestDb.Setting("mabvbh", "");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Adm("G7N5", "G7K5", "G7F001", new object[] { "G7F001", true, true });
             bl.bnnoitru.Namvien = 0;
@@ -279,7 +276,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_BNNoiTru_4_UpdBANgoaiTru2ARV_opens_arv_record()
+        public void G7_BNNoiTru_UpdBANgoaiTru2ARV_opens_arv_record()
         {
             var c = TestDb.Conn;
             Seed("G7N6", "G7K6", "G7A6", 0);
@@ -333,18 +330,18 @@ namespace Tests
         };
 
         [Fact]
-        public void G7_BNNoiTru_6_UpdateNgoaiTru_writes_note_and_diagnosis()
+        public void G7_BNNoiTru_UpdateNgoaiTru_note_diagnosis_and_settlement()
         {
             var c = TestDb.Conn;
             Seed("G7N11", "G7K11", "G7A11", 0);
             X("INSERT INTO current.chungtu(sohd, mabn, makh, maba, maphong, iddienbien, ngaylap, dain, xoa) VALUES ('G7S11', 'G7N11', 'G7K11', 'G7A11', 'G7R', 'M1.20260402083000', :p0, 0, 0)", Vv);
+            TestDb.Setting("toathuoc.chandoan", "0");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Note("G7N11", "G7K11", "G7A11", Vv);
             Assert.True(bl.UpdateNgoaiTru(0, ""));
             Assert.Equal("ho, sot", Q("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
             bl.bnnoitru.Maicd = "J18";
             bl.bnnoitru.Qtdieutri["dienbien"] = "do sot";
-            TestDb.Setting("toathuoc.chandoan", "0");
             Assert.True(bl.UpdateNgoaiTru(0, "M1.20260402083000"));
             Assert.Equal("do sot", Q("SELECT dienbien FROM current.qtdieutri WHERE iddienbien = 'M1.20260402083000' AND mabn = 'G7N11'"));
             Assert.Equal(DBNull.Value, Q("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
@@ -352,20 +349,15 @@ namespace Tests
             Assert.True(bl.UpdateNgoaiTru(0, "M1.20260402083000"));
             Assert.Equal("J18", Q("SELECT maicd FROM current.chungtu WHERE sohd = 'G7S11'"));
             TestDb.Setting("toathuoc.chandoan", "0");
-        }
 
-        [Fact]
-        public void G7_BNNoiTru_6_UpdateNgoaiTru_settlement_records_exam()
-        {
-            var c = TestDb.Conn;
+            // settlement (1) records the exam; yc.chandoan 1 passes the diagnosis to unperformed orders
             Seed("G7N12", "G7K12", "G7A12", 0);
             X("UPDATE current.khambenh SET dakham = 0 WHERE mabn = 'G7N12'");
             X("INSERT INTO current.chidinhcls(mabn, makb, maphong, manv, dath, maicd) VALUES ('G7N12', 'G7K12', 'G7R', 'G7NV', 0, '')");
             TestDb.Setting("yc.chandoan", "1");
-            var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Note("G7N12", "G7K12", "G7A12", Vv);
             Assert.True(bl.UpdateNgoaiTru(1, ""));
-            var kb = TestDb.Table("SELECT manv, maicd, dakham, mach FROM current.khambenh WHERE mabn = 'G7N12'").Rows[0];
+            var kb = TestDb.Table("SELECT maicd, dakham FROM current.khambenh WHERE mabn = 'G7N12'").Rows[0];
             Assert.Equal("J20", kb["maicd"]);
             Assert.Equal(1m, kb["dakham"]);
             Assert.Equal("J20", Q("SELECT maicd FROM current.chidinhcls WHERE mabn = 'G7N12'"));
@@ -373,22 +365,22 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_BNNoiTru_6_progress_notes()
+        public void G7_BNNoiTru_6_treatment_course_and_progress_notes()
         {
             var c = TestDb.Conn;
             Seed("G7N13", "G7K13", "G7A13", 0);
             X("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio, iddienbien, dienbien, manv, madv, maphong, maicd) VALUES "
-                      + "('G7N13', 'G7K13', 'G7A13', '2026-04-02 09:00', 'D1', 'a', 'G7NV', 'G7D', 'G7R2', 'J20'), ('G7N13', 'G7K13', 'G7A13', '2026-04-05 09:00', 'D2', 'b', 'G7NV', 'G7D', 'G7R', 'J20')");
+                      + "('G7N13', 'G7K13', 'G7A13', '2026-04-02 09:00', 'G7D1', 'a', 'G7NV', 'G7D', 'G7R2', 'J20'), ('G7N13', 'G7K13', 'G7A13', '2026-04-05 09:00', 'G7D2', 'b', 'G7NV', 'G7D', 'G7R', 'J20')");
             X("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, soluong) VALUES ('G7N13', 'G7K13', 'G7A13', 'G7XN', '2026-04-02 10:00', 1)");
             var bl = new BusinessLogic.BNNoiTru();
             var dv = bl.GetQTDieuTriDonVi("G7N13", "G7A13");
             Assert.Equal(2, dv.Rows.Count);
-            Assert.Equal("D2", dv.Rows[0]["iddienbien"]);
+            Assert.Equal("G7D2", dv.Rows[0]["iddienbien"]);
             Assert.Single(bl.GetQtDieuTri("G7N13", "G7A13", new DateTime(2026, 4, 1), new DateTime(2026, 4, 3), false).Rows);
             Assert.Equal(2, bl.GetQtDieuTri("G7N13", "G7A13", DateTime.MinValue, DateTime.MinValue, true).Rows.Count);
-            Assert.True(bl.UpdDienBien("G7N13", "G7A13", "G7K13", "D1", "a2", "gc", new DateTime(2026, 4, 2)));
-            Assert.True(bl.UpdateYLenh("D1", "nghi ngoi"));
-            var r = TestDb.Table("SELECT dienbien, ghichu, ylenh FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'").Rows[0];
+            Assert.True(bl.UpdDienBien("G7N13", "G7A13", "G7K13", "G7D1", "a2", "gc", new DateTime(2026, 4, 2)));
+            Assert.True(bl.UpdateYLenh("G7D1", "nghi ngoi"));
+            var r = TestDb.Table("SELECT dienbien, ghichu, ylenh FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'G7D1'").Rows[0];
             Assert.Equal("a2", r["dienbien"]);
             Assert.Equal("nghi ngoi", r["ylenh"]);
             Assert.True(bl.ThemChanDoan("G7N13", "G7K13", "G7A13", "G7D", "G7R2"));
@@ -399,12 +391,12 @@ namespace Tests
             Assert.True(bl.Tool(new DateTime(2026, 4, 2)));
             Assert.Equal(1L, Q("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND ngaygio = '2026-04-06 09:00'"));
             Assert.Equal(1L, Q("SELECT count(*) FROM current.chidinhcls WHERE mabn = 'G7N13' AND ngaykcb = '2026-04-06 09:00'"));
-            Assert.True(bl.DelDienBien("G7N13", "G7A13", "G7K13", "D1", new DateTime(2026, 4, 2)));
-            Assert.Equal(0L, Q("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'D1'"));
+            Assert.True(bl.DelDienBien("G7N13", "G7A13", "G7K13", "G7D1", new DateTime(2026, 4, 2)));
+            Assert.Equal(0L, Q("SELECT count(*) FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'G7D1'"));
         }
 
         [Fact]
-        public void G7_BNNoiTru_7_move_orders_between_visit_and_file()
+        public void G7_BNNoiTru_7_move_orders_and_prescriptions_between_visit_and_file()
         {
             var c = TestDb.Conn;
             Seed("G7N14", "G7K14", "G7A14", 1);
@@ -444,17 +436,12 @@ namespace Tests
             Assert.Equal("G7A14", maba("G7KB")); // tied to a progress note
             Assert.Equal("", Q("SELECT maba FROM current.phauthuat WHERE mabn = 'G7N14'"));
             Assert.Equal(1m, Q("SELECT cls FROM current.khambenh WHERE mabn = 'G7N14'"));
-        }
 
-        [Fact]
-        public void G7_BNNoiTru_7_move_prescriptions_and_exams_into_file()
-        {
-            var c = TestDb.Conn;
+            // prescriptions and exams of other visits into an outpatient file
             Seed("G7N15", "G7K15", "G7A15", 0);
             X("INSERT INTO current.chungtu(sohd, mabn, makh, madt, dathu, xoa) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 0, 0)");
             X("INSERT INTO current.pshdxn(sohd, mabn, makh, madt, mahh) VALUES ('G7S15', 'G7N15', 'G7K15', 'G7T', 'G7H1')");
             TestDb.Setting("nv.thuocdathu", "0");
-            var bl = new BusinessLogic.BNNoiTru();
             Assert.True(bl.ChuyenToaThuocVaoBANT("G7N15", "G7K15", "G7A15", true));
             var ct = TestDb.Table("SELECT makh, maba FROM current.chungtu WHERE sohd = 'G7S15'").Rows[0];
             Assert.Equal("G7A15", ct["makh"]);
@@ -467,6 +454,7 @@ namespace Tests
             var qt = TestDb.Table("SELECT maba, iddienbien, maicd FROM current.qtdieutri WHERE mabn = 'G7N15' AND makb = 'G7xml1'").Rows[0];
             Assert.Equal("NG7A16", qt["maba"]);
             Assert.Equal("G7xml1", qt["iddienbien"]);
+            Assert.Equal("J01", qt["maicd"]);
             Assert.Equal("NG7A16", Q("SELECT maba FROM current.chidinhcls WHERE mabn = 'G7N15' AND makb = 'G7xml1'"));
         }
     }

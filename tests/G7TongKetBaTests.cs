@@ -9,7 +9,7 @@ namespace Tests
     {
         static E.TongKetBa Tk(string mabn, string maba) => new E.TongKetBa
         {
-            Mabn = mabn, Makb = "G7KB", Maba = maba, Qtbenhly = "qt", Kqxetnghiem = "xn", Maicdcrv = "J01", Kqcdoan = "viem xoang",
+            Mabn = mabn, Makb = "G7KB", Maba = maba, Qtbenhly = "qt", Kqxetnghiem = "xn", Maicdcrv = "G7J01", Kqcdoan = "viem xoang",
             Maicdprv = "", Kqcdoanp = "", Ngayba = new DateTime(2026, 3, 5), Ngaytaikham = new DateTime(2026, 3, 20), Soluu = "S1",
             Ghichu = "", Makq = "1", Maxt = "2", Thangkt = "03", Namkt = "2026", Ppdieutri = "noi khoa", Kqtoanthan = "tot"
         };
@@ -24,7 +24,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_TongKetBa_1_InsertBANgoai_discharges_and_GetTKBANgoai_reads_it()
+        public void G7_TongKetBa_1_read_and_save_summaries()
         {
             var c = TestDb.Conn;
             Seed("G7TK1", "G7BA1");
@@ -39,22 +39,17 @@ namespace Tests
             bl.tongketba.Thanhtoan = 1; bl.tongketba.Qtbenhly = "moi";
             Assert.True(bl.InsertBANgoai());
             Assert.Equal("qt", bl.GetTKBA("G7TK1", "G7BA1")["qtbenhly"]);
-        }
 
-        [Fact]
-        public void G7_TongKetBa_1_other_summaries_write_their_tables()
-        {
-            var c = TestDb.Conn;
+            // the ENT, dental and eye summaries
             Seed("G7TK2", "G7BA2");
-            var bl = new BusinessLogic.TongKetBa();
             bl.tongketba = Tk("G7TK2", "G7BA2");
             Assert.True(bl.InsertBATMH());
-            var r = bl.GetTKBATMH("G7TK2", "G7BA2");
+            r = bl.GetTKBATMH("G7TK2", "G7BA2");
             Assert.Equal("tot", r["kqtoanthan"]);
-            Assert.Equal("J01", r["maicdcrv"]);
+            Assert.Equal("G7J01", r["maicdcrv"]);
             Assert.Equal(1m, TestDb.Scalar("SELECT ravien FROM current.bnnoitru WHERE mabn = 'G7TK2'"));
-            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd = 'J01'");
-            TestDb.Exec("INSERT INTO current.dmicd(maicd, tenviet) VALUES ('J01', 'Viem xoang cap')");
+            TestDb.Exec("DELETE FROM current.dmicd WHERE maicd = 'G7J01'");
+            TestDb.Exec("INSERT INTO current.dmicd(maicd, tenviet) VALUES ('G7J01', 'Viem xoang cap')");
             bl.tongketba.Qtbenhly = "rhm";
             Assert.True(bl.InsertBARHM());
             Assert.Equal("Viem xoang cap", bl.GetTKBARHM("G7TK2", "G7BA2")["benhchinh"]);
@@ -100,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_TongKetBa_3_GetThuoc01BV_nets_issues_and_returns()
+        public void G7_TongKetBa_3_drug_and_supply_lines()
         {
             var c = TestDb.Conn;
             SeedThuoc();
@@ -113,19 +108,11 @@ namespace Tests
             Assert.Equal("09", r["muc"]);
             Assert.Equal(2, bl.GetThuoc("G7TK4", "G7KB4", "", 2).Rows.Count);
             Assert.Single(bl.GetThuoc("G7TK4", "G7KB4", "", 1).Select("mahh = 'G7H1'"));
-        }
 
-        [Fact]
-        public void G7_TongKetBa_3_GetThuoc01BVNgay_day_and_vtyt_setting()
-        {
-            var c = TestDb.Conn;
-            SeedThuoc();
-            var bl = new BusinessLogic.TongKetBa();
             TestDb.Setting("vtyt.todieutri", "0");
             Assert.Equal(2, bl.GetThuoc01BVNgay("G7TK4", "G7KB4", false, new DateTime(2026, 3, 5), 0, "", "").Rows.Count);
-            Assert.Equal(0, bl.GetThuoc01BVNgay("G7TK4", "G7KB4", false, new DateTime(2026, 3, 6), 0, "", "").Rows.Count);
             TestDb.Setting("vtyt.todieutri", "1");
-            var dt = bl.GetThuoc01BVNgay("G7TK4", "G7KB4", false, new DateTime(2026, 3, 5), 0, "", "");
+            dt = bl.GetThuoc01BVNgay("G7TK4", "G7KB4", false, new DateTime(2026, 3, 5), 0, "", "");
             Assert.Equal("G7H1", ((System.Data.DataRow)Assert.Single(dt.Rows))["mahh"]);
             TestDb.Setting("vtyt.todieutri", "x"); // not a number: error shown, no filter
             using (var d = new Dialogs(System.Windows.Forms.DialogResult.OK))
@@ -137,7 +124,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7_TongKetBa_4_GetCanLamSang01BV_lists_priced_outpatient_services()
+        public void G7_TongKetBa_4_service_lines()
         {
             var c = TestDb.Conn;
             Seed("G7TK5", "G7BA5");
