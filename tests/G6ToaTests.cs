@@ -94,6 +94,7 @@ namespace Tests
         public void G6_ToaBacSi_2_save_update_reorder_delete()
         {
             var c = TestDb.Conn;
+            TestDb.Exec("DELETE FROM current.ctthuocbs WHERE idtoabs IN (SELECT idtoabs FROM current.toabacsi WHERE manv = 'G6BS4')");
             TestDb.Exec("DELETE FROM current.toabacsi WHERE manv = 'G6BS4'");
             var bl = new BusinessLogic.ToaBacSi();
             var e = bl.toabacsi;

@@ -222,6 +222,7 @@ namespace Tests
             X("INSERT INTO current.tainan(mabn, makb) VALUES ('G7N4', 'G7K4')");
             X("DELETE FROM current.pstenga WHERE mabn = 'G7N4'");
             X("INSERT INTO current.pstenga(mabn, makb, loai) VALUES ('G7N4', 'G7K4', '1')");
+            TestDb.Setting("mabvbh", "");
             var bl = new BusinessLogic.BNNoiTru();
             bl.bnnoitru = Adm("G7N4", "G7K4", "G7B001", new object[] { "G7B001", false, false, "", Vv });
             Assert.Equal("G7B101-00042", bl.Insert(0, 5, 0, true, false, true, false));
