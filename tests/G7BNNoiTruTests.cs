@@ -259,6 +259,12 @@ namespace Tests
             bl.bnnoitru.Bangoai["bophan"] = "nguc";
             Assert.True(bl.InsBANgoaiTru(false, "20"));
             Assert.Equal("nguc", Q("SELECT bophan FROM current.bangoai WHERE mabn = 'G7N5' AND maba = 'G7F001'"));
+            // form 21 takes its fields from Barhm, not from Bangoai
+            X("DELETE FROM current.barhm WHERE mabn = 'G7N5'");
+            X("INSERT INTO current.barhm(mabn, makb, maba) VALUES ('G7N5', 'G7K5', 'G7F001')");
+            bl.bnnoitru.Barhm = new Hashtable { { "toanthan", "rhm" }, { "chuyenkhoa", "" }, { "tomtat", "" }, { "thangkt", "04" }, { "namkt", "2026" }, { "mahsba", "21" }, { "daxuly", "" } };
+            Assert.True(bl.InsBANgoaiTru(false, "21"));
+            Assert.Equal("rhm", Q("SELECT toanthan FROM current.barhm WHERE mabn = 'G7N5'"));
 
             Assert.Equal("NG7F002", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026"));
             var n = TestDb.Table("SELECT makb, mabatheodoi, ravien FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'NG7F002'").Rows[0];
