@@ -267,7 +267,8 @@ namespace Tests
             Assert.Equal("rhm", Q("SELECT toanthan FROM current.barhm WHERE mabn = 'G7N5'"));
 
             Assert.Equal("NG7F002", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026"));
-            var n = TestDb.Table("SELECT makb, mabatheodoi, ravien FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'NG7F002'").Rows[0];
+            var n = TestDb.Table("SELECT makb, mabatheodoi FROM current.bnnoitru WHERE mabn = 'G7N5' AND maba = 'NG7F002'").Rows[0];
+            Assert.Equal("G7KB5", n["makb"]);
             Assert.Equal("G7F001", n["mabatheodoi"]);
             Assert.Equal("", bl.InsBANgoaiTruAuto("G7N5", "G7K5", "G7F001", "", "20", "05", "2026")); // no free number left
 
