@@ -97,7 +97,7 @@ namespace Tests
             Assert.Equal(5m, t.Rows[0]["soluong"]);
             t = bl.GetTongHopXuatChon(new DateTime(2026, 5, 1), new DateTime(2026, 6, 30), "G6TT3", "'G6X2','G6X3'", 0, "G6Q");
             Assert.Equal(new[] { 3m, 7m }, t.Rows.Cast<DataRow>().Select(r => (decimal)r["soluong"]));
-            Assert.Equal(2, bl.GetTongHopXuatLuuVech(20260501, 20260531, "G6TT3").Rows.Count);
+            Assert.Equal(new[] { "G6X1", "G6X2" }, bl.GetTongHopXuatLuuVech(20260501, 20260531, "G6TT3").Rows.Cast<DataRow>().Select(r => (string)r["sohd"]).OrderBy(x => x)); // not yet on a requisition (dutru 0)
         }
 
         [Fact]
