@@ -6,4 +6,11 @@ set -euo pipefail
 source "$(dirname "$0")/db.sh"
 cd "$ROOT"
 dotnet build Program.sln -nologo -v q
-xvfb-run -a dotnet test tests/Tests.csproj --no-build -nologo "$@"
+log="$(mktemp)"
+set +e
+xvfb-run -a dotnet test tests/Tests.csproj --no-build -nologo "$@" | tee "$log"
+rc=${PIPESTATUS[0]}
+set -e
+sed -nE 's/.*Failed: +([0-9]+), Passed: +([0-9]+), Skipped: +([0-9]+).*/tests: \2 passed, \1 failed, \3 skipped/p' "$log"
+rm -f "$log"
+exit $rc
