@@ -145,11 +145,7 @@ namespace DataAccess.Adapters
         /// </summary>
         private void Ghi(string pBang, string[] pCot, DataTable pData, string pMabn, string pMakb, string pMaba)
         {
-            cmd = new NpgsqlCommand("DELETE FROM " + pBang + " WHERE mabn = :mabn AND makb = :makb AND maba = :maba", bsConn, trans);
-            cmd.Parameters.AddWithValue("mabn", pMabn);
-            cmd.Parameters.AddWithValue("makb", pMakb);
-            cmd.Parameters.AddWithValue("maba", pMaba);
-            cmd.ExecuteNonQuery();
+            PgDelete(pBang, arrKey, new object[] { pMabn, pMakb, pMaba }, trans);
 
             bool bStt = Array.IndexOf(pCot, "ma") < 0;
             string[] arrField = new string[pCot.Length + (bStt ? 4 : 3)];
@@ -262,13 +258,7 @@ namespace DataAccess.Adapters
             return Luu(() =>
             {
                 foreach (string bang in arrBang)
-                {
-                    cmd = new NpgsqlCommand("DELETE FROM " + bang + " WHERE mabn = :mabn AND makb = :makb AND maba = :maba", bsConn, trans);
-                    cmd.Parameters.AddWithValue("mabn", pMabn);
-                    cmd.Parameters.AddWithValue("makb", pMakb);
-                    cmd.Parameters.AddWithValue("maba", pMaba);
-                    cmd.ExecuteNonQuery();
-                }
+                    PgDelete(bang, arrKey, new object[] { pMabn, pMakb, pMaba }, trans);
             });
         }
 
