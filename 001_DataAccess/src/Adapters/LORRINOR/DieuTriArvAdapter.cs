@@ -205,6 +205,18 @@ namespace DataAccess.Adapters.LORRINOR
         }
 
         /// <summary>
+        /// The values that Insert and Update write, in the order of their field lists. The entity has
+        /// no fields for malydo, tenlydoketthuc, manoichuyendi and tennoichuyendi: they are written empty.
+        /// </summary>
+        private object[] GiaTri()
+        {
+            return new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
+                dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
+                dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, dieutriarv.Ngaykhangdinhhiv, dieutriarv.Tennoikhangdinhhiv, dieutriarv.Ngaykhoilieuarv,
+                dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, dieutriarv.Ngayketthucdt, DBNull.Value, DBNull.Value, dieutriarv.Ngaymat, DBNull.Value, DBNull.Value };
+        }
+
+        /// <summary>
         /// The field and type arrays run in parallel: entry n of arrType is the column type of
         /// arrField[n]. Both hold 38 entries and must be kept in step if a column is added.
         /// </summary>
@@ -227,11 +239,7 @@ namespace DataAccess.Adapters.LORRINOR
                                              NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Timestamp,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,
                                              NpgsqlDbType.Date,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar
                                          };
-                // The entity has no fields for malydo, tenlydoketthuc, manoichuyendi and tennoichuyendi: they are written empty.
-                PgInsert(ClsTableName.tbl_lorrinor_dieutriarv, arrField, arrType, new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
-                    dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
-                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, dieutriarv.Ngaykhangdinhhiv, dieutriarv.Tennoikhangdinhhiv, dieutriarv.Ngaykhoilieuarv,
-                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, dieutriarv.Ngayketthucdt, DBNull.Value, DBNull.Value, dieutriarv.Ngaymat, DBNull.Value, DBNull.Value }, trans);
+                PgInsert(ClsTableName.tbl_lorrinor_dieutriarv, arrField, arrType, GiaTri(), trans);
 
                 trans.Commit();
             }
@@ -262,10 +270,7 @@ namespace DataAccess.Adapters.LORRINOR
                                              NpgsqlDbType.Date,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar
                                          };
                 // Keyed on mabn, makb and mabenhan, the same triple Delete uses.
-                PgUpdate(ClsTableName.tbl_lorrinor_dieutriarv, new String[] { "mabn", "makb", "mabenhan" }, arrField, arrType, new object[] { dieutriarv.Mabn, dieutriarv.Makb, dieutriarv.Mabenhan, dieutriarv.Ngaylamhoso, dieutriarv.Nhantu, dieutriarv.Loainoigt, dieutriarv.Manoigt, dieutriarv.Tennoigt, dieutriarv.Ngaygioithieu, dieutriarv.Ngaybatdaudt,
-                    dieutriarv.Madv, dieutriarv.Huyetap, dieutriarv.Mach, dieutriarv.Nhietdo, dieutriarv.Nhiptho, dieutriarv.Chieucao, dieutriarv.Cannang, dieutriarv.Id_quanhe, dieutriarv.Hotenqh, dieutriarv.Diachiqh,
-                    dieutriarv.Maloaibenhnhan, dieutriarv.Tenloaibenhnhan, dieutriarv.Ngaydangky, dieutriarv.Maicdtd, dieutriarv.Maicd, dieutriarv.Trieuchung, dieutriarv.Nhiemhiv, dieutriarv.Ngaykhangdinhhiv, dieutriarv.Tennoikhangdinhhiv, dieutriarv.Ngaykhoilieuarv,
-                    dieutriarv.Maphacdobandau, dieutriarv.Tenphacdobandau, dieutriarv.Ngayketthucdt, DBNull.Value, DBNull.Value, dieutriarv.Ngaymat, DBNull.Value, DBNull.Value }, trans);
+                PgUpdate(ClsTableName.tbl_lorrinor_dieutriarv, new String[] { "mabn", "makb", "mabenhan" }, arrField, arrType, GiaTri(), trans);
 
                 trans.Commit();
                 flag = true;
