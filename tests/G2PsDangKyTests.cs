@@ -50,6 +50,7 @@ namespace Tests
             Assert.Equal("", ps.GetMaDvHd("G2PS2", "G2KP2", Day.AddDays(1), "03", "2026"));
             Assert.Equal(2d, ps.GetTiLeHd("G2HD2"));
             Assert.Equal(1d, ps.GetTiLeHd("G2HD2B"));
+            Assert.Equal(0d, ps.GetTiLeHd("G2HD2X")); Assert.Equal(0d, ps.GetTiLeHd(""));
         }
 
         [Fact]

@@ -108,6 +108,7 @@ namespace Tests
             Assert.Equal("Sieu am", bl.GetTenCLS("G3A")); Assert.Equal("", bl.GetTenCLS("G3X"));
             Assert.Equal("cd", bl.GetChiDinh("G3A")); Assert.Equal("J00", bl.GetKtMaicd("G3A")); Assert.Equal("kq", bl.GetKtKqcdoan("G3A"));
             Assert.Equal(6, bl.GetKtTuTuoi("G3A")); Assert.Equal(60, bl.GetKtDenTuoi("G3A")); Assert.Equal(0, bl.GetKtDenTuoi("G3B"));
+            Assert.Equal(0, bl.GetKtTuTuoi("G3X")); Assert.Equal(0, bl.GetKtDenTuoi("G3X")); Assert.Equal("", bl.GetSLPhim("G3X"));
             Assert.Equal("2", bl.GetSLPhim("G3A")); Assert.Equal(1, bl.GetKtVatTu("G3A")); Assert.Equal(0, bl.GetKtVatTu("G3B"));
             Assert.Equal(1, bl.GetThucHien("G3A")); Assert.Equal(150000.5, bl.GetDinhMucConLai("G3A")); Assert.Equal(0, bl.GetDinhMucConLai("G3X"));
             Assert.True(bl.KtGioiTinh("G3A", 1)); Assert.False(bl.KtGioiTinh("G3A", 0));
@@ -150,6 +151,7 @@ namespace Tests
             Assert.Equal("1", bl.GetVanChuyen("G3A", "Q1"));
             Assert.Equal(new DateTime(2026, 1, 31), bl.GetNgayGiaHan("G3A", "Q1"));
             Assert.Equal("", bl.GetNgayGiaHan("G3A", "Q2"));
+            Assert.Equal("", bl.GetPTThu("G3X", "Q1")); Assert.Equal("", bl.GetPTHoTro("G3A", "Q2")); Assert.Equal("", bl.GetVanChuyen("G3X", "Q1"));
         }
 
         [Fact]

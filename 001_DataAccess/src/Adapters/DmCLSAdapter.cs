@@ -590,22 +590,19 @@ namespace DataAccess.Adapters
 		public int GetKtTuTuoi(string pMaCls)
 		{
 			string sql = " select COALESCE(kttutuoi, 0) as kttutuoi  from " + ClsTableName.tbl_dmcls;
-			// Unlike the methods above, this has no null check, so an unknown code throws when the
-			// row is indexed.
-			return Convert.ToInt32("0" + GetOneRowH(sql, "macls", pMaCls)["kttutuoi"]?.ToString());
+			return Convert.ToInt32("0" + GetOneRowH(sql, "macls", pMaCls)?["kttutuoi"]?.ToString());
 		}
 
 		public int GetKtDenTuoi(string pMaCls)
 		{
 			string sql = " select COALESCE(ktdentuoi, 0) as ktdentuoi  from " + ClsTableName.tbl_dmcls;
-			return Convert.ToInt32("0" + GetOneRowH(sql, "macls", pMaCls)["ktdentuoi"]?.ToString());
+			return Convert.ToInt32("0" + GetOneRowH(sql, "macls", pMaCls)?["ktdentuoi"]?.ToString());
 		}
 				
 		public string GetSLPhim(string pMaCls)
 		{
-			// Also indexes the row directly; an unknown code throws.
 			return GetOneRowH("SELECT COALESCE(slphimxq, 0) as slphimxq  FROM " + ClsTableName.tbl_dmcls,
-							   "macls", pMaCls)["slphimxq"]?.ToString() ?? "";
+							   "macls", pMaCls)?["slphimxq"]?.ToString() ?? "";
 		}
 	}
 }

@@ -35,20 +35,19 @@ namespace DataAccess.Adapters
         public string GetPTThu(string pMacc,string pMaql)
         {
             return GetOneRowH("SELECT COALESCE(ptthu, 0) as ptthu  FROM " + ClsTableName.tbl_dmchucai,
-                                      "macc", pMacc, "moi = 1 and maql = '" + pMaql?.Replace("'", "''") + "'")["ptthu"]?.ToString() ?? "";
+                                      "macc", pMacc, "moi = 1 and maql = '" + pMaql?.Replace("'", "''") + "'")?["ptthu"]?.ToString() ?? "";
        }
 
 		public string GetPTHoTro(string pMacc, string pMaql)
 		{
 			return GetOneRowH("SELECT COALESCE(pthotro, 0) as pthotro  FROM " + ClsTableName.tbl_dmchucai,
-							  "macc", pMacc, "moi = 1 and maql = '" + pMaql?.Replace("'", "''") + "'")["pthotro"]?.ToString() ?? "";
+							  "macc", pMacc, "moi = 1 and maql = '" + pMaql?.Replace("'", "''") + "'")?["pthotro"]?.ToString() ?? "";
 		}
 
 		public string GetVanChuyen(string pMacc, string pMaql)
         {
-            // Unlike GetNgayGiaHan this has no null check, so no matching row throws.
             return GetOneRowH("SELECT vanchuyen FROM " + ClsTableName.tbl_dmchucai,
-                              "macc", pMacc, "moi = 1 and maql ='" + pMaql?.Replace("'", "''") + "'")["vanchuyen"]?.ToString() ?? "";
+                              "macc", pMacc, "moi = 1 and maql ='" + pMaql?.Replace("'", "''") + "'")?["vanchuyen"]?.ToString() ?? "";
         }
 
         public object GetNgayGiaHan(string pMacc, string pMaql)

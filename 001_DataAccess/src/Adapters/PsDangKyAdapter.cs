@@ -107,7 +107,7 @@ namespace DataAccess.Adapters
             // lookup into 0, but it also changes a fractional value such as "1.5" into "01.5".
             return Convert.ToDouble("0" + GetOneRowH(" SELECT COALESCE(tile, 1) as tile " +
                                                      " FROM " + ClsTableName.tbl_dmdonvihd,
-                                                     "madvhd", pMadvhd)["tile"]);
+                                                     "madvhd", pMadvhd)?["tile"]);
         }
         public DataTable GetData()
         {
