@@ -211,9 +211,21 @@ namespace Tests
             e.Ngayxoa = D; e.Manv = ""; e.Idchidinh = "";
             e.Macls = "G5XN5"; e.Stt = 1;
             Assert.True(bl.Delete());
+            // The performed order is still live: the visit keeps waiting for results.
+            Assert.Equal(new object[] { 2m, 1m }, One(TestDb.Table("SELECT dakham, cls FROM current.khambenh WHERE mabn = 'G5A5' AND ngaykcb = :p0", D)).ItemArray);
             e.Macls = "G5KB5"; e.Stt = 2; e.Ngayxoa = new DateTime(2026, 12, 8);
             Assert.True(bl.Delete());
             Assert.Equal("G5XN5", S("SELECT string_agg(macls, ',') FROM current.chidinhcls WHERE mabn = 'G5A5' AND xoa = 0"));
+
+            // A visit's only order deleted: the visit is reset as CheckChanDoan decides.
+            Clear("G5A6");
+            Q("INSERT INTO current.khambenh(mabn, makb, madv, maphong, ngaykcb, xoa, dakham, cls) VALUES ('G5A6', 'G5A6K', 'G5DV', 'G5P', :p0, 0, 1, 0)", D);
+            Entity(bl, "G5A6", Rows(1, "G5XN5/XN"));
+            Assert.True(bl.Insert(""));
+            Assert.Equal(new object[] { 2m, 1m }, One(TestDb.Table("SELECT dakham, cls FROM current.khambenh WHERE mabn = 'G5A6'")).ItemArray);
+            e.Ngayxoa = D; e.Manv = ""; e.Idchidinh = ""; e.Macls = "G5XN5"; e.Stt = 1;
+            Assert.True(bl.Delete());
+            Assert.Equal(new object[] { 1m, 0m }, One(TestDb.Table("SELECT dakham, cls FROM current.khambenh WHERE mabn = 'G5A6'")).ItemArray);
         }
 
         [Fact]

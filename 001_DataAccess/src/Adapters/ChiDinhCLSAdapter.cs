@@ -1868,8 +1868,8 @@ namespace DataAccess.Adapters
                     }
                     else
                     {
-                        // With an empty pMaPhong, CheckCls adds the filters xoa, noitru and store.
-                        // With a room code, it filters only by patient and room.
+                        // With an empty pMaPhong, CheckCls adds the filters makb, noitru and store.
+                        // With a room code, it filters by patient and room and skips deleted orders.
                         if (CheckCls(chidinhcls.Mabn, chidinhcls.Makb, chidinhcls.Maphong, 0, false) == true)
                         {
                             PgUpdate(ClsTableName.tbl_c_khambenh, new string[] { "mabn", "makb", "maphong" },
@@ -2016,8 +2016,8 @@ namespace DataAccess.Adapters
         }
 
         /// <summary>
-        /// Returns true when any matching order row exists. Only the makb branch excludes deleted
-        /// rows, consultations and package children. pTruDaThu limits the check to unpaid rows.
+        /// Returns true when any matching order row exists. Both branches exclude deleted rows; only
+        /// the makb branch excludes consultations and package children. pTruDaThu limits the check to unpaid rows.
         /// </summary>
         public bool CheckCls(string pMaBN, string pMaKb, string pMaPhong, int pNoiTru, bool pTruDaThu)
         {
@@ -2030,6 +2030,7 @@ namespace DataAccess.Adapters
             if (pMaPhong != "")
             {
                 strSql += "   and cd.maphong =:maphong  ";
+                strSql += "   and cd.xoa = 0    ";
             }
             else
             {
