@@ -162,6 +162,13 @@ namespace Tests
             Exec("UPDATE lorrinor.lorrinor_qtdieutri SET ngayhen = null WHERE mabn = 'G8B4' AND ngaydt = '2017-03-01'");
             new DieuTriArv().UpdateDiff("G8B4", "G8BA4", new QTDieuTri().GetQTDieuTri("G8B4", "G8BA4"));
             Assert.Equal(74m, Scalar("SELECT diff FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4' AND ngaydt = '2017-03-01'"));
+            // Visits with a time of day: the gap is in whole days.
+            Exec("DELETE FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4T'");
+            Exec(@"INSERT INTO lorrinor.lorrinor_qtdieutri(mabn, mabenhan, ngaydt, ngayhen) VALUES
+                ('G8B4T', 'G8BA4', '2023-03-01 10:00', '2023-03-10'), ('G8B4T', 'G8BA4', '2023-03-13 08:30', '2023-04-20'), ('G8B4T', 'G8BA4', '2023-04-17 09:00', null)");
+            new DieuTriArv().UpdateDiff("G8B4T", "G8BA4", new QTDieuTri().GetQTDieuTri("G8B4T", "G8BA4"));
+            Assert.Equal(new object[] { 3m, -3m, DBNull.Value },
+                Table("SELECT diff FROM lorrinor.lorrinor_qtdieutri WHERE mabn = 'G8B4T' ORDER BY ngaydt").Rows.Cast<DataRow>().Select(r => r[0]));
         }
 
         [Fact]
@@ -216,6 +223,11 @@ namespace Tests
 
             r = One(bl.BC_progress1(DateTime.Today, DateTime.Today), "mabn = 'G8B6'");
             Assert.Equal(new object[] { "b", new DateTime(2024, 1, 1) }, new[] { r["ten"], r["ngaybd"] });
+            // Only the stages that overlap the period asked.
+            Exec(@"INSERT INTO lorrinor.lorrinor_gddieutri(mabn, mabenhan, ngaybd, ngaykt) VALUES ('G8B6', 'G8OPC6', '2022-05-01', '2022-12-31'),
+                ('G8B6', 'G8OPC6', '2022-06-01', '2023-01-01'), ('G8B6', 'G8OPC6', '2023-12-31 15:00', null), ('G8B6', 'G8OPC6', '2025-03-01', null)");
+            Assert.Equal(new[] { new DateTime(2022, 6, 1), new DateTime(2023, 12, 31, 15, 0, 0) },
+                bl.BC_progress1(new DateTime(2023, 1, 1), new DateTime(2023, 12, 31)).Select("mabn = 'G8B6'", "ngaybd").Select(x => (DateTime)x["ngaybd"]));
         }
 
         [Fact]

@@ -129,8 +129,8 @@ namespace Tests
             Assert.Equal(new object[] { 55m, "120/80", new DateTime(2024, 3, 6), "co", "1a" }, new[] { r["cannang"], r["huyetap"], r["ngayhen"], r["tiensudungthuoc"], r["maphacdobandau"] });
 
             // Editing with a result: exam, order, registration, visit and treatment rows follow;
-            // the previous visit gets the gap from its appointment to the end date.
-            q.Maicd = "B21"; q.Idketqua = "1"; q.Ngaykt = new DateTime(2024, 2, 11); q.Ngayhentruoc = new DateTime(2024, 2, 1);
+            // the previous visit gets the gap in whole days from its appointment to the end date.
+            q.Maicd = "B21"; q.Idketqua = "1"; q.Ngaykt = new DateTime(2024, 2, 11, 9, 30, 0); q.Ngayhentruoc = new DateTime(2024, 2, 1);
             q.Dieutriarv = Arv("2b", "1");
             Assert.True(bl.Update());
             Assert.Equal(new object[] { "B21", 1m }, Table("SELECT maicd, dakham FROM current.khambenh WHERE mabn = 'G8B16'").Rows[0].ItemArray);

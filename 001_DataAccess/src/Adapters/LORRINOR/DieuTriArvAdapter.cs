@@ -105,13 +105,13 @@ namespace DataAccess.Adapters.LORRINOR
                             cmd.Parameters.AddWithValue("mabenhan", pMabenhan);
                             cmd.Parameters.AddWithValue("madieutri", madieutri);
 
-                            // When the visit has an appointment date, diff is the number of days
-                            // from that appointment to the next actual visit, which can be
+                            // When the visit has an appointment date, diff is the number of whole days
+                            // from that appointment to the day of the next actual visit, which can be
                             // negative if the patient came early. Example: ngayhen 2017-03-10 and
                             // next ngaydt 2017-03-15 give 5; a next ngaydt of 2017-03-08 gives -2.
                             // With no appointment, the day of year of the next visit is used, so
                             // 2017-02-01 gives 32.
-                            double temp = (rGoc["ngayhen"]?.ToString() ?? "") != "" ? ((DateTime)dtMoi.Rows[i]["ngaydt"] - (DateTime)rGoc["ngayhen"]).TotalDays : ((DateTime)dtMoi.Rows[i]["ngaydt"]).DayOfYear;
+                            double temp = (rGoc["ngayhen"]?.ToString() ?? "") != "" ? (((DateTime)dtMoi.Rows[i]["ngaydt"]).Date - ((DateTime)rGoc["ngayhen"]).Date).TotalDays : ((DateTime)dtMoi.Rows[i]["ngaydt"]).DayOfYear;
 
                             // The value is capped at 9999, but only from above. Large negative
                             // gaps pass through unchanged.
@@ -1120,8 +1120,7 @@ namespace DataAccess.Adapters.LORRINOR
         }
 
         /// <summary>
-        /// The tungay and denngay parameters are bound but the SQL never references them, so every
-        /// stage row is returned whatever dates are passed.
+        /// The stages of the period: begun by denngay and not ended before tungay.
         /// </summary>
         public DataTable BC_progress1(DateTime pTuNgay, DateTime pDenNgay)
         {
@@ -1135,6 +1134,7 @@ namespace DataAccess.Adapters.LORRINOR
                 sql += " FROM " + ClsTableName.tbl_lorrinor_gddieutri + " as gd";
                 sql += "   left join " + ClsTableName.tbl_lorrinor_dieutriarv + " as arv on gd.mabenhan = arv.mabenhan and gd.mabn = arv.mabn";
                 sql += "   left join " + ClsTableName.tbl_dmbenhnhan + " as bn on arv.mabn = bn.mabn";
+                sql += " WHERE gd.ngaybd::date <= cast(:denngay as date) and (gd.ngaykt is null or gd.ngaykt >= cast(:tungay as date))";
 
                 cmd = new NpgsqlCommand(sql, bsConn);
                 cmd.Parameters.AddWithValue("tungay", pTuNgay);

@@ -427,7 +427,7 @@ namespace DataAccess.Adapters.LORRINOR
                                 new string[] { "mabn", "mabenhan" },
                                 new string[] { "mabn", "mabenhan", "diff" },
                                 new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric },
-                                new object[] { qtdieutri.Mabn, qtdieutri.Mabenhan, (qtdieutri.Ngaykt - qtdieutri.Ngayhentruoc).TotalDays },
+                                new object[] { qtdieutri.Mabn, qtdieutri.Mabenhan, (qtdieutri.Ngaykt.Date - qtdieutri.Ngayhentruoc.Date).TotalDays },
                                 pWhereUpdateNgayHenTruoc, trans);
                 }
                 string[] pColNamec_qtdt = new string[] {
