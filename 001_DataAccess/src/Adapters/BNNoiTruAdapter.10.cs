@@ -553,6 +553,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return Result;
@@ -629,6 +630,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return Result;
@@ -642,8 +644,8 @@ namespace DataAccess.Adapters
         public bool ChuyenToaThuocVaoBANT(string pMabn, string pMakb, string pMaba, bool BANTDot)
         {
             bool Result = false;
-            trans = bsConn.BeginTransaction();
             string sThuocDaThu = LibraryApp.ClsThamSo.GetThamSo("nv.thuocdathu");
+            trans = bsConn.BeginTransaction();
             try
             {
                 string s = "";
@@ -701,6 +703,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return Result;
