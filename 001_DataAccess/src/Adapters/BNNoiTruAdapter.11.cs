@@ -19,7 +19,7 @@ namespace DataAccess.Adapters
         public bool ChuyenClsRaNgoaiTru(string pMabn, string pMakb, string pThangkt, string pNamkt)
         {
             // Both updates run in one transaction and are committed together; on an exception the
-            // transaction is neither committed nor rolled back here, and the exception is
+            // transaction is rolled back here, and the exception is
             // rethrown.
             bool returnValue = false;
 
@@ -72,6 +72,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             // Returns true only after the commit succeeds; a failure throws instead of returning
@@ -192,6 +193,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return returnValue;
@@ -235,6 +237,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return returnValue;
@@ -272,6 +275,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return returnValue;
@@ -459,6 +463,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return returnValue;
