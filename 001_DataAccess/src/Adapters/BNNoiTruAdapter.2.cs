@@ -53,9 +53,9 @@ namespace DataAccess.Adapters
                 }
                 if (pMahsba == "21") // RHM
                 {
-                    // The dental details come from the barhm table. BN is joined on KB.mabn, not
-                    // NT.mabn, so when no exam exists on the admission date the patient name,
-                    // birth date and address are null too.
+                    // The dental details come from the barhm table. BN is joined on NT.mabn, so
+                    // the patient name, birth date and address are kept even when no exam exists
+                    // on the admission date.
                     sql = " SELECT distinct NT.mabn, NT.makb, NT.maba, NT.ngayvv, NT.cdoantd, NT.noigt,"
                         + "          (CASE when tinhtrangvv = '0' then TRUE else FALSE END) as binhthuong,  "
                         + "          (CASE when tinhtrangvv = '1' then TRUE else FALSE END) as capcuu,  "
@@ -72,7 +72,7 @@ namespace DataAccess.Adapters
                         + " LEFT JOIN  " + ClsTableName.tbl_c_psdangky + "  AS PS ON (KB.mabn = PS.mabn and KB.makb = PS.makb and KB.maba = PS.maba)  "
                         + " LEFT JOIN  " + ClsTableName.tbl_c_barhm + "  AS NGT ON (KB.mabn = NGT.mabn and KB.maba = NGT.maba)  "
                         + " LEFT JOIN " + ClsTableName.tbl_c_hbtsbenh + "  AS TS ON (KB.mabn = TS.mabn and KB.maba = TS.maba)  "
-                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON KB.mabn = BN.mabn "
+                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON NT.mabn = BN.mabn "
                         + " LEFT JOIN  " + ClsTableName.tbl_dmnhanvien + "  AS NV ON NT.manvvv = NV.manv"
                         + " LEFT JOIN " + ClsTableName.tbl_dmdantoc + " AS DT ON BN.madt = DT.madt"
                         + " LEFT JOIN " + ClsTableName.tbl_dmtongiao + " AS TG ON BN.matg = TG.matg"
@@ -102,7 +102,7 @@ namespace DataAccess.Adapters
                         + " LEFT JOIN  " + ClsTableName.tbl_c_psdangky + "  AS PS ON (KB.mabn = PS.mabn and KB.makb = PS.makb and KB.maba = PS.maba)  "
                         + " LEFT JOIN  " + ClsTableName.tbl_c_batmh + "  AS NGT ON (KB.mabn = NGT.mabn and KB.maba = NGT.maba)  "
                         + " LEFT JOIN " + ClsTableName.tbl_c_hbtsbenh + "  AS TS ON (KB.mabn = TS.mabn and KB.maba = TS.maba)  "
-                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON KB.mabn = BN.mabn "
+                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON NT.mabn = BN.mabn "
                         + " LEFT JOIN  " + ClsTableName.tbl_dmnhanvien + "  AS NV ON NT.manvvv = NV.manv"
                         + " LEFT JOIN " + ClsTableName.tbl_dmdantoc + " AS DT ON BN.madt = DT.madt"
                         + " LEFT JOIN " + ClsTableName.tbl_dmtongiao + " AS TG ON BN.matg = TG.matg"
@@ -134,7 +134,7 @@ namespace DataAccess.Adapters
                         + " LEFT JOIN  " + ClsTableName.tbl_c_psdangky + "  AS PS ON (KB.mabn = PS.mabn and KB.makb = PS.makb and KB.maba = PS.maba)  "
                         + " LEFT JOIN  " + ClsTableName.tbl_c_bayhct + "  AS NGT ON (KB.mabn = NGT.mabn and KB.maba = NGT.maba)  "
                         + " LEFT JOIN " + ClsTableName.tbl_c_hbtsbenh + "  AS TS ON (KB.mabn = TS.mabn and KB.maba = TS.maba)  "
-                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON KB.mabn = BN.mabn "
+                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON NT.mabn = BN.mabn "
                         + " LEFT JOIN  " + ClsTableName.tbl_dmnhanvien + "  AS NV ON NT.manvvv = NV.manv"
                         + " LEFT JOIN  " + ClsTableName.tbl_dmnhanvien + "  AS NVDT ON NT.manv = NVDT.manv"
                         + " LEFT JOIN " + ClsTableName.tbl_dmdantoc + " AS DT ON BN.madt = DT.madt"
@@ -166,12 +166,12 @@ namespace DataAccess.Adapters
 
                     // ARV is matched on NT.mabenhan rather than through KB. Its rows therefore
                     // still appear when there is no exam on the admission date, but PS-based
-                    // insurance columns and BN-based patient columns are then null.
+                    // insurance columns are then null.
                     sql += " FROM  " + ClsTableName.tbl_c_bnnoitru + "  AS NT  "
                         + " LEFT JOIN  " + ClsTableName.tbl_c_khambenh + "  AS KB ON (NT.mabn = KB.mabn and NT.maba = KB.maba and (NT.ngayvv::date) = (KB.ngaykcb::date)) "
                         + " LEFT JOIN  " + ClsTableName.tbl_c_psdangky + "  AS PS ON (KB.mabn = PS.mabn and KB.makb = PS.makb and KB.maba = PS.maba)  "
                         + " LEFT JOIN  " + ClsTableName.tbl_lorrinor_dieutriarv + "  AS ARV ON (NT.mabn = ARV.mabn and NT.mabenhan = ARV.mabenhan)  "
-                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON KB.mabn = BN.mabn "
+                        + " LEFT JOIN  " + ClsTableName.tbl_dmbenhnhan + "  AS BN ON NT.mabn = BN.mabn "
                         + " LEFT JOIN  " + ClsTableName.tbl_dmnhanvien + "  AS NV ON NT.manvvv = NV.manv"
                         + " LEFT JOIN " + ClsTableName.tbl_dmdantoc + " AS DT ON BN.madt = DT.madt"
                         + " LEFT JOIN " + ClsTableName.tbl_dmtongiao + " AS TG ON BN.matg = TG.matg"
