@@ -302,6 +302,7 @@ namespace Tests
             Assert.True(bl.UpdBANgoaiTru2ARV());
             Assert.Equal("G7ARV6", Q("SELECT mabenhan FROM current.bnnoitru WHERE mabn = 'G7N6'"));
             Assert.Equal("1a", Q("SELECT maphacdo FROM lorrinor.lorrinor_gdxutri WHERE mabn = 'G7N6'"));
+            Assert.Equal("G7ARV6", Q("SELECT mabenhan FROM lorrinor.lorrinor_quanhe WHERE mabn = 'G7N6'"));
         }
 
         [Fact]

@@ -100,9 +100,9 @@ namespace DataAccess.Adapters
                 {
                     string[] strField = new string[]{"mabn","mabenhan","id_quanhe","hotenqh","diachiqh"};
                     NpgsqlDbType[] nptType = new NpgsqlDbType[]{NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar};
-                    // The mabenhan column is filled from Bafhi["makb"], not from
-                    // Bafhi["mabenhan"].
-                    PgInsert(ClsTableName.tbl_lorrinor_quanhe, strField, nptType, new object[] { bnnoitru.Bafhi["mabn"], bnnoitru.Bafhi["makb"],
+                    // The mabenhan column is filled from Bafhi["mabenhan"], the new
+                    // treatment file number.
+                    PgInsert(ClsTableName.tbl_lorrinor_quanhe, strField, nptType, new object[] { bnnoitru.Bafhi["mabn"], bnnoitru.Bafhi["mabenhan"],
                             bnnoitru.Bafhi["id_quanhe"], bnnoitru.Bafhi["hotenqh"], bnnoitru.Bafhi["diachiqh"]},trans);
                 }
 

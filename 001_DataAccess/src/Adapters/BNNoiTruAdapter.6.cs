@@ -179,7 +179,7 @@ namespace DataAccess.Adapters{
                         NpgsqlDbType[] arrTypes={
                                     NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar,NpgsqlDbType.Varchar
                                 };
-                        this.PgInsert(ClsTableName.tbl_lorrinor_quanhe, colNames, arrTypes, new object[] { bnnoitru.Bafhi["mabn"], bnnoitru.Bafhi["makb"], bnnoitru.Bafhi["id_quanhe"], bnnoitru.Bafhi["hotenqh"], bnnoitru.Bafhi["diachiqh"] }, trans);
+                        this.PgInsert(ClsTableName.tbl_lorrinor_quanhe, colNames, arrTypes, new object[] { bnnoitru.Bafhi["mabn"], bnnoitru.Bafhi["mabenhan"], bnnoitru.Bafhi["id_quanhe"], bnnoitru.Bafhi["hotenqh"], bnnoitru.Bafhi["diachiqh"] }, trans);
                     }
                 }
                 // Soba is passed directly as the value array, so it must hold exactly maba, tam
