@@ -387,6 +387,9 @@ namespace Tests
             Assert.Equal("G7D2", dv.Rows[0]["iddienbien"]);
             Assert.Single(bl.GetQtDieuTri("G7N13", "G7A13", new DateTime(2026, 4, 1), new DateTime(2026, 4, 3), false).Rows);
             Assert.Equal(2, bl.GetQtDieuTri("G7N13", "G7A13", DateTime.MinValue, DateTime.MinValue, true).Rows.Count);
+            // another doctor's order in the room on another day is listed under that doctor
+            X("INSERT INTO current.chidinhcls(mabn, makb, maba, macls, ngaykcb, soluong, maphong, manv, xoa) VALUES ('G7N13', 'G7K13', 'G7A13', 'G7XN', '2026-04-06 10:00', 1, 'G7R', 'G7BS2', 0)");
+            Assert.Single(bl.GetQtDieuTri("G7N13", "G7A13", DateTime.MinValue, DateTime.MinValue, true).Select("manv = 'G7BS2'"));
             Assert.True(bl.UpdDienBien("G7N13", "G7A13", "G7K13", "G7D1", "a2", "gc", new DateTime(2026, 4, 2)));
             Assert.True(bl.UpdateYLenh("G7D1", "nghi ngoi"));
             var r = TestDb.Table("SELECT dienbien, ghichu, ylenh FROM current.qtdieutri WHERE mabn = 'G7N13' AND iddienbien = 'G7D1'").Rows[0];

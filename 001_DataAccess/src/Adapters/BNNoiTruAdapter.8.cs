@@ -116,8 +116,8 @@ namespace DataAccess.Adapters
                 s += "        qt.dienbien, qt.iddienbien, qt.ghichu, qt.ngaygio, qt.ngaygio as gio,to_char(qt.ngaygio, 'YYYYMMDD HH24MI') AS ngaygio_sort, qt.sogiuong as macls, qt.buong as thanhtien,";
                 s += "        qt.chieucao, qt.cannang, qt.huyetap, qt.nhietdo, qt.mach, qt.nhiptho, dv.tendv, qt.maphong, ph.tenphong, qt.ylenh  ";
                 s += " FROM  " + ClsTableName.tbl_c_qtdieutri + " as qt ";
-                // The join condition keeps order rows whose doctor differs from the entry's, yet
-                // the WHERE clause below then demands qt.manv = cd.manv. Any change to either
+                // The join condition keeps order rows whose doctor differs from the entry's, and
+                // the WHERE clause below repeats qt.manv != cd.manv. Any change to either
                 // condition has to be read together with the other.
                 s += " LEFT JOIN " + ClsTableName.tbl_c_chidinhcls + " as cd ON qt.mabn = cd.mabn and qt.maba = cd.maba and qt.maphong = cd.maphong and qt.manv != cd.manv and (qt.ngaygio:: date) !=  (cd.ngaykcb:: date)";
                 s += " LEFT JOIN " + ClsTableName.tbl_c_bnnoitru + " as nt ON qt.mabn = nt.mabn and qt.maba = nt.maba ";
@@ -130,7 +130,7 @@ namespace DataAccess.Adapters
                 // Filtering on cd.xoa in WHERE drops entries with no matching order row, so this
                 // branch returns only joined rows, as with an inner join.
                 s += " AND cd.xoa = 0";
-                s += " AND qt.manv = cd.manv";
+                s += " AND qt.manv != cd.manv";
                 if (!pTatCa)
                 {
                     s += " AND (qt.ngaygio :: date) >=:tungay";
@@ -157,7 +157,7 @@ namespace DataAccess.Adapters
                 s += " AND nt.mabn =:mabn";
                 s += " AND nt.maba =:maba";
                 s += " AND cd.xoa = 0";
-                s += " AND qt.manv = cd.manv";
+                s += " AND qt.manv != cd.manv";
                 if (!pTatCa)
                 {
                     s += " AND (qt.ngaygio :: date) >=:tungay";
