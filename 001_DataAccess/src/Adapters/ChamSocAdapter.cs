@@ -70,10 +70,10 @@ namespace DataAccess.Adapters
         /// <returns></returns>
         public bool Insert(IEntity entity)
         {
-            // The transaction starts before the cast, so a wrong entity type throws while the
-            // transaction is left open.
-            trans = bsConn.BeginTransaction();
+            // The cast comes before the transaction starts, so a wrong entity type throws
+            // before any transaction is opened.
             chamsoc = (DataAccess.Entities.ChamSoc)entity;
+            trans = bsConn.BeginTransaction();
             try
             {
                 arrField = new string[] { "mabn", "maba", "makb", "idchamsoc", "ngaykcb", "buong", "sogiuong", "manv", "maicd", "kqcdoan", "maicdp", "kqcdoanp",
@@ -88,6 +88,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
         }
@@ -98,8 +99,8 @@ namespace DataAccess.Adapters
         /// <returns></returns>
         public bool Update(IEntity entity)
         {
-            trans = bsConn.BeginTransaction();
             chamsoc = (DataAccess.Entities.ChamSoc)entity;
+            trans = bsConn.BeginTransaction();
             try
             {
                 arrField = new string[] { "mabn", "maba", "makb", "idchamsoc", "ngaykcb", "buong", "sogiuong", "manv", "maicd", "kqcdoan", "maicdp", "kqcdoanp",
@@ -117,6 +118,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
         }
@@ -137,8 +139,8 @@ namespace DataAccess.Adapters
         /// </summary>
         public bool Delete(IEntity entity)
         {
-            trans = bsConn.BeginTransaction();
             chamsoc = (DataAccess.Entities.ChamSoc)entity;
+            trans = bsConn.BeginTransaction();
             try
             {
                 arrField = new string[] { "mabn", "maba", "makb", "idchamsoc", "xoa", "ngayxoa" };
@@ -152,6 +154,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
         }
