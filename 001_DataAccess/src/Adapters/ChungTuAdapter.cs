@@ -46,7 +46,7 @@ namespace DataAccess.Adapters
                 sql = " SELECT maphong, sohd, kho, ngayuong, ngayuongn, ngayuongh, taikham, chedoan, sinhhoat, ghichu, boan, benhnang, tresot, thobt, phancm, trekhat, ct.taikhoan, ct.muangoai " +
                       " FROM " + ClsTableName.tbl_c_chungtu + " AS ct " +
                       "                   INNER JOIN " + ClsTableName.tbl_dmnhanvien + " AS nv ON ct.taikhoan = nv.taikhoan " +
-                      "           WHERE ct.mabn =:mabn AND ct.makh =:makh AND ct.manv =:manv AND xoa = 0 and kyhieu not in ('TVT', 'TMO')" +
+                      "           WHERE ct.mabn =:mabn AND ct.makh =:makh AND ct.manv =:manv AND xoa = 0 and COALESCE(kyhieu,'') not in ('TVT', 'TMO')" +
                       "    AND date_part('day',ngaylap)   = " + pNgayLap.Day.ToString() +
                       "   AND date_part('month',ngaylap) = " + pNgayLap.Month.ToString() +
                       "   AND date_part('year',ngaylap)  = " + pNgayLap.Year.ToString() +
@@ -757,14 +757,11 @@ namespace DataAccess.Adapters
             try
             {
                 trans = bsConn.BeginTransaction();
-                // The soft-delete and the stock return for the old lines are committed in their
-                // own transaction before anything is re-inserted. If a later step throws, the
-                // rollback at the end undoes only the second transaction, so the old voucher rows
-                // stay marked xoa = 1.
+                // The soft-delete and the stock return for the old lines run in the same
+                // transaction as the re-insert. If a later step throws, the rollback at the end
+                // undoes them too, so the old voucher rows stay live.
                 Delete(chungtu.Mabn, chungtu.Makh, chungtu.Sohd, chungtu.Loaixn, chungtu.Khole, chungtu.Toathuocchinh, chungtu.Thangkt, chungtu.Namkt, chungtu.Tutruc, trans);
-                trans.Commit();
                 
-                trans = bsConn.BeginTransaction();
                 // The old lines (Toathuocchinh) were taken off stock inside Delete. Here the new
                 // lines (Toathuoc) are put back on through UpdTonKho. The net change per lot is
                 // the new quantity minus the old one. Example: old 10, new 6 leaves tamxuat 4
@@ -775,12 +772,12 @@ namespace DataAccess.Adapters
                 arrField = new string[]{"sohd","ngayhd","ngaylap","loaixn","mabn","makh","madt","manv","madv","maphong","noitru","khochan","khole","thanhtien",
                                             "ngayuong","taikham","dain","xoa","tienvat","chedoan","sinhhoat","ghichu","maicd","kqcdoan","maicdp","kqcdoanp",
                                             "boan","benhnang","tresot","thobt","phancm","trekhat","taikhoan","tenmay","thangkt","namkt","loaitoa","kho","tutruc","toatutruc", "kyhieu", "vat", "thanhtienbhyt", "giolap",
-                                            "muangoai", "macls", "maba", "bant", "ngayuongn", "ngayuongh", "iddienbien", "mayhct", "tenyhct", "madonthuoc"};
+                                            "muangoai", "macls", "maba", "bant", "ngayuongn", "ngayuongh", "iddienbien", "mayhct", "tenyhct", "madonthuoc", "idchidinh"};
                 PgInsert(TableName, arrField,new object[]{ chungtu.Sohd, chungtu.Ngayhd, chungtu.Ngaylap, chungtu.Loaixn, chungtu.Mabn, chungtu.Makh, chungtu.Madt, chungtu.Manv, chungtu.Madv,chungtu.Maphong,chungtu.Noitru,
                                                          chungtu.Khochan, chungtu.Khole, chungtu.Thanhtien, chungtu.Ngayuong, chungtu.Taikham, chungtu.Toatutruc == 1 ? (decimal)1 : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,
                                                          chungtu.Maicd,chungtu.Kqcdoan,chungtu.Maicdp,chungtu.Kqcdoanp,chungtu.Boan,chungtu.Benhnang,chungtu.Tresot,chungtu.Thobt,chungtu.Phancm,chungtu.Trekhat,chungtu.Taikhoan,chungtu.Tenmay,
                                                          chungtu.Thangkt,chungtu.Namkt,chungtu.Loaitoa,chungtu.Kho,chungtu.Tutruc,chungtu.Toatutruc,chungtu.Kyhieu, chungtu.Vat, chungtu.Thanhtienbhyt, chungtu.Giolap,
-                                                         chungtu.Muangoai, chungtu.Macls, chungtu.Maba, chungtu.Bant, chungtu.Ngayuongn,chungtu.Ngayuongh, chungtu.Iddienbien,chungtu.Mayhct,chungtu.Tenyhct,chungtu.Madonthuoc}, trans);
+                                                         chungtu.Muangoai, chungtu.Macls, chungtu.Maba, chungtu.Bant, chungtu.Ngayuongn,chungtu.Ngayuongh, chungtu.Iddienbien,chungtu.Mayhct,chungtu.Tenyhct,chungtu.Madonthuoc, chungtu.Idchidinh}, trans);
                                 
                 TableName = ClsTableName.tbl_c_pshdxn;
                 string[] arr_field1 = new string[]{"sohd", "ngayhd", "ngaylap","loaixn", "madt", "mabn","makh", "khochan","khole","noitru","madv",
@@ -1006,7 +1003,7 @@ namespace DataAccess.Adapters
                 // With no tutruc, only tamxuat is raised and xuat and toncuoi are left alone. The
                 // quantity is written into the SQL text from a double, not passed as a parameter.
                 sql = " update " + ClsTableName.tbl_c_pstonkho + " set " +
-                      "    tamxuat        =  COALESCE(tamxuat,0)    + (" + pSoLuong.ToString() + ") " +
+                      "    tamxuat        =  COALESCE(tamxuat,0)    + (" + pSoLuong.ToString(CultureInfo.InvariantCulture) + ") " +
                       "where upper(mahh)  = :mahh " +
                       "   and giavat       =  :giavat" +
                       "   and giaxuat      =  :giaxuat" +
@@ -1021,7 +1018,7 @@ namespace DataAccess.Adapters
                 // With a tutruc, xuat rises by pSoLuong and toncuoi falls by pTonKho. Every caller
                 // shown passes the same quantity for both, so the two columns move together.
                 sql = " update " + ClsTableName.tbl_c_pstonkho + " set " +
-                      "    xuat        =  COALESCE(xuat,0)    + (" + pSoLuong.ToString() + "),   " +
+                      "    xuat        =  COALESCE(xuat,0)    + (" + pSoLuong.ToString(CultureInfo.InvariantCulture) + "),   " +
                       "    toncuoi     =  COALESCE(toncuoi,0) - (:tonkho) " +
                       "where upper(mahh)  = :mahh " +
                       "   and giavat       =  :giavat" +
@@ -1757,7 +1754,7 @@ namespace DataAccess.Adapters
                              "    and xoa = 0" +
                              "    and toatutruc = 0" +
                              "    and muangoai = 0" +
-                             "   and kyhieu != 'TVT'" +
+                             "   and COALESCE(kyhieu,'') != 'TVT'" +
                              "   and dain > 0";
                 cmd = new NpgsqlCommand(sql, bsConn);
                 cmd.Parameters.Add(new NpgsqlParameter("mabn", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMaBn;
@@ -2067,13 +2064,10 @@ namespace DataAccess.Adapters
             try
             {
                 trans = bsConn.BeginTransaction();
-                // This follows the same two-transaction pattern as Update. The soft-delete of the
-                // old lines is committed before the re-insert starts, so a failure later leaves
-                // the old rows deleted.
+                // As in Update, the soft-delete of the old lines runs in the same transaction as
+                // the re-insert, so a failure later leaves the old rows live.
                 Delete(chungtu.Mabn, chungtu.Makh, chungtu.Sohd, chungtu.Loaixn, chungtu.Khole,  chungtu.Toathuocchinh, chungtu.Thangkt, chungtu.Namkt, chungtu.Tutruc, trans);
-                trans.Commit();
 
-                trans = bsConn.BeginTransaction();
                 UpdateTKWhenUpdate(chungtu.Sohd, chungtu.Khole, chungtu.Toathuoc, chungtu.Thangkt, chungtu.Namkt, chungtu.Tutruc, trans);
 
                 TableName = ClsTableName.tbl_c_chungtu;
