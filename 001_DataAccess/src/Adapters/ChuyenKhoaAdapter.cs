@@ -72,23 +72,25 @@ namespace DataAccess.Adapters
         }
         public void Insert(string pMaBN, string pMaBA, string pMaKB, DateTime pNgay, string pMaDVC, string pMaPC, string pMaDVN, string pMaPN, string pTaiKhoan, string pTenMay, string pThang, string pNam, DateTime pNgayVao)
         {
-            // The three statements run without a transaction, so if a later one fails the earlier
-            // ones stay applied; any error is shown in a message box and not passed to the caller.
+            // The three statements run in one transaction, so if a later one fails the earlier
+            // ones are rolled back; any error is shown in a message box and not passed to the caller.
+            NpgsqlTransaction tx = null;
             try
             {
+                tx = bsConn.BeginTransaction();
                 // Cập nhật trạng thái chuyển phòng
                 string sql = " update " + ClsTableName.tbl_c_chuyenphong
                    + " set "
                    + "  ketthuc    = 0 "
                    + "  where mabn = :mabn AND maba = :maba";
-                NpgsqlCommand cmd = new NpgsqlCommand(sql, bsConn);
+                NpgsqlCommand cmd = new NpgsqlCommand(sql, bsConn, tx);
                 cmd.Parameters.Add(":mabn", NpgsqlDbType.Varchar).Value = pMaBN;
                 cmd.Parameters.Add(":maba", NpgsqlDbType.Varchar).Value = pMaBA;
                 cmd.ExecuteNonQuery();
                 
                 sql = " insert into " + ClsTableName.tbl_c_chuyenphong + "(mabn, maba, makb, ngaychuyen, madvc, mapc, madvn, mapn, taikhoan, tenmay, thangkt, namkt, ngayvao, ketthuc) "
                    + " values (:mabn,:maba,:makb,:ngay, :madvc, :mapc, :madvn, :mapn, :taikhoan, :tenmay, :thangkt, :namkt, :ngayvao, :ketthuc) ";
-                NpgsqlCommand cmd1 = new NpgsqlCommand(sql, bsConn);
+                NpgsqlCommand cmd1 = new NpgsqlCommand(sql, bsConn, tx);
                 cmd1.Parameters.Add(":mabn", NpgsqlDbType.Varchar).Value = pMaBN;
                 cmd1.Parameters.Add(":maba", NpgsqlDbType.Varchar).Value = pMaBA;
                 cmd1.Parameters.Add(":makb", NpgsqlDbType.Varchar).Value = pMaKB;
@@ -114,7 +116,7 @@ namespace DataAccess.Adapters
                     + "  ngayvao = :ngayvao "
                     + "  where mabn = :mabn AND maba = :maba and makb = :makb";
 
-                NpgsqlCommand cmd2 = new NpgsqlCommand(sql, bsConn);
+                NpgsqlCommand cmd2 = new NpgsqlCommand(sql, bsConn, tx);
                 cmd2.Parameters.Add(":mabn", NpgsqlDbType.Varchar).Value = pMaBN;
                 cmd2.Parameters.Add(":maba", NpgsqlDbType.Varchar).Value = pMaBA;
                 cmd2.Parameters.Add(":makb", NpgsqlDbType.Varchar).Value = pMaKB;
@@ -124,9 +126,12 @@ namespace DataAccess.Adapters
                 // which is stored only on the transfer row.
                 cmd2.Parameters.Add(":ngayvao", NpgsqlDbType.Timestamp).Value = pNgay;
                 cmd2.ExecuteNonQuery();
+                tx.Commit();
             }
             catch (Exception ex)
             {
+                if (tx != null && tx.Connection != null)
+                    tx.Rollback();
                 MsgBoxAdv.Error("Lỗi cập nhật", ex);
             }
         }
