@@ -2,6 +2,7 @@ using System;
 using Npgsql;
 using NpgsqlTypes;
 using System.Data;
+using System.Globalization;
 
 namespace DataAccess.Adapters
 {
@@ -61,24 +62,23 @@ namespace DataAccess.Adapters
             // giabh of 100000 with pTile 0.8 gives 80000.
             if (pTT37 == "1")
             {
-                // pTile is written into the SQL through double.ToString(), which uses the current
-                // culture. Under a culture whose decimal separator is a comma, 0.8 becomes "0,8"
-                // and the SQL changes.
-                sql += " (b.giabh03 * " + pTile.ToString() + ") as giabh , ";
-                sql += " (b.giadan03 * " + pTile.ToString() + ") as giadan, ";
-                sql += " (b.giadv03 * " + pTile.ToString() + ") as giadv,";
+                // pTile is written into the SQL with the invariant culture, so the decimal
+                // separator is always a dot whatever the current culture is.
+                sql += " (b.giabh03 * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giabh , ";
+                sql += " (b.giadan03 * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giadan, ";
+                sql += " (b.giadv03 * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giadv,";
             }
             else if (pTT37 == "2")
             {
-                sql += " (b.giabh07 * " + pTile.ToString() + ") as giabh , ";
-                sql += " (b.giadan07 * " + pTile.ToString() + ") as giadan, ";
-                sql += " (b.giadv07 * " + pTile.ToString() + ") as giadv,";
+                sql += " (b.giabh07 * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giabh , ";
+                sql += " (b.giadan07 * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giadan, ";
+                sql += " (b.giadv07 * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giadv,";
             }
             else
             {
-                sql += " (b.giabh * " + pTile.ToString() + ") as giabh , ";
-                sql += " (b.giadan * " + pTile.ToString() + ") as giadan, ";
-                sql += " (b.giadv * " + pTile.ToString() + ") as giadv,";
+                sql += " (b.giabh * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giabh , ";
+                sql += " (b.giadan * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giadan, ";
+                sql += " (b.giadv * " + pTile.ToString(CultureInfo.InvariantCulture) + ") as giadv,";
             }
             sql += "  b.maloai, b.kho, COALESCE(macha,' ') as macha, ";
             sql += "  laybo, thutu, mabo, loai.phieuyc, ";
