@@ -48,7 +48,7 @@ namespace DataAccess.Adapters
 				vSql +=" union all ";
                 vSql += "(select khocp, diengiai, khocpc  from " + ClsTableName.tbl_dmkhocp;
 				vSql +=" where loai = 1 and khoaduoc = 1";
-                vSql += " and khocp not in (select khocpc from " + ClsTableName.tbl_dmkhocp + " where khocp = '" + vMaKhoCp + "')";
+                vSql += " and khocp not in (select khocpc from " + ClsTableName.tbl_dmkhocp + " where khocp = '" + vMaKhoCp + "' and khocpc is not null)";
 				vSql +=" order by khocp)";
 			}
 			vSql += " ) as a";
