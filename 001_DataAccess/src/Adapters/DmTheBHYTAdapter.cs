@@ -90,7 +90,7 @@ namespace DataAccess.Adapters
             }
         }
         /// <summary>
-        /// Inserts one card row inside its own transaction; on a database error the transaction is
+        /// Inserts one card row inside its own transaction; on an error the transaction is
         /// rolled back and the exception rethrown, so true is the only value ever returned.
         /// </summary>
         public Boolean InsGoiBenh(IEntity entity)
@@ -105,20 +105,17 @@ namespace DataAccess.Adapters
                 // Field names, types and values are matched by position, so any column added here
                 // needs a type and a value at the same index.
                 arrField = new string[] { "mathe", "ngaybd", "ngaykt", "mabvdk", "mabvkb", "macc", "mabn", "ngaycuoi", "songay", "namkt" };
-                // This type list has nine entries for ten fields, so the positional pairing with
-                // arrField depends on how PgInsert treats the missing last entry.
+                // This type list has one entry per field, paired with arrField by position.
                 arrType = new[] { NpgsqlDbType.Varchar, NpgsqlDbType.Date, NpgsqlDbType.Date, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
-                                  NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
+                                  NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
                 PgInsert(TableName, arrField, arrType, new object[] {thebhyt.Mathe, thebhyt.Ngaybd, thebhyt.Ngaykt, thebhyt.Mabvdk, thebhyt.Mabvkb, 
                                   thebhyt.Macc, thebhyt.Mabn, thebhyt.Ngaycuoi, thebhyt.Songay, thebhyt.Namkt}, trans);
 
                 trans.Commit();
                 s = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
-                // Only NpgsqlException reaches this rollback; any other exception leaves the
-                // transaction open on the shared connection.
                 trans.Rollback();
                 throw ex;
             }
@@ -139,13 +136,13 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_dmthebhyt;
                 arrField = new string[] { "mathe", "ngaybd", "ngaykt", "mabvdk", "mabvkb", "macc", "mabn", "ngaycuoi", "songay", "namkt" };
                 arrType = new[] { NpgsqlDbType.Varchar, NpgsqlDbType.Date, NpgsqlDbType.Date, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
-                                  NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
+                                  NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
                 PgUpdate(TableName, new[] { "mathe" }, arrField, arrType, new object[] {thebhyt.Mathe, thebhyt.Ngaybd, thebhyt.Ngaykt, thebhyt.Mabvdk, thebhyt.Mabvkb,
                                   thebhyt.Macc, thebhyt.Mabn, thebhyt.Ngaycuoi, thebhyt.Songay, thebhyt.Namkt}, trans);
                 trans.Commit();
                 s = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
                 trans.Rollback();
                 throw ex;
@@ -168,7 +165,7 @@ namespace DataAccess.Adapters
                 trans.Commit();
                 s = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
                 trans.Rollback();
                 throw ex;
