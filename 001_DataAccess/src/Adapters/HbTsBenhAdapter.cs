@@ -105,6 +105,10 @@ namespace DataAccess.Adapters
                     PgInsert(TableName, arrField, arrType, new object[] { 
                         hbtsbenh.Mabn, hbtsbenh.Maba, hbtsbenh.Makb, hbtsbenh.Lydovv, 
                         hbtsbenh.Qtbenhly, hbtsbenh.Tsbanthan, hbtsbenh.Tsgiadinh, hbtsbenh.Manv, hbtsbenh.Mahsba }, trans);
+                    //cap nhat lai ly do vao benh an
+                    PgUpdate(ClsTableName.tbl_c_bnnoitru, new string[] { "mabn", "maba" }, new string[] { "mabn", "maba", "lydovv" }, 
+                        new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar }, 
+                        new object[] { hbtsbenh.Mabn, hbtsbenh.Maba, hbtsbenh.Lydovv }, trans);
                 }
                 else
                 {
