@@ -71,10 +71,10 @@ namespace DataAccess.Adapters
 
         public bool Insert(IEntity entity)
         {
-            // The transaction opens before the cast and the insert, and it is committed only on
-            // success. When PgInsert or the cast throws, it is left open on the shared connection.
-            trans = bsConn.BeginTransaction();
+            // The transaction opens after the cast and before the insert, and it is committed only on
+            // success. When PgInsert throws, it is rolled back on the shared connection.
             hoichan = (DataAccess.Entities.HoiChan)entity;
+            trans = bsConn.BeginTransaction();
             try
             {
                 TableName = ClsTableName.tbl_c_hoichan;
@@ -92,6 +92,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
         }
@@ -99,10 +100,10 @@ namespace DataAccess.Adapters
 
         public bool Update(IEntity entity)
         {
-            // Update follows the same transaction pattern as Insert. A failure leaves the
-            // transaction uncommitted on the shared connection.
-            trans = bsConn.BeginTransaction();
+            // Update follows the same transaction pattern as Insert. A failure rolls the
+            // transaction back on the shared connection.
             hoichan = (DataAccess.Entities.HoiChan)entity;
+            trans = bsConn.BeginTransaction();
             try
             {
                 TableName = ClsTableName.tbl_c_hoichan;
@@ -121,6 +122,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
         }
