@@ -250,11 +250,11 @@ namespace DataAccess.Adapters
                 if (khambenh.Maicd != "")
                 {
                     this.arrField = new string[] { "mabn", "makb", "madv", "maphong", "ngaykcb", "manv", "taikhoan", "tenmay", "thangkt", "namkt", "maicd", "kqcdoan", "maicdp", "kqcdoanp", "dakham" };
-                    // This array has 14 types for 15 fields, so the position-by-position pairing
-                    // with arrField depends on how PgUpdate handles the shorter list.
+                    // This array has 15 types for 15 fields, paired position by position
+                    // with arrField.
                     this.arrType = new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Timestamp,
                                                   NpgsqlDbType.Varchar,NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
-                                                  NpgsqlDbType.Varchar,NpgsqlDbType.Varchar
+                                                  NpgsqlDbType.Varchar,NpgsqlDbType.Varchar, NpgsqlDbType.Numeric
                         };
 
                     base.PgUpdate(ClsTableName.tbl_c_khambenh, new string[] { "mabn", "makb" }, this.arrField, this.arrType, new object[] {
