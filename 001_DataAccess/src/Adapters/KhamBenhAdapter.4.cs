@@ -95,7 +95,7 @@ namespace DataAccess.Adapters
                             // the Chuyenphong row.
                             PgInsert(ClsTableName.tbl_c_chuyenphong, arrField, arrType, arrVal, trans);
                             //Insert phong moi
-                            double stt = GetMaxStt( khambenh.Chuyenphong["madvn"]?.ToString() ?? "") + 1;
+                            double stt = GetMaxStt( khambenh.Chuyenphong["mapn"]?.ToString() ?? "") + 1;
                             string[] arrField2 = new string[] { "mabn", "makb", "ngaykcb", "sott", "madv", "maphong", "dakham", "lydo", "ngaybenh", "manv", "maxt", "maicd", "kqcdoan", "maicdp", "kqcdoanp", "mapl", "tinhtrang", "taikhoan", "tenmay"
                                                                    , "thangkt", "namkt", "huyetap", "nhietdo", "mach", "nhiptho", "chieucao", "cannang", "vongdau", "vongnguc", "mayhct", "tenyhct", "hb", "fio2" };
                             
@@ -116,7 +116,7 @@ namespace DataAccess.Adapters
                             PgUpdate(ClsTableName.tbl_dmphong, new string[] { "maphong" }, 
                                                              arrField2, 
                                                              new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Numeric}, 
-                                                             new Object[] { khambenh.Chuyenphong["madvn"], stt }, trans);                
+                                                             new Object[] { khambenh.Chuyenphong["mapn"], stt }, trans);                
                             
                         }
                         else
