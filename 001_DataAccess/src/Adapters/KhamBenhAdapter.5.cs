@@ -36,7 +36,7 @@ namespace DataAccess.Adapters
                 sql += @"   and thangkt =:thangkt ";
                 sql += @"   and namkt =:namkt ";
                 sql += @"   and xoa = 0 ";
-                sql += @" ORDER BY dain desc ";
+                sql += @" ORDER BY dain desc NULLS LAST ";
 
                 cmd = new NpgsqlCommand(sql, bsConn);
                 cmd.Parameters.Add("mabn", NpgsqlDbType.Varchar).Value = pMabn;
@@ -82,8 +82,8 @@ namespace DataAccess.Adapters
                 cmd.Parameters.Add("thangkt", NpgsqlDbType.Varchar).Value = pThangkt;
                 cmd.Parameters.Add("namkt", NpgsqlDbType.Varchar).Value = pNamkt;
 
-                // As in KtToaDaIn, no row or a null maicd reads as "0" and gives false.
-                s = (Convert.ToInt32("0" + cmd.ExecuteScalar()) == 0) ? false : true;
+                // No row, a null or an empty maicd gives false.
+                s = !string.IsNullOrWhiteSpace(Convert.ToString(cmd.ExecuteScalar()));
             }
             catch (NpgsqlException ex)
             {
