@@ -298,7 +298,9 @@ namespace Tests
             Assert.Equal("G4KB12", kb.GetLSBNChuyenVien("G4BN12")["makb"]);
             e.Chuyenvien = ChuyenVien("G4CV02", "Noi khoa");
             e.Lydo = "Nang";
+            TestDb.Exec("UPDATE current.khambenh SET dakham = 1 WHERE mabn = 'G4BN12'");
             Assert.True(kb.UpdChuyenVien(false));
+            Assert.Equal(6m, G4Db.Q("SELECT dakham FROM current.khambenh WHERE mabn = 'G4BN12'"));
             Assert.Equal("Noi khoa", kb.GetBNChuyenVien("G4BN12", "G4KB12")["huongdt"]);
             Assert.Equal("Nang", G4Db.Q("SELECT lydo FROM current.khambenh WHERE mabn = 'G4BN12'"));
             // withdraw both: the exam is back to examined, without hospital

@@ -29,10 +29,10 @@ namespace DataAccess.Adapters
                     TableName = ClsTableName.tbl_c_khambenh;
                     arrField = new string[] { "mabn", "makb", "madv", "maphong", "dakham", "lydo", "mabv" };
                     arrType = new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar };
-                    // The first five fields (mabn, makb, madv, maphong, dakham) are the key passed
+                    // The first four fields (mabn, makb, madv, maphong) are the key passed
                     // to PgUpdate; the array order of arrField, arrType and the values must stay
                     // aligned.
-                    PgUpdate(TableName, new string[] { "mabn", "makb", "madv", "maphong", "dakham" }, arrField, arrType, new object[] { khambenh.Mabn, khambenh.Makb, khambenh.Madv, khambenh.Maphong, khambenh.Dakham, khambenh.Lydo, khambenh.Mabv }, trans);
+                    PgUpdate(TableName, new string[] { "mabn", "makb", "madv", "maphong" }, arrField, arrType, new object[] { khambenh.Mabn, khambenh.Makb, khambenh.Madv, khambenh.Maphong, khambenh.Dakham, khambenh.Lydo, khambenh.Mabv }, trans);
                 }
 
                 #endregion KhamBenh
@@ -253,7 +253,7 @@ namespace DataAccess.Adapters
                 sql += " WHERE lower(mabn) =lower(:mabn) ";
                 sql += "   and lower(makb) =lower(:makb) ";
                 sql += "   and lower(maphong) =lower(:maphong) ";
-                sql += " ORDER BY dath desc ";
+                sql += " ORDER BY dath desc NULLS LAST ";
 
                 cmd = new NpgsqlCommand(sql, bsConn);
                 cmd.Parameters.Add("mabn", NpgsqlDbType.Varchar).Value = pMabn;
@@ -325,7 +325,7 @@ namespace DataAccess.Adapters
                 sql += "   and thangkt =:thangkt ";
                 sql += "   and namkt =:namkt ";
                 sql += "   and xoa = 0 ";
-                sql += " ORDER BY dain desc ";
+                sql += " ORDER BY dain desc NULLS LAST ";
 
                 cmd = new NpgsqlCommand(sql, bsConn);
                 cmd.Parameters.AddWithValue("mabn", pMabn);
