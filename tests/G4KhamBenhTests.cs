@@ -169,6 +169,11 @@ namespace Tests
             Assert.Contains("- Mạch: 80", t.Rows[0]["dienbien"].ToString());
             Assert.Contains("Sieu am G4", t.Rows[0]["ylenh"].ToString());
             Assert.Contains("Thuoc G4 (2 vien) Liều dùng: Uong", t.Rows[0]["ylenh"].ToString());
+            // no reason and no drugs: the vital signs and the orders stay
+            TestDb.Exec("UPDATE current.khambenh SET lydo = NULL WHERE mabn = 'G4BN4'; DELETE FROM current.pshdxn WHERE sohd = 'G4HD4'");
+            t = kb.GetQTDieuTriKSKGD("G4BN4", D);
+            Assert.Contains("- Mạch: 80", t.Rows[0]["dienbien"].ToString());
+            Assert.Contains("Sieu am G4", t.Rows[0]["ylenh"].ToString());
             TestDb.Exec("INSERT INTO current.pskhamha(mabn,maba,makb,macls,ketluan_plaintext) VALUES('G4BN4','','G4KB4','G4SA','Binh thuong')");
             Assert.Equal("Sieu am G4: Binh thuong (lan); \n", kb.getTomKQ_CLS("G4BN4", "", "G4KB4")["tomtatkq"]);
         }

@@ -168,6 +168,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
 
@@ -527,11 +528,11 @@ namespace DataAccess.Adapters
                 str+= " (case when COALESCE(a.cannang,0) =0 then '\r- Cân nặng:\n' else '\r- Cân nặng: ' || a.cannang || '\n' end)||";
                 str+= " (case when COALESCE(a.nhiptho,0) =0 then '\r- Nhịp thở:\n' else '\r- Nhịp thở: ' || a.nhiptho || '\n' end)|| ";
                 str+= " (case when COALESCE(a.nhietdo,0) =0 then '\r- Nhiệt độ:\n' else '\r- Nhiệt độ: ' || a.nhietdo || '\n' end)||";
-                // The string concatenation in the SQL yields null when lydo is null.
-                str+= " 'Các diễn biến:\n' || a.lydo) as dienbien,";
-                // Using || here means that when either the test part or the drug part is missing,
-                // the whole ylenh value is null.
-                str+= " (cls.ylenh || '\n' || th.ylenh) as ylenh";
+                // A null lydo is treated as empty text, so the vital signs are kept.
+                str+= " 'Các diễn biến:\n' || COALESCE(a.lydo, '')) as dienbien,";
+                // When either the test part or the drug part is missing, the other part is shown
+                // alone; ylenh is null only when both are missing.
+                str+= " COALESCE(cls.ylenh || '\n' || th.ylenh, cls.ylenh, th.ylenh) as ylenh";
                 str+= " FROM current.khambenh as a ";
                 str+= " inner join";
                 str+= " (select mabn, makb, manv, max(dakham) as dakham";
