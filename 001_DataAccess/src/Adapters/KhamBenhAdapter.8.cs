@@ -362,10 +362,11 @@ namespace DataAccess.Adapters
 
             try
             {
+                trans = bsConn.BeginTransaction();
                 string sSQL = " UPDATE " + ClsTableName.tbl_c_khambenh;
                 sSQL += " SET  xutritenga =:xutritenga, tuvankhac =:tuvankhac  ";
                 sSQL += " WHERE mabn =:mabn and makb =:makb and maphong =:maphong and COALESCE(maba,'') = '' ";
-                cmd = new NpgsqlCommand(sSQL, bsConn);
+                cmd = new NpgsqlCommand(sSQL, bsConn, trans);
                 cmd.Parameters.AddWithValue("mabn", pMaBn);
                 cmd.Parameters.AddWithValue("makb", pMaKb);
                 cmd.Parameters.AddWithValue("maphong", pMaPhong);
@@ -384,10 +385,12 @@ namespace DataAccess.Adapters
                 pTeNga["loaitenga"],  pTeNga["nguycocao"], pTeNga["capcuunang"],
                 pTeNga["chidinhchamsoc"],pTeNga["tsdiung"], pTeNga["nhiem"], pTeNga["khongnguoinha"],
                 pTeNga["khuyentat"], pTeNga["uutienhotro"], pTeNga["ycdichvu"], pTeNga["nguycotrungbinh"],pTeNga["diem"],pTeNga["thuocdiung"],"" }, trans);                
+                trans.Commit();
                 kq = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
 
