@@ -325,10 +325,10 @@ namespace DataAccess.Adapters
         #region Method tao phong CLS
         public double GetMaxStt(string pMaphong, DateTime pNgay)
         {
-            // pNgay.ToString() follows the current culture's date format, and the server must read
-            // that text as a date for the ::date comparison. Only rows in the same room on that
+            // pNgay is written as an ISO yyyy-MM-dd date, which the server reads the same way
+            // under any date style for the ::date comparison. Only rows in the same room on that
             // day count toward the maximum.
-            return PgMax("sott", ClsTableName.tbl_c_khambenh, "maphong ='" + (pMaphong ?? "").Replace("'", "''") + "' and " + ClsTableName.tbl_c_khambenh + ".ngaykcb::date = '" + pNgay.ToString() + "'");
+            return PgMax("sott", ClsTableName.tbl_c_khambenh, "maphong ='" + (pMaphong ?? "").Replace("'", "''") + "' and " + ClsTableName.tbl_c_khambenh + ".ngaykcb::date = '" + pNgay.ToString("yyyy'-'MM'-'dd", System.Globalization.CultureInfo.InvariantCulture) + "'");
         }
         #endregion
 
