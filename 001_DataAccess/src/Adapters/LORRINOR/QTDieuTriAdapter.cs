@@ -134,7 +134,7 @@ namespace DataAccess.Adapters.LORRINOR
                 // Casting to date means any visit earlier on the same calendar day is excluded, so
                 // only earlier days count. When there is no earlier visit, max returns NULL, which
                 // arrives here as DBNull.
-                strsql += "   and  (ngaydt::date) < :ngaydt";
+                strsql += "   and  (ngaydt::date) < (:ngaydt)::date";
 
                 cmd = new NpgsqlCommand(strsql, bsConn);
                 cmd.Parameters.AddWithValue("mabn", pMaBn);
