@@ -107,7 +107,7 @@ namespace DataAccess.Adapters
                 isSuccess = true;
                 trans.Commit();
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
                 trans.Rollback();
                 if (ex.ToString().Contains("lichtruc_pre_pkey"))
@@ -195,7 +195,7 @@ namespace DataAccess.Adapters
                 trans.Commit();
                 isSuccess = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
                 trans.Rollback();
                 throw ex;
@@ -253,7 +253,7 @@ namespace DataAccess.Adapters
                 trans.Commit();
                 isSuccess = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
                 trans.Rollback();
                 throw ex;
@@ -312,7 +312,7 @@ namespace DataAccess.Adapters
                 trans.Commit();
                 isSucess = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
                 trans.Rollback();
                 throw ex;
