@@ -434,7 +434,7 @@ namespace DataAccess.Adapters
                     // A true flag is stored as 1 (surgeon) and anything else as 2. GetEkip reads 1
                     // back as phauthuat and 2 as gayme, so both places must keep these two
                     // numbers.
-                    int colapt = (r["phauthuat"] != null && (bool)r["phauthuat"]) ? 1 : 2;
+                    int colapt = (r["phauthuat"] != null && r["phauthuat"] != DBNull.Value && (bool)r["phauthuat"]) ? 1 : 2;
                     command.Parameters.AddWithValue(":phauthuat", colapt);
                     command.Parameters.AddWithValue(":noitru", pNoiTru);
                     // Enlisting the command in ptrans makes these rows roll back with the caller's
