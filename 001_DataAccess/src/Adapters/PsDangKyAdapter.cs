@@ -616,7 +616,7 @@ namespace DataAccess.Adapters
                                                         hasCLS["giabh"],
                                                         pDichvu ? (Convert.ToDouble("0" + hasCLS["giadv"]) - Convert.ToDouble("0" + hasCLS["giabh"])) : 0,
                                                         pDichvu ? 1 : 0,
-                                                        pDichvu ? hasCLS["giadv"] : hasCLS["giabh"], pTaikhoan, pTenmay, pThangkt, pNamkt, pMaicd, 
+                                                        pDichvu ? hasCLS["giadv"] : (hasPs["madt"] != null ? hasPs["madt"].ToString() : "") == "06" ? hasCLS["giadan"] : hasCLS["giabh"], pTaikhoan, pTenmay, pThangkt, pNamkt, pMaicd, 
                                                         hasICD["tenviet"], 1, hasPs["tinhtrang"], "", hasCLS["bhyt"] }, trans);
 
                         // The visit code is marked issued only after every insert has succeeded,
@@ -626,6 +626,7 @@ namespace DataAccess.Adapters
                                                           new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Boolean, NpgsqlDbType.Boolean },
                                                           new object[] { strMakb, true, true }, trans);
                         trans.Commit();
+                        trans = null;
                     }
                 }
                 // This returns true even when no row was selected. An exception that is not an
@@ -634,6 +635,7 @@ namespace DataAccess.Adapters
             }
             catch (NpgsqlException ex)
             {
+                if (trans != null) { trans.Rollback(); trans = null; }
                 throw ex;
             }
             return kq;
