@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using Npgsql;
 using NpgsqlTypes;
 using LibraryApp;
@@ -123,9 +124,8 @@ namespace DataAccess.Adapters
                         string sHanDung   = row["handung"]?.ToString() ?? "";
                         string sSoLo      = row["solo"]?.ToString() ?? "";
                         // The quantity is negated so the UpdTonKho call gives back what the line
-                        // took. Converting to Int64 means a fractional quantity is handed back as
-                        // a whole number.
-                        long lSoLuong     = -Convert.ToInt64(row["soluong"]);
+                        // took. A fractional quantity is handed back as it is.
+                        double dSoLuong   = -Convert.ToDouble(row["soluong"]);
 
                         if (sTrangThai != "2" && sMaHH == pMaHangUpdate)
                         {
@@ -137,7 +137,7 @@ namespace DataAccess.Adapters
                             if (!bDaCanKho)
                             {                                                                                  
                                 UpdTonKho(pSoHD, sMaHH, dGiaVAT, dGiaXuat, sHanDung, row["visa"]?.ToString()??"", sSoLo,
-                                           lSoLuong, lSoLuong, strMaKhoCP, pThangKT, pNamKT, strTuTruc, trans);
+                                           dSoLuong, dSoLuong, strMaKhoCP, pThangKT, pNamKT, strTuTruc, trans);
                             }
 
                             UpdStatusTemp(sMaHH, pSoHD, pNgayLV, "2", "1", pModule, pTenMayWin, strMaKhoCP, strTuTruc, trans);
@@ -638,13 +638,11 @@ namespace DataAccess.Adapters
                                 double dGiaXuatct = Convert.ToDouble(rowct["giaxuat"]);
                                 string sHanDungct = rowct["handung"]?.ToString() ?? "";
                                 string sSoLoct    = rowct["solo"]?.ToString() ?? "";
-                                // This branch reads toncuoi as Int64, so a fractional balance is
-                                // cut to a whole number before the freed quantity is added.
-                                long lToncuoict   = Convert.ToInt64(rowct["toncuoi"]);
+                                double dToncuoict = Convert.ToDouble(rowct["toncuoi"]);
 
                                 if (sMaHHct == sMaHH && dGiaVATct == dGiaVAT && dGiaXuatct == dGiaXuat && sHanDungct == sHanDung && sSoLoct == sSoLo)
                                 {
-                                    rowct["toncuoi"]    = lToncuoict + dSoLuong;
+                                    rowct["toncuoi"]    = dToncuoict + dSoLuong;
                                     rowct["sltanggiam"] = dSoLuong;
                                     pDtLoHH.AcceptChanges();
                                 }
@@ -777,7 +775,7 @@ namespace DataAccess.Adapters
                     sql += " update " + ClsTableName.tbl_c_pstonkho + " set ";
                     // The quantity is written into the SQL text, not bound as a parameter, so its
                     // ToString form becomes part of the statement.
-                    sql += "      tamxuat        = (case when (COALESCE(tamxuat,0) + (" + pSoLuong.ToString() + ") > 0) then (COALESCE(tamxuat,0) + (" + pSoLuong.ToString() + ")) else 0 end)";
+                    sql += "      tamxuat        = (case when (COALESCE(tamxuat,0) + (" + pSoLuong.ToString(CultureInfo.InvariantCulture) + ") > 0) then (COALESCE(tamxuat,0) + (" + pSoLuong.ToString(CultureInfo.InvariantCulture) + ")) else 0 end)";
                     sql += " where mahh  = :mahh ";
                     sql += "   and giavat       =  :giavat ";
                     sql += "   and giaxuat      =  :giaxuat ";
@@ -797,8 +795,8 @@ namespace DataAccess.Adapters
                     // shrinks by pTonKho. Callers pass the same value for both, so xuat + toncuoi
                     // stays constant. Nothing clamps toncuoi here.
                     sql += " update " + ClsTableName.tbl_c_pstonkho + " set ";
-                    sql += "     xuat        =  COALESCE(xuat,0)    + (" + pSoLuong.ToString() + "),";
-                    sql += "     toncuoi     =  COALESCE(toncuoi,0) - (" + pTonKho.ToString() + ")";
+                    sql += "     xuat        =  COALESCE(xuat,0)    + (" + pSoLuong.ToString(CultureInfo.InvariantCulture) + "),";
+                    sql += "     toncuoi     =  COALESCE(toncuoi,0) - (" + pTonKho.ToString(CultureInfo.InvariantCulture) + ")";
                     sql += " where mahh  = :mahh ";
                     sql += "   and giavat       =  :giavat ";
                     sql += "   and giaxuat      =  :giaxuat ";
@@ -966,8 +964,8 @@ namespace DataAccess.Adapters
                 sql = " select sum(toncuoi - COALESCE(tamxuat,0)) as toncuoi "
                       + " from " + ClsTableName.tbl_c_pstonkho
                       + " where upper(mahh)  = '" + pMaHH.ToUpper().Trim().Replace("'", "") + "' "
-                      + "   and giavat       = " + pGiavat.ToString() + " "
-                      + "   and giaxuat      = " + pGiaban.ToString() + " "
+                      + "   and giavat       = " + pGiavat.ToString(CultureInfo.InvariantCulture) + " "
+                      + "   and giaxuat      = " + pGiaban.ToString(CultureInfo.InvariantCulture) + " "
                       + "   and COALESCE(handung,'') = '" + EscSql(pHandung) + "' "
                       + "   and upper(khocp) = '" + EscSql(strMaKhoCP.ToUpper()) + "' "
                       + "   and thangkt      = '" + EscSql(strThang) + "' "
@@ -981,8 +979,8 @@ namespace DataAccess.Adapters
                 sql = " select  sum(toncuoi) as toncuoi "
                       + " from " + ClsTableName.tbl_c_pstonkho
                       + " where upper(mahh)  = '" + pMaHH.ToUpper().Trim().Replace("'", "") + "' "
-                      + "   and giavat       = " + pGiavat.ToString() + " "
-                      + "   and giaxuat      = " + pGiaban.ToString() + " "
+                      + "   and giavat       = " + pGiavat.ToString(CultureInfo.InvariantCulture) + " "
+                      + "   and giaxuat      = " + pGiaban.ToString(CultureInfo.InvariantCulture) + " "
                       + "   and COALESCE(handung,'') = '" + EscSql(pHandung) + "' "
                       + "   and upper(madv) = '" + EscSql(strTuTruc.ToUpper()) + "' "
                       + "   and thangkt      = '" + EscSql(strThang) + "' "
@@ -1375,12 +1373,12 @@ namespace DataAccess.Adapters
                         double dGiaXuat = Convert.ToDouble("0" + item["giaban"]?.ToString());
 
                         string sHanDung     = item["handung"]?.ToString() ?? "";
-                        // The quantity is converted to Int64, so a fractional line gives back only
-                        // its whole part.
-                        long lSoLgHang      = -Convert.ToInt64(item["soluong"]);
+                        // The quantity is negated, so a fractional line gives back its full
+                        // amount.
+                        double dSoLgHang    = -Convert.ToDouble(item["soluong"]);
 
-                        UpdTonKho(pSoHD, pMahh, dGiaVAT, dGiaXuat, sHanDung, item["visa"]?.ToString() ?? "", item["solo"]?.ToString() ?? "", lSoLgHang,
-                                   lSoLgHang, strMaKhoCP, pThangKT, pNamKT, strTuTruc, trans);
+                        UpdTonKho(pSoHD, pMahh, dGiaVAT, dGiaXuat, sHanDung, item["visa"]?.ToString() ?? "", item["solo"]?.ToString() ?? "", dSoLgHang,
+                                   dSoLgHang, strMaKhoCP, pThangKT, pNamKT, strTuTruc, trans);
 
                         // Change "0" is passed but UpdStatusTemp only writes trangthai, so only
                         // status 2 is stored.
@@ -1744,7 +1742,7 @@ namespace DataAccess.Adapters
                         double dToncuoi   = Convert.ToDouble(row["toncuoi"]);
 
                         var drService = pDtChiTiet.NewRow();
-                        drService["mahh"] = pMaHangUpdate;
+                        drService["mahh"] = pMaHang;
                         drService["tenhh"] = pTenhh;
                         drService["theodon"] = row["theodon"];
                         drService["dvt"] = pDvt;
