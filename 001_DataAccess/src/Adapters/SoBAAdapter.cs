@@ -135,9 +135,9 @@ namespace DataAccess.Adapters
             string rs = "";
             try
             {
-                // Default isolation, unlike GetMaBA, and no release of stale reservations, so
+                // Serializable like GetMaBA, but no release of stale reservations, so
                 // abandoned temporary codes stay taken.
-                trans = bsConn.BeginTransaction();
+                trans = bsConn.BeginTransaction(IsolationLevel.Serializable);
                 string[] arrField = { "socv", "tam", "dacap" };
                 NpgsqlDbType[] arrType = { NpgsqlDbType.Varchar, NpgsqlDbType.Boolean, NpgsqlDbType.Boolean };
                 rs = GetOneValue("SELECT socv FROM " + ClsTableName.tbl_c_socv + " WHERE tam = FALSE and dacap = FALSE ORDER BY socv ASC", "socv", trans)?.ToString() ?? "";
@@ -185,8 +185,9 @@ namespace DataAccess.Adapters
             string rs = "";
             try
             {
-                // Only tam is written here; dacap in this table is left as it was.
-                trans = bsConn.BeginTransaction();
+                // Serializable like GetMaBA. Only tam is written here; dacap in this table is left
+                // as it was.
+                trans = bsConn.BeginTransaction(IsolationLevel.Serializable);
                 string[] arrField = { "soluutru", "tam" };
                 NpgsqlDbType[] arrType = { NpgsqlDbType.Varchar, NpgsqlDbType.Boolean };
                 rs = GetOneValue("SELECT soluutru FROM " + ClsTableName.tbl_c_soluutrungoai + " WHERE tam = FALSE and dacap = FALSE ORDER BY soluutru ASC", "soluutru", trans)?.ToString() ?? "";
