@@ -30,9 +30,11 @@ namespace DataAccess.Adapters
 
             try
             {
-                trans = bsConn.BeginTransaction();
-                // This read does not pass trans, so it runs outside the transaction that does the
-                // reservation.
+                // Serializable, as in SoBA.GetMaBA, so two clients cannot both take the same
+                // free code.
+                trans = bsConn.BeginTransaction(System.Data.IsolationLevel.Serializable);
+                // This read does not pass trans, but it runs on the same connection and so inside
+                // the transaction that does the reservation.
                 rs = GetOneValue("SELECT maba FROM " + TableName + " WHERE tam = FALSE and dacap = FALSE ORDER BY maba ASC", "maba")?.ToString() ?? "";
                 PgUpdate(TableName, new string[] { "maba" }, arrField, arrType, new object[] { rs, true, false }, trans);
                 trans.Commit();
@@ -74,7 +76,12 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
+            }
+            finally
+            {
+                trans.Dispose();
             }
 
             return ok;
