@@ -29,8 +29,10 @@ namespace DataAccess.Adapters
 
             try
             {
-                trans = bsConn.BeginTransaction();
-                // Read without trans; only the following PgUpdate is inside the transaction.
+                // Serializable, as in SoBA.GetMaBA, so two clients cannot both take the same
+                // free code.
+                trans = bsConn.BeginTransaction(System.Data.IsolationLevel.Serializable);
+                // Read without trans, but on the same connection and so inside the transaction.
                 rs = GetOneValue("SELECT mabn FROM " + ClsTableName.tbl_c_sobn + " WHERE tam = FALSE and dacap = FALSE ORDER BY mabn ASC", "mabn")?.ToString() ?? "";
                 PgUpdate(this.TableName, new string[] { "mabn" }, arrField, arrType, new object[] { rs, true, false }, trans);
                 trans.Commit();
@@ -69,6 +71,7 @@ namespace DataAccess.Adapters
             }
             catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
 
