@@ -33,9 +33,9 @@ namespace DataAccess.Adapters
 
             try
             {
-                // The free code is chosen before the transaction starts, so the select and the
-                // reservation are not atomic.
-                rs = GetOneValue("SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC", "makb")?.ToString() ?? "";
+                // The free code is chosen and reserved in a single statement, so concurrent
+                // callers never receive the same code.
+                rs = GetOneValue("UPDATE " + ClsTableName.tbl_c_sokb + " SET tam = TRUE WHERE makb = (SELECT makb FROM " + ClsTableName.tbl_c_sokb + " WHERE tam = FALSE and dacap = FALSE ORDER BY makb ASC LIMIT 1 FOR UPDATE SKIP LOCKED) RETURNING makb", "makb")?.ToString() ?? "";
                 // If the select throws, trans is still unset or holds an earlier transaction when
                 // the catch calls Rollback.
                 trans = bsConn.BeginTransaction();
