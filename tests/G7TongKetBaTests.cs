@@ -107,7 +107,11 @@ namespace Tests
             Assert.Equal(3m, r["soluong"]);
             Assert.Equal("09", r["muc"]);
             Assert.Equal(2, bl.GetThuoc("G7TK4", "G7KB4", "", 2).Rows.Count);
-            Assert.Single(bl.GetThuoc("G7TK4", "G7KB4", "", 1).Select("mahh = 'G7H1'"));
+            // covered items only for an insured patient category
+            Assert.Empty(bl.GetThuoc("G7TK4", "G7KB4", "", 1).Rows);
+            TestDb.Exec("DELETE FROM current.dmdoituong WHERE madt = 'G7BH'; INSERT INTO current.dmdoituong(madt, bhyt) VALUES ('G7BH', 1)");
+            TestDb.Exec("UPDATE current.pshdxn SET madt = 'G7BH' WHERE mabn = 'G7TK4'");
+            Assert.Equal("G7H1", ((System.Data.DataRow)Assert.Single(bl.GetThuoc("G7TK4", "G7KB4", "", 1).Rows))["mahh"]);
 
             TestDb.Setting("vtyt.todieutri", "0");
             Assert.Equal(2, bl.GetThuoc01BVNgay("G7TK4", "G7KB4", false, new DateTime(2026, 3, 5), 0, "", "").Rows.Count);

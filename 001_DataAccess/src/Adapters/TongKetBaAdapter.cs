@@ -440,8 +440,8 @@ namespace DataAccess.Adapters
 
         /// <summary>
         /// Updates only the course of illness and test results on an existing summary and writes a
-        /// log row with the caller's Nhatky entries. If no summary exists, nothing is written, yet
-        /// the empty transaction is still committed and the method returns true.
+        /// log row with the caller's Nhatky entries. If no summary exists, nothing is written, the
+        /// empty transaction is still committed and the method returns false.
         /// </summary>
         public bool TomTatKqCls(IEntity entity)
         {
@@ -458,7 +458,10 @@ namespace DataAccess.Adapters
                 NpgsqlDbType.Varchar, NpgsqlDbType.Varchar };
 
                 if (this.GetOneRowH("SELECT * FROM " + ClsTableName.tbl_c_tongketba + " WHERE mabn ='" + SqlText(tongketba.Mabn) + "' and maba ='" + SqlText(tongketba.Maba) + "'") == null)
-                    returnvalue = false;
+                {
+                    trans.Commit();
+                    return false;
+                }
                 else
                 {
                     this.PgUpdate(ClsTableName.tbl_c_tongketba, new string[] { "mabn", "maba" }, this.arrField, this.arrType,
@@ -1028,7 +1031,7 @@ namespace DataAccess.Adapters
                             "       WHERE dv.khoaduoc = 1 and dv.loai = 1 " +
                             "       ORDER BY hh.kho, hh.khoql, hh.manhom) as dm ON hd.mahh = dm.mahh " +
                             " WHERE dm.bhthanhtoan = 1 " +
-                            "        OR hd.bhyt NOT IN (1, 2, 3) " +
+                            "        AND hd.bhyt IN (1, 2, 3) " +
                             " ORDER BY dm.kho, dm.khoql, dm.manhom ";
                     break;
                 case 2:
