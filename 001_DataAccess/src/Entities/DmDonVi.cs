@@ -37,9 +37,8 @@ namespace DataAccess.Entities
 			decimal khoaduoc 
 		)
         {
-            // Both arguments are ignored: madv is set to "" and khoaduoc to 0 whatever the caller
-            // passes, so passing a key here has no effect.
-            this.madv = "";
+            // madv and khoaduoc are taken from the arguments; the other fields start empty or zero.
+            this.madv = madv;
             tendv = "";
             diachi = "";
             dienthoai = "";
@@ -51,7 +50,7 @@ namespace DataAccess.Entities
             vietngan = "";
             loaidv = 0;
             trangthai = 0;
-            this.khoaduoc = 0;
+            this.khoaduoc = khoaduoc;
         }
         
         /// <summary>
