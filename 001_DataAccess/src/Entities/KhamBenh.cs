@@ -385,10 +385,10 @@ namespace DataAccess.Entities
         public string Lydo
         {
             set { isChanged |= (lydo != value); lydo = value; }
-            // The reason and referral reason getters trim without a null check. The default
+            // The reason and referral reason getters return an empty string when null. The default
             // constructor sets both to an empty string, but the two-code constructor leaves them
-            // null, so reading them throws.
-            get { return lydo.TrimEnd(); }
+            // null.
+            get { return lydo != null ? lydo.TrimEnd() : string.Empty; }
         }
 
         /// <summary>
@@ -397,7 +397,7 @@ namespace DataAccess.Entities
         public string Malydocv
         {
             set { isChanged |= (malydocv != value); malydocv = value; }
-            get { return malydocv.TrimEnd(); }
+            get { return malydocv != null ? malydocv.TrimEnd() : string.Empty; }
         }
 
         /// <summary>
