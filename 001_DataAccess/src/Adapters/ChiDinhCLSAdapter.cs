@@ -2697,8 +2697,9 @@ namespace DataAccess.Adapters
                 trans.Commit();
                 pIsRet = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return pIsRet;
@@ -2763,8 +2764,9 @@ namespace DataAccess.Adapters
                 trans.Commit();
                 pIsRet = true;
             }
-            catch (NpgsqlException ex)
+            catch (Exception ex)
             {
+                trans.Rollback();
                 throw ex;
             }
             return pIsRet;
