@@ -202,14 +202,14 @@ namespace DataAccess.Adapters
             string strWhere = "";
             strWhere = strWhere + " select mahh from " + strTable + " tk ";
             strWhere = strWhere + "  where mahh = '" + SqlText(pMahh) + "' ";
-            strWhere = strWhere + "        and giavat = " + pGiavat.ToString();
-            strWhere = strWhere + "        and giaxuat = " + pGiaban.ToString();
+            strWhere = strWhere + "        and giavat = " + pGiavat.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            strWhere = strWhere + "        and giaxuat = " + pGiaban.ToString(System.Globalization.CultureInfo.InvariantCulture);
             strWhere = strWhere + "        and COALESCE(handung,'') = '" + SqlText(pHandung) + "' ";
             if (pTheoSoLo)
             {
                 strWhere = strWhere + "        and COALESCE(solo,'') = '" + SqlText(pSolo) + "' ";
             }
-            strWhere = strWhere + "        and giabhyt = " + pGiaBHYT.ToString();
+            strWhere = strWhere + "        and giabhyt = " + pGiaBHYT.ToString(System.Globalization.CultureInfo.InvariantCulture);
             strWhere = strWhere + "        and thangkt = '" + SqlText(strThang) + "'";
             strWhere = strWhere + "        and namkt   = '" + SqlText(strNam) + "'";
             strWhere = strWhere + "        and madv = '" + SqlText(strMaKhoTuTruc) + "'";
