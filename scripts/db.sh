@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Sourced by test.sh and start.sh: installs what is missing, starts (or reuses) a throwaway
 # PostgreSQL 15 cluster on 127.0.0.1:$HIS_PGPORT, recreates database $HIS_DBNAME and loads the
-# schema, 001_DataAccess/db/schema.sql. Exports HIS_DB, the connection string the tests and the
+# schema, DataAccess/db/schema.sql. Exports HIS_DB, the connection string the tests and the
 # example read.
 set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
@@ -29,6 +29,6 @@ if ! asdb "$PGBIN/pg_ctl" -D "$HIS_PGDATA" status >/dev/null 2>&1; then
 fi
 PSQL=(psql -X -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$HIS_PGPORT" -U postgres)
 "${PSQL[@]}" -d postgres -c "DROP DATABASE IF EXISTS $HIS_DBNAME WITH (FORCE)" -c "CREATE DATABASE $HIS_DBNAME"
-"${PSQL[@]}" -d "$HIS_DBNAME" -f "$ROOT/001_DataAccess/db/schema.sql" >/dev/null
+"${PSQL[@]}" -d "$HIS_DBNAME" -f "$ROOT/DataAccess/db/schema.sql" >/dev/null
 export HIS_DB="Host=127.0.0.1;Port=$HIS_PGPORT;Username=postgres;Database=$HIS_DBNAME"
 export MONO_IOMAP=all
