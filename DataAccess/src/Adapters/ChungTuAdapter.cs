@@ -352,7 +352,7 @@ namespace DataAccess.Adapters
                                             "ngayuongn", "ngayuongh", "iddienbien", "mayhct", "tenyhct", "madonthuoc", "idchidinh"};
 
                 PgInsert(TableName, arrField,new object[]{ chungtu.Sohd,chungtu.Ngayhd,chungtu.Ngaylap,chungtu.Loaixn,chungtu.Mabn,chungtu.Makh,chungtu.Madt,chungtu.Manv,chungtu.Madv,chungtu.Maphong,chungtu.Noitru,chungtu.Khochan,chungtu.Khole,chungtu.Thanhtien,chungtu.Ngayuong,
-                                                         chungtu.Taikham, chungtu.Toatutruc == 1 ? (decimal)1 : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,chungtu.Maicd,chungtu.Kqcdoan,chungtu.Maicdp,chungtu.Kqcdoanp,chungtu.Boan,chungtu.Benhnang,chungtu.Tresot,chungtu.Thobt,chungtu.Phancm,chungtu.Trekhat,
+                                                         chungtu.Taikham, chungtu.Toatutruc == 1 ? 1m : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,chungtu.Maicd,chungtu.Kqcdoan,chungtu.Maicdp,chungtu.Kqcdoanp,chungtu.Boan,chungtu.Benhnang,chungtu.Tresot,chungtu.Thobt,chungtu.Phancm,chungtu.Trekhat,
                                                          chungtu.Taikhoan,chungtu.Tenmay,chungtu.Thangkt,chungtu.Namkt,chungtu.Loaitoa,chungtu.Kho,chungtu.Tutruc,chungtu.Toatutruc,chungtu.Kyhieu,chungtu.Vat, chungtu.Thanhtienbhyt, chungtu.Giolap, chungtu.Muangoai, chungtu.Macls, chungtu.Maba, chungtu.Bant,
                                                          chungtu.Ngayuongn,chungtu.Ngayuongh, chungtu.Iddienbien,chungtu.Mayhct,chungtu.Tenyhct,chungtu.Madonthuoc, chungtu.Idchidinh}, trans);
 
@@ -368,7 +368,7 @@ namespace DataAccess.Adapters
                     {
                         PgInsert(TableName, arrField,   new object[]{ chungtu.Sohd, chungtu.Ngayhd, chungtu.Ngaylap, chungtu.Loaixn, chungtu.Madt,chungtu.Mabn,chungtu.Makh,chungtu.Khochan,chungtu.Khole,chungtu.Noitru,chungtu.Madv,
                                                                       chungtu.Maphong,chungtu.Xoa, chungtu.Thangkt,chungtu.Namkt,chungtu.Loaitoa,row["mahh"],row["giavat"],row["giaban"],row["handung"],
-                                                                      row["soluong"], row["soluong"],Math.Round(Convert.ToDouble("0" + row["thanhtien"]?.ToString()),2),chungtu.Taikhoan,chungtu.Tenmay,row["cachuong"],row["solo"],row["visa"],row["stt"],chungtu.Tutruc,chungtu.Toatutruc,Math.Round(Convert.ToDouble("0" + row["tienvat"]?.ToString()),2),chungtu.Kyhieu,chungtu.Vat,row["giakc"],row["giabhyt"],Math.Round(Convert.ToDouble("0" + row["thanhtienbhyt"]?.ToString()),2),row["bhyt"],row["thuock"],chungtu.Giolap, chungtu.Toatutruc == 1 ? (decimal)1 : chungtu.Dain,chungtu.Muangoai,chungtu.Maba,chungtu.Bant,chungtu.Iddienbien, row["sdnguonkhac"], DH2.Xml.CheckDinhSuat(row["mahh"]?.ToString() ?? "", 1), row["sang"], row["trua"], row["chieu"], row["toi"], row["lieu_dung"]}, trans);
+                                                                      row["soluong"], row["soluong"],Math.Round(Convert.ToDouble("0" + row["thanhtien"]?.ToString()),2),chungtu.Taikhoan,chungtu.Tenmay,row["cachuong"],row["solo"],row["visa"],row["stt"],chungtu.Tutruc,chungtu.Toatutruc,Math.Round(Convert.ToDouble("0" + row["tienvat"]?.ToString()),2),chungtu.Kyhieu,chungtu.Vat,row["giakc"],row["giabhyt"],Math.Round(Convert.ToDouble("0" + row["thanhtienbhyt"]?.ToString()),2),row["bhyt"],row["thuock"],chungtu.Giolap, chungtu.Toatutruc == 1 ? 1m : chungtu.Dain,chungtu.Muangoai,chungtu.Maba,chungtu.Bant,chungtu.Iddienbien, row["sdnguonkhac"], DH2.Xml.CheckDinhSuat(row["mahh"]?.ToString() ?? "", 1), row["sang"], row["trua"], row["chieu"], row["toi"], row["lieu_dung"]}, trans);
                     }
                 }
 
@@ -630,7 +630,7 @@ namespace DataAccess.Adapters
                 // The voucher is stored under the new makb (pMakb), not chungtu.Makh. Its lines
                 // follow the same rule, so the voucher belongs to the new visit.
                 PgInsert(TableName, arrField, arrType, new object[] { chungtu.Sohd, chungtu.Ngayhd, chungtu.Ngaylap, chungtu.Loaixn, chungtu.Mabn, pMakb, chungtu.Madt, chungtu.Manv, chungtu.Madv, chungtu.Maphong, chungtu.Noitru, chungtu.Khochan, chungtu.Khole, chungtu.Thanhtien,
-                                                         chungtu.Ngayuong, chungtu.Taikham, chungtu.Toatutruc == 1 ? (decimal)1 : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,chungtu.Maicd,chungtu.Kqcdoan,chungtu.Maicdp,chungtu.Kqcdoanp,chungtu.Boan,chungtu.Benhnang,chungtu.Tresot,
+                                                         chungtu.Ngayuong, chungtu.Taikham, chungtu.Toatutruc == 1 ? 1m : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,chungtu.Maicd,chungtu.Kqcdoan,chungtu.Maicdp,chungtu.Kqcdoanp,chungtu.Boan,chungtu.Benhnang,chungtu.Tresot,
                                                          chungtu.Thobt,chungtu.Phancm,chungtu.Trekhat,chungtu.Taikhoan,chungtu.Tenmay,chungtu.Thangkt,chungtu.Namkt,chungtu.Loaitoa,chungtu.Kho,chungtu.Tutruc,chungtu.Toatutruc,chungtu.Kyhieu,chungtu.Vat, chungtu.Thanhtienbhyt, chungtu.Giolap}, trans);
 
                 TableName = ClsTableName.tbl_c_pshdxn;
@@ -652,7 +652,7 @@ namespace DataAccess.Adapters
                     {
                         PgInsert(TableName, arr_field1, arr_type2,  new object[]{ chungtu.Sohd,chungtu.Ngayhd,chungtu.Ngaylap,chungtu.Loaixn,chungtu.Madt, chungtu.Mabn,pMakb,chungtu.Khochan,chungtu.Khole,chungtu.Noitru,chungtu.Madv,
                                                                       chungtu.Maphong,chungtu.Xoa,chungtu.Thangkt,chungtu.Namkt,chungtu.Loaitoa,row["mahh"],row["giavat"],row["giaban"],row["handung"],
-                                                                      row["soluong"], row["soluong"],Math.Round(Convert.ToDouble("0" + row["thanhtien"]?.ToString()),0),chungtu.Taikhoan,chungtu.Tenmay,row["cachuong"],row["solo"],row["visa"],row["stt"],chungtu.Tutruc,chungtu.Toatutruc,Math.Round(Convert.ToDouble("0" + row["tienvat"]?.ToString()),0),chungtu.Kyhieu,chungtu.Vat,row["giakc"],row["giabhyt"],Math.Round(Convert.ToDouble("0" + row["thanhtienbhyt"]?.ToString()),0),row["bhyt"],row["thuock"],chungtu.Giolap, chungtu.Toatutruc == 1 ? (decimal)1 : chungtu.Dain}, trans);
+                                                                      row["soluong"], row["soluong"],Math.Round(Convert.ToDouble("0" + row["thanhtien"]?.ToString()),0),chungtu.Taikhoan,chungtu.Tenmay,row["cachuong"],row["solo"],row["visa"],row["stt"],chungtu.Tutruc,chungtu.Toatutruc,Math.Round(Convert.ToDouble("0" + row["tienvat"]?.ToString()),0),chungtu.Kyhieu,chungtu.Vat,row["giakc"],row["giabhyt"],Math.Round(Convert.ToDouble("0" + row["thanhtienbhyt"]?.ToString()),0),row["bhyt"],row["thuock"],chungtu.Giolap, chungtu.Toatutruc == 1 ? 1m : chungtu.Dain}, trans);
                     }
                 }
 
@@ -774,7 +774,7 @@ namespace DataAccess.Adapters
                                             "boan","benhnang","tresot","thobt","phancm","trekhat","taikhoan","tenmay","thangkt","namkt","loaitoa","kho","tutruc","toatutruc", "kyhieu", "vat", "thanhtienbhyt", "giolap",
                                             "muangoai", "macls", "maba", "bant", "ngayuongn", "ngayuongh", "iddienbien", "mayhct", "tenyhct", "madonthuoc", "idchidinh"};
                 PgInsert(TableName, arrField,new object[]{ chungtu.Sohd, chungtu.Ngayhd, chungtu.Ngaylap, chungtu.Loaixn, chungtu.Mabn, chungtu.Makh, chungtu.Madt, chungtu.Manv, chungtu.Madv,chungtu.Maphong,chungtu.Noitru,
-                                                         chungtu.Khochan, chungtu.Khole, chungtu.Thanhtien, chungtu.Ngayuong, chungtu.Taikham, chungtu.Toatutruc == 1 ? (decimal)1 : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,
+                                                         chungtu.Khochan, chungtu.Khole, chungtu.Thanhtien, chungtu.Ngayuong, chungtu.Taikham, chungtu.Toatutruc == 1 ? 1m : chungtu.Dain,chungtu.Xoa,chungtu.Tienvat,chungtu.Chedoan,chungtu.Sinhhoat,chungtu.Ghichu,
                                                          chungtu.Maicd,chungtu.Kqcdoan,chungtu.Maicdp,chungtu.Kqcdoanp,chungtu.Boan,chungtu.Benhnang,chungtu.Tresot,chungtu.Thobt,chungtu.Phancm,chungtu.Trekhat,chungtu.Taikhoan,chungtu.Tenmay,
                                                          chungtu.Thangkt,chungtu.Namkt,chungtu.Loaitoa,chungtu.Kho,chungtu.Tutruc,chungtu.Toatutruc,chungtu.Kyhieu, chungtu.Vat, chungtu.Thanhtienbhyt, chungtu.Giolap,
                                                          chungtu.Muangoai, chungtu.Macls, chungtu.Maba, chungtu.Bant, chungtu.Ngayuongn,chungtu.Ngayuongh, chungtu.Iddienbien,chungtu.Mayhct,chungtu.Tenyhct,chungtu.Madonthuoc, chungtu.Idchidinh}, trans);

@@ -52,7 +52,7 @@ namespace DataAccess.Adapters
             sql += " where mabv = :mabv and cskcb= 1";
             NpgsqlCommand cmd = new NpgsqlCommand(sql, bsConn);
             // A null code is sent as an empty string, so the parameter is never a database null.
-            cmd.Parameters.Add("mabv", NpgsqlDbType.Varchar).Value = (object)pMabv ?? "";
+            cmd.Parameters.Add("mabv", NpgsqlDbType.Varchar).Value = pMabv ?? "";
             return cmd.ExecuteScalar()?.ToString() ?? "";
         }
 

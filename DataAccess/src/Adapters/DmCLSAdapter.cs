@@ -214,7 +214,7 @@ namespace DataAccess.Adapters
                 // :manv appears only in the staff-filtered SQL, so the parameter is added only in
                 // that branch.
                 if (pManv != "")
-                    this.cmd.Parameters.Add("manv", NpgsqlDbType.Varchar).Value = (object)pManv ?? "";
+                    this.cmd.Parameters.Add("manv", NpgsqlDbType.Varchar).Value = pManv ?? "";
                 this.da = new NpgsqlDataAdapter(this.cmd);
 
                 this.da.Fill(dt);
@@ -544,7 +544,7 @@ namespace DataAccess.Adapters
 			this.dt = new DataTable();
 
 			this.cmd = new NpgsqlCommand(sql, bsConn);
-			this.cmd.Parameters.Add("mapl", NpgsqlDbType.Varchar).Value = (object)pMaPl ?? "";
+			this.cmd.Parameters.Add("mapl", NpgsqlDbType.Varchar).Value = pMaPl ?? "";
 			this.da = new NpgsqlDataAdapter(this.cmd);
 			this.da.Fill(dt);
 

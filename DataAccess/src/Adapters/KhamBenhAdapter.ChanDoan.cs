@@ -618,8 +618,8 @@ namespace DataAccess.Adapters
                 cmd.Parameters.AddWithValue("mabn", pMabn);
                 // A null month or year is sent as "", which matches only rows stored with an empty
                 // value.
-                cmd.Parameters.AddWithValue("thangkt", (object)pThangKt ?? "");
-                cmd.Parameters.AddWithValue("namkt", (object)pNamKt ?? "");
+                cmd.Parameters.AddWithValue("thangkt", pThangKt ?? "");
+                cmd.Parameters.AddWithValue("namkt", pNamKt ?? "");
                 s = Convert.ToInt32("0" + cmd.ExecuteScalar()?.ToString());
             }
             catch (NpgsqlException ex)
@@ -658,8 +658,8 @@ namespace DataAccess.Adapters
                 cmd = new NpgsqlCommand(str, bsConn);
                 cmd.Parameters.AddWithValue("manv", pManv);
                 cmd.Parameters.AddWithValue("mabn", pMabn);
-                cmd.Parameters.AddWithValue("thangkt", (object)pThangKt ?? "");
-                cmd.Parameters.AddWithValue("namkt", (object)pNamKt ?? "");
+                cmd.Parameters.AddWithValue("thangkt", pThangKt ?? "");
+                cmd.Parameters.AddWithValue("namkt", pNamKt ?? "");
                 s = Convert.ToInt32("0" + cmd.ExecuteScalar()?.ToString());
             }
             catch (NpgsqlException ex)

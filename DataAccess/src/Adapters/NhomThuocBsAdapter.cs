@@ -79,12 +79,12 @@ namespace DataAccess.Adapters
                     PgInsert(TableName, arrField, arrType, new[] { row["manhom"], row["tennhom"], nhomthuocbs.Manv, row["stt"] }, trans);
                 }
 
-                (trans).Commit();
+                trans.Commit();
                 flag = true;
             }
             catch (Exception ex)
             {
-                (trans).Rollback();
+                trans.Rollback();
                 throw ex;
             }
             return flag;
@@ -98,12 +98,12 @@ namespace DataAccess.Adapters
                 trans = bsConn.BeginTransaction();
                 nhomthuocbs = (NhomThuocBs)entity;
                 PgDelete(TableName, "manv", nhomthuocbs.Manv, trans);
-                (trans).Commit();
+                trans.Commit();
                 flag = true;
             }
             catch (Exception ex)
             {
-                (trans).Rollback();
+                trans.Rollback();
                 throw ex;
             }
             return flag;

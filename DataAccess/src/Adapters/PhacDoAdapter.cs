@@ -32,7 +32,7 @@ namespace DataAccess.Adapters
                 cmd.Parameters.Add(new NpgsqlParameter("maicd", NpgsqlDbType.Varchar)).Value = pMaicd;
                 cmd.Parameters.Add(new NpgsqlParameter("trangthai", NpgsqlDbType.Numeric)).Value = pTrangThai;
                 cmd.ExecuteNonQuery();
-                (trans).Commit();
+                trans.Commit();
                 flag = true;
             }
             catch (Exception ex)
