@@ -27,16 +27,14 @@ namespace BusinessLogic
 
        public DataTable GetDmPhong(string pMaDv)
        {
-           DataTable dt = objDmPhongAdapter.GetDmPhong(pMaDv);
-           return dt;
+           return objDmPhongAdapter.GetDmPhong(pMaDv);
        }
        /// <summary>
        /// Same unit filter as GetDmPhong, but the adapter picks the kiosk room list.
        /// </summary>
        public DataTable GetDmPhongKiosk(string pMaDv)
        {
-           DataTable dt = objDmPhongAdapter.GetDmPhongKiosk(pMaDv);
-           return dt;
+           return objDmPhongAdapter.GetDmPhongKiosk(pMaDv);
        }
        /// <summary>
        /// Passes the flag straight through; no check that it is 0 or 1 is made here.
@@ -47,8 +45,7 @@ namespace BusinessLogic
        }
        public string GetDmPhongBySoPhong(string pSoPhong)
        {
-           string rs = objDmPhongAdapter.GetDmPhongBySoPhong(pSoPhong);
-           return rs;
+           return objDmPhongAdapter.GetDmPhongBySoPhong(pSoPhong);
        }
 
        /// <summary>
@@ -95,8 +92,7 @@ namespace BusinessLogic
 
        public string GetTenPhong(string pMaphong)
        {
-           string rs = objDmPhongAdapter.GetTenPhong(pMaphong);
-           return rs;
+           return objDmPhongAdapter.GetTenPhong(pMaphong);
        }
 
        /// <summary>
@@ -105,8 +101,7 @@ namespace BusinessLogic
        /// </summary>
        public ArrayList GetTenPhong(string pMaphong, bool pKiemTrangThai)
        {
-           ArrayList al = objDmPhongAdapter.GetTenPhong(pMaphong, pKiemTrangThai);
-           return al;
+           return objDmPhongAdapter.GetTenPhong(pMaphong, pKiemTrangThai);
        }
 
        /// <summary>
@@ -114,25 +109,21 @@ namespace BusinessLogic
        /// </summary>
        public ArrayList GetTenPhong(string pMaphong, string pMaDv)
        {
-           ArrayList al = objDmPhongAdapter.GetTenPhong(pMaphong, pMaDv);
-           return al;
+           return objDmPhongAdapter.GetTenPhong(pMaphong, pMaDv);
        }
 
        public string dichVu(string pMaphong)
        {
-           string rs = objDmPhongAdapter.dichVu(pMaphong);
-           return rs;
+           return objDmPhongAdapter.dichVu(pMaphong);
        }
 
        public string loaiPhong(string pMaphong)
        {
-           string rs = objDmPhongAdapter.loaiPhong(pMaphong);
-           return rs;
+           return objDmPhongAdapter.loaiPhong(pMaphong);
        }
        public Hashtable GetLoaPhat(string pMaphong)
        {
-           Hashtable ht = objDmPhongAdapter.GetLoaPhat(pMaphong);
-           return ht;
+           return objDmPhongAdapter.GetLoaPhat(pMaphong);
        }
        /// <summary>
        /// Like GetLoaPhat, but narrowed to one examination desk of the room.
@@ -146,35 +137,29 @@ namespace BusinessLogic
        /// </summary>
        public Hashtable GetLoaPhat_SottMin(string pMaphong)
        {
-           Hashtable ht = objDmPhongAdapter.GetLoaPhat_SottMin(pMaphong);
-           return ht;
+           return objDmPhongAdapter.GetLoaPhat_SottMin(pMaphong);
        }
        public Hashtable GetLoaPhat_SottMax(string pMaphong)
        {
-           Hashtable ht = objDmPhongAdapter.GetLoaPhat_SottMax(pMaphong);
-           return ht;
+           return objDmPhongAdapter.GetLoaPhat_SottMax(pMaphong);
        }
        public string GetThanNhanTao(string pMaphong)
        {
-           string rs = objDmPhongAdapter.GetThanNhanTao(pMaphong);
-           return rs;
+           return objDmPhongAdapter.GetThanNhanTao(pMaphong);
        }
        public string GetOPC(string pMaphong)
        {
-           string rs = objDmPhongAdapter.GetOPC(pMaphong);
-           return rs;
+           return objDmPhongAdapter.GetOPC(pMaphong);
        }
 
        public string GetKhoaKB(string pMaphong)
        {
-           string rs = objDmPhongAdapter.GetKhoaKB(pMaphong);
-           return rs;
+           return objDmPhongAdapter.GetKhoaKB(pMaphong);
        }
 
        public string GetKBChuyenKhoa(string maphong)
        {
-           string rs = objDmPhongAdapter.GetKBChuyenKhoa(maphong);
-           return rs;
+           return objDmPhongAdapter.GetKBChuyenKhoa(maphong);
        }
     }
 }

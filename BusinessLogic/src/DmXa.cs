@@ -31,16 +31,14 @@ namespace BusinessLogic
         /// </summary>
         public Hashtable GetDiaPhuong(string pViettat, string pMaxa)
         {
-            Hashtable ht = objXaAdapter.GetDiaPhuong(pViettat,pMaxa);
-            return ht;
+            return objXaAdapter.GetDiaPhuong(pViettat,pMaxa);
         }
         /// <summary>
         /// Same return type as above, but keyed by patient code.
         /// </summary>
         public Hashtable GetDiaPhuong(string pMabn)
         {
-            Hashtable ht = objXaAdapter.GetDiaPhuong(pMabn);
-            return ht;
+            return objXaAdapter.GetDiaPhuong(pMabn);
         }
     }
 }

@@ -106,20 +106,17 @@ namespace DataAccess.Adapters
 
         public bool InsGoiBenh(IEntity entity)
         {
-            bool output = false;
-            return output;
+            return false;
         }
         #region Update
         public bool Update(IEntity  entity)
         {
-            bool output = false;
-            return output;
+            return false;
         }
         #endregion
         public bool Delete(IEntity  entity)
         {
-            bool output = false;
-            return output;
+            return false;
         }
 
    }

@@ -311,8 +311,7 @@ namespace DataAccess.Adapters
         }
         public bool Update(IEntity entity)
         {
-            bool bolReturn = false;
-            return bolReturn;
+            return false;
         }
         /// <summary>
         /// Undoes a transfer in one transaction: removes the current transfer into the room, the

@@ -34,8 +34,7 @@ namespace DataAccess.Adapters
 
         public bool InsGoiBenh(IEntity entity)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public bool Delete(IEntity entity)

@@ -1221,8 +1221,7 @@ namespace DataAccess.Adapters
             mSql += " WHERE makb = :makb";
             cmd = new NpgsqlCommand(mSql, bsConn);
             cmd.Parameters.Add(new NpgsqlParameter("makb", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMakb ?? "";
-            System.Collections.Hashtable htable = ReadOneRow(cmd);
-            return htable;
+            return ReadOneRow(cmd);
         }
 
         public bool UpdateDiaChi(string pMabn, string pMaxa, string pDiachi, string pCmnd, System.Nullable<DateTime> pNgayCap, string pNoiCap)
@@ -1752,8 +1751,7 @@ namespace DataAccess.Adapters
             mSql += " WHERE bn.mabn = :mabn";
             cmd = new NpgsqlCommand(mSql, bsConn);
             cmd.Parameters.Add(new NpgsqlParameter("mabn", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = pMabn ?? "";
-            System.Collections.Hashtable htRow = ReadOneRow(cmd);
-            return htRow;
+            return ReadOneRow(cmd);
         }
 
         public bool UpdateDieuChuyen(string pMaPhongOld, string pMaPhong, System.Data.DataTable dt, string pTenPhong, string pTenMay, string pTenMayW,

@@ -32,20 +32,17 @@ namespace DataAccess.Adapters
 
         public bool InsGoiBenh(IEntity entity)
         {
-            var val = false;
-            return val;
+            return false;
         }
 
         public bool Update(IEntity entity)
         {
-            var val = false;
-            return val;
+            return false;
         }
 
         public bool Delete(IEntity entity)
         {
-            var val = false;
-            return val;
+            return false;
         }
     }
 }

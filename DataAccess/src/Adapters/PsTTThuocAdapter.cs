@@ -58,8 +58,7 @@ namespace DataAccess.Adapters
         {
             // Quotes are doubled to keep the level inside the SQL literal; a null level becomes
             // ''.
-            string findTenCapDo = Find("diengiai", ClsTableName.tbl_dmcapdo, "capdo = '" + pCapdo?.Replace("'", "''") + "'")?.ToString() ?? "";
-            return findTenCapDo;
+            return Find("diengiai", ClsTableName.tbl_dmcapdo, "capdo = '" + pCapdo?.Replace("'", "''") + "'")?.ToString() ?? "";
         }
 
 

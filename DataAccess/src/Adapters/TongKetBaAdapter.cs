@@ -612,8 +612,7 @@ namespace DataAccess.Adapters
                 sql += "       order by hh.kho, hh.khoql, hh.manhom "
                     + "       ) as dm ON hd.mahh = dm.mahh "
                     + "  ORDER BY hd.ngaykcb desc";
-                System.Data.DataTable dataTable = this.GetTable(sql);
-                return dataTable;
+                return this.GetTable(sql);
             }
             catch (Exception ex)
             {
@@ -702,8 +701,7 @@ namespace DataAccess.Adapters
                 + "       AND ls.xoa != 1 "
                 + "       AND ls.noitru = 0 "
                 + " ORDER BY ls.ngaykcb desc";
-            System.Data.DataTable dataTable = this.GetTable(sql);
-            return dataTable;
+            return this.GetTable(sql);
         }
 
         /// <summary>
@@ -841,8 +839,7 @@ namespace DataAccess.Adapters
                 + "       order by hh.kho, hh.khoql, hh.manhom "
                 + "       ) as dm ON hd.mahh = dm.mahh and hd.khochan = dm.makho "
                 + "  ORDER BY hd.sohd, hd.stt";
-            System.Data.DataTable dataTable = this.GetTable(sql);
-            return dataTable;
+            return this.GetTable(sql);
         }
 
         /// <summary>
@@ -918,8 +915,7 @@ namespace DataAccess.Adapters
                 + "       AND date_part('month', ls.ngaykcb) = " + pNgay.Month.ToString()
                 + "       AND date_part('year', ls.ngaykcb)  = " + pNgay.Year.ToString()
                 + "       AND coalesce(ls.iddienbien, '') = '" + SqlText(pIdDienBien) + "'";
-            System.Data.DataTable dataTable = this.GetTable(sql);
-            return dataTable;
+            return this.GetTable(sql);
         }
 
         /// <summary>
@@ -1085,8 +1081,7 @@ namespace DataAccess.Adapters
                     break;
             }
 
-            System.Data.DataTable dataTable = this.GetTable(sql);
-            return dataTable;
+            return this.GetTable(sql);
         }
 
         /// <summary>
@@ -1223,8 +1218,7 @@ namespace DataAccess.Adapters
                             "       AND dm.kho != 'CV' ";
                     break;
             }
-            System.Data.DataTable dataTable = this.GetTable(sql);
-            return dataTable;
+            return this.GetTable(sql);
         }
 
         /// <summary>
