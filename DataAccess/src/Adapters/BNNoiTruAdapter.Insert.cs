@@ -201,7 +201,7 @@ namespace DataAccess.Adapters
                 // failure.
                 trans = bsConn.BeginTransaction();
                 //Thêm mới Bnnoitru
-                string[] fiedls = new[]
+                string[] fields = new[]
                 {
                     "mabn",
                     "makb",
@@ -270,7 +270,7 @@ namespace DataAccess.Adapters
                     "bangay",
                     "sdnguonkhac"
                 };
-                // Values must stay in the same order as fiedls, one per column. makb is the newly
+                // Values must stay in the same order as fields, one per column. makb is the newly
                 // allocated examination number when pBant is set; otherwise it is the one supplied
                 // on the entity. maba is the internal number when pMaBaNoiBo is 1, and the public
                 // record number for any other value. Khambenh lookups on a Hashtable return null
@@ -414,7 +414,7 @@ namespace DataAccess.Adapters
                 };
                 // This inserts the inpatient admission row. It must come after the allocation so
                 // that maba and makb hold their final values.
-                PgInsert(ClsTableName.tbl_c_bnnoitru, fiedls, values, trans);
+                PgInsert(ClsTableName.tbl_c_bnnoitru, fields, values, trans);
                                 //----END thêm mới Bnnoitru
 
 

@@ -47,7 +47,7 @@ namespace DataAccess.Adapters
         /// <returns></returns>
         public Hashtable KtBANoiTru(string pMabn)
         {
-            Hashtable jmptbl = new Hashtable();
+            Hashtable htRow = new Hashtable();
             try
             {
 
@@ -75,17 +75,17 @@ namespace DataAccess.Adapters
                     {
                         // Column names are used as keys. A repeated name would make Hashtable.Add
                         // throw, and the catch then returns null.
-                        jmptbl.Add(dt.Columns[i].ColumnName, dt.Rows[0][i]);
+                        htRow.Add(dt.Columns[i].ColumnName, dt.Rows[0][i]);
                     }
                 }
-                else jmptbl = null;
+                else htRow = null;
 
             }
             catch
             {
-                jmptbl = null;
+                htRow = null;
             }
-            return jmptbl;
+            return htRow;
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace DataAccess.Adapters
         /// <returns></returns>
         public Hashtable KtTrungMaBnMaBa(string pMabn, string pMaba)
         {
-            Hashtable jmptbl = new Hashtable();
+            Hashtable htRow = new Hashtable();
             try
             {
 
@@ -204,17 +204,17 @@ namespace DataAccess.Adapters
                 {
                     for (int i = 0; i < dt.Columns.Count; i++)
                     {
-                        jmptbl.Add(dt.Columns[i].ColumnName, dt.Rows[0][i]);
+                        htRow.Add(dt.Columns[i].ColumnName, dt.Rows[0][i]);
                     }
                 }
-                else jmptbl = null;
+                else htRow = null;
 
             }
             catch
             {
-                jmptbl = null;
+                htRow = null;
             }
-            return jmptbl;
+            return htRow;
         }
 
         /// <summary>

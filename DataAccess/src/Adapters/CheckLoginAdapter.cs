@@ -32,7 +32,7 @@ namespace DataAccess.Adapters
         }
 
         public bool CheckKetChuyen(string pThang) {
-           bool ooutput = false;
+           bool output = false;
            string sql = "select * from " + ClsTableName.tbl_thangkt + " where  ketchuyen = TRUE  and thang = E'" + EscapeSql(pThang) + "'";
 
            Hashtable hstbl = GetOneRowH(sql);
@@ -40,14 +40,14 @@ namespace DataAccess.Adapters
            // Any returned row means the month is carried forward; a null or empty result counts as
            // not carried forward.
            if (hstbl != null && hstbl.Count > 0)
-               ooutput = true;
+               output = true;
            else
-               ooutput = false;
-           return ooutput;
+               output = false;
+           return output;
        }
         public bool CheckKhoaNgay(string pThang, DateTime pNgay)
         {
-              bool ooutput = false;
+              bool output = false;
            string str = "ngay";
            string sql;
 
@@ -63,27 +63,27 @@ namespace DataAccess.Adapters
            Hashtable hstbl = GetOneRowH(sql, str, pNgay);
 
            if (hstbl != null && hstbl.Count > 0)
-               ooutput = true;
+               output = true;
            else
-               ooutput = false;
-           return ooutput;
+               output = false;
+           return output;
         }
         public bool CheckKhoaThang(string pThang)
         {
-              bool ooutput = false;
+              bool output = false;
            string sql = "select * from " + ClsTableName.tbl_thangkt + " where  dakhoa = TRUE  and thang = E'" + EscapeSql(pThang) + "'";
 
            Hashtable hstbl = GetOneRowH(sql);
 
            if (hstbl != null && hstbl.Count > 0)
-               ooutput = true;
+               output = true;
            else
-               ooutput = false;
-           return ooutput;
+               output = false;
+           return output;
         }
         public bool CheckDungNgayThang(string pThang, DateTime pNgay)
         {
-           bool ooutput = false;
+           bool output = false;
            string sql;
 
            string str = "ngay";
@@ -96,11 +96,11 @@ namespace DataAccess.Adapters
            Hashtable hstbl = GetOneRowH(sql, str, pNgay);
 
            if (hstbl != null && hstbl.Count > 0)
-               ooutput = true;
+               output = true;
            else
-               ooutput = false;
+               output = false;
 
-           return ooutput;
+           return output;
         }
 
 

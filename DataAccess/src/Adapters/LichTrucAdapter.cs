@@ -285,7 +285,7 @@ namespace DataAccess.Adapters
         }
         public bool UpdatePhong(string pMadv_cu, string pMaphong_cu, IEntity entity)
         {
-            bool isSucess = false;
+            bool isSuccess = false;
             try
             {
                 trans = bsConn.BeginTransaction();
@@ -310,14 +310,14 @@ namespace DataAccess.Adapters
                 cmd.Transaction = trans;
                 cmd.ExecuteNonQuery();
                 trans.Commit();
-                isSucess = true;
+                isSuccess = true;
             }
             catch (Exception ex)
             {
                 trans.Rollback();
                 throw ex;
             }
-            return isSucess;
+            return isSuccess;
         }
     }
 }

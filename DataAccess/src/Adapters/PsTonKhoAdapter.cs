@@ -1239,11 +1239,11 @@ namespace DataAccess.Adapters
                     TableName = ClsTableName.tbl_c_tkdatatemp;
 
                     string[] arrString = { "sohd", "loaixn", "module", "tenmaywin", "mahh", "soluong" };
-                    object[] arrOjb    = { pSohd, strLoaixn, pModule, pTenMayWin, pMaHH, pSoLuong };
+                    object[] arrObj    = { pSohd, strLoaixn, pModule, pTenMayWin, pMaHH, pSoLuong };
 
                     // The delete matches on soluong too, so only the temp row of exactly this
                     // reservation is removed.
-                    PgDelete(TableName, arrString, arrOjb, trans);
+                    PgDelete(TableName, arrString, arrObj, trans);
 
                     return false;
                 }
@@ -1312,9 +1312,9 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_c_tkdatatemp;
 
                 string[] arrString = { "sohd", "loaixn", "module", "tenmaywin" };
-                object[] arrOjb    = { pSoHD, strLoaixn, pModule, pTenMayWin };
+                object[] arrObj    = { pSoHD, strLoaixn, pModule, pTenMayWin };
 
-                PgDelete(TableName, arrString, arrOjb, trans);
+                PgDelete(TableName, arrString, arrObj, trans);
 
                 trans.Commit();
             }
@@ -1338,9 +1338,9 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_c_tkdatatemp;
 
                 string[] arrString = { "sohd", "loaixn", "module", "tenmaywin" };
-                object[] arrOjb    = { pSoHD, strLoaixn, pModule, pTenMayWin };
+                object[] arrObj    = { pSoHD, strLoaixn, pModule, pTenMayWin };
 
-                PgDelete(TableName, arrString, arrOjb, trans);
+                PgDelete(TableName, arrString, arrObj, trans);
 
                 trans.Commit();
             }
@@ -1950,9 +1950,9 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_c_tkdatatemp;
 
                 string[] arrString = { "sohd", "loaixn", "module", "tenmaywin" };
-                object[] arrOjb    = { pSoHD, strLoaixn, pModule, pTenMayWin };
+                object[] arrObj    = { pSoHD, strLoaixn, pModule, pTenMayWin };
 
-                PgDelete(TableName, arrString, arrOjb, trans);
+                PgDelete(TableName, arrString, arrObj, trans);
 
                 trans.Commit();
             }
@@ -1976,9 +1976,9 @@ namespace DataAccess.Adapters
                 TableName = ClsTableName.tbl_c_tkdatatemp;
 
                 string[] arrString = { "sohd", "loaixn", "module", "tenmaywin" };
-                object[] arrOjb    = { pSoHD, strLoaixn, pModule, pTenMayWin };
+                object[] arrObj    = { pSoHD, strLoaixn, pModule, pTenMayWin };
 
-                PgDelete(TableName, arrString, arrOjb, trans);
+                PgDelete(TableName, arrString, arrObj, trans);
 
                 trans.Commit();
             }
