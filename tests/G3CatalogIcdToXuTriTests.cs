@@ -6,7 +6,7 @@ using static Tests.G3Seed;
 
 namespace Tests
 {
-    public class G3CatalogTests2
+    public class G3CatalogIcdToXuTriTests
     {
         [Fact]
         public void G3_DmICD_1_icd_and_protocol_lists()
