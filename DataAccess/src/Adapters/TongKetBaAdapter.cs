@@ -458,10 +458,7 @@ namespace DataAccess.Adapters
                 NpgsqlDbType.Varchar, NpgsqlDbType.Varchar };
 
                 if (this.GetOneRowH("SELECT * FROM " + ClsTableName.tbl_c_tongketba + " WHERE mabn ='" + SqlText(tongketba.Mabn) + "' and maba ='" + SqlText(tongketba.Maba) + "'") == null)
-                {
-                    trans.Commit();
-                    return false;
-                }
+                    returnvalue = false;
                 else
                 {
                     this.PgUpdate(ClsTableName.tbl_c_tongketba, new string[] { "mabn", "maba" }, this.arrField, this.arrType,
@@ -473,10 +470,10 @@ namespace DataAccess.Adapters
                     new NpgsqlDbType[] { NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Timestamp },
                     new object[] { tongketba.Nhatky["taikhoan"], tongketba.Nhatky["tenmay"],tongketba.Nhatky["module"],
                     tongketba.Nhatky["tacvu"],tongketba.Nhatky["noidung"], GetTimeSystem()}, this.trans);
+                    returnvalue = true;
                 }                    
 
                 trans.Commit();
-                returnvalue = true;
             }
             catch (Exception ex)
             {
