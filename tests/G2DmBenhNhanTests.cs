@@ -81,10 +81,11 @@ namespace Tests
             Register("G2BN2", "G2KB2", "G2P2");
             TestDb.Exec("DELETE FROM current.pskhamsk WHERE mabn = 'G2BN2'; INSERT INTO current.pskhamsk(mabn, makb) VALUES ('G2BN2', 'G2KB2')");
             TestDb.Exec("DELETE FROM current.nhatky WHERE taikhoan = 'G2TK2'");
+            BusinessLogic.DmBenhNhan bn = null;
             foreach (var mabvbh in new[] { "G2", "77127" })
             {
                 TestDb.Setting("mabvbh", mabvbh);
-                var bn = new BusinessLogic.DmBenhNhan();
+                bn = new BusinessLogic.DmBenhNhan();
                 bn.benhnhan.Mabn = "G2BN2"; bn.benhnhan.Ten = "Sua"; bn.benhnhan.Ngaysinh = new DateTime(1991, 2, 3); bn.benhnhan.NhomMau = "A";
                 var ps = new Hashtable();
                 foreach (var k in "tuoi dvttuoi loaiqh hotenqh dienthoaiqh diachiqh huyetap nhiptho chieucao vongdau vongnguc cannang nhietdo loaibn fio2".Split(' ')) ps[k] = DBNull.Value;
@@ -98,6 +99,11 @@ namespace Tests
             Assert.Equal(90m, TestDb.Scalar("SELECT mach FROM current.psdangky WHERE mabn = 'G2BN2' AND makb = 'G2KB2'"));
             Assert.Equal("12", TestDb.Scalar("SELECT hb::text FROM current.khambenh WHERE mabn = 'G2BN2' AND makb = 'G2KB2' AND mach = 90"));
             Assert.Equal(2L, TestDb.Scalar("SELECT count(*) FROM current.nhatky WHERE taikhoan = 'G2TK2'"));
+            // The same form then registers a new patient with all its fields.
+            Clean("G2BN2B");
+            bn.benhnhan.Mabn = "G2BN2B"; bn.benhnhan.Dienthoai = "0912"; bn.benhnhan.Psdangky = null; bn.benhnhan.Dmthebhyt = new object[] { "G2BN2B", "" };
+            Assert.True(bn.AddBenhNhan());
+            Assert.Equal("0912", TestDb.Scalar("SELECT dienthoai FROM current.dmbenhnhan WHERE mabn = 'G2BN2B' AND ten = 'Sua'"));
         }
 
         [Fact]
@@ -121,6 +127,10 @@ namespace Tests
             var bn = new BusinessLogic.DmBenhNhan();
             Assert.True(bn.UpdateDiaChi("G2BN4", "G2XA", "1 Le Loi", "G2CMND", null, "HN"));
             Assert.Equal("G2CMND", TestDb.Scalar("SELECT cmnd FROM current.dmbenhnhan WHERE mabn = 'G2BN4' AND diachi = '1 Le Loi' AND ngaycap IS NULL"));
+            Clean("G2BN4B");
+            bn.benhnhan.Mabn = "G2BN4B"; bn.benhnhan.Ten = "Moi"; bn.benhnhan.Dmthebhyt = new object[] { "G2BN4B", "" };
+            Assert.True(bn.AddBenhNhan()); // a new patient on the same form after the address edit
+            Assert.Equal("Moi", TestDb.Scalar("SELECT ten FROM current.dmbenhnhan WHERE mabn = 'G2BN4B'"));
             var sh = new Hashtable { { "nhom_mau", "O" }, { "huyetap", "120/80" }, { "mach", 70 }, { "nhiptho", 18 }, { "chieucao", 170 }, { "vongdau", DBNull.Value },
                                      { "vongnguc", DBNull.Value }, { "cannang", 60 }, { "nhietdo", 37 }, { "hb", 13 }, { "fio2", 21 } };
             Assert.True(bn.UpdateSinhHieu("G2BN4", "G2KB4", sh));

@@ -210,8 +210,10 @@ namespace Tests
             var e = bl.chidinhcls;
             e.Ngayxoa = D; e.Manv = ""; e.Idchidinh = "";
             e.Macls = "G5XN5"; e.Stt = 1;
+            Q("INSERT INTO current.pssinhthiet(mabn, makb, macls) VALUES ('G5A5', 'G5A5K', 'G5XN5')");
             Assert.True(bl.Delete());
-            // The performed order is still live: the visit keeps waiting for results.
+            // The performed order is still live, with its biopsy form: the visit keeps waiting for results.
+            Assert.Equal(1L, S("SELECT count(*) FROM current.pssinhthiet WHERE mabn = 'G5A5'"));
             Assert.Equal(new object[] { 2m, 1m }, One(TestDb.Table("SELECT dakham, cls FROM current.khambenh WHERE mabn = 'G5A5' AND ngaykcb = :p0", D)).ItemArray);
             e.Macls = "G5KB5"; e.Stt = 2; e.Ngayxoa = new DateTime(2026, 12, 8);
             Assert.True(bl.Delete());
@@ -223,9 +225,13 @@ namespace Tests
             Entity(bl, "G5A6", Rows(1, "G5XN5/XN"));
             Assert.True(bl.Insert(""));
             Assert.Equal(new object[] { 2m, 1m }, One(TestDb.Table("SELECT dakham, cls FROM current.khambenh WHERE mabn = 'G5A6'")).ItemArray);
+            // An order of an earlier visit in the same room does not count for this one.
+            Q("INSERT INTO current.chidinhcls(mabn, makb, maphong, macls, xoa, dathu) VALUES ('G5A6', 'G5A6J', 'G5P', 'G5XN5', 0, 0)");
+            Q("INSERT INTO current.pssinhthiet(mabn, makb, macls) VALUES ('G5A6', 'G5A6K', 'G5XN5')");
             e.Ngayxoa = D; e.Manv = ""; e.Idchidinh = ""; e.Macls = "G5XN5"; e.Stt = 1;
             Assert.True(bl.Delete());
             Assert.Equal(new object[] { 1m, 0m }, One(TestDb.Table("SELECT dakham, cls FROM current.khambenh WHERE mabn = 'G5A6'")).ItemArray);
+            Assert.Equal(0L, S("SELECT count(*) FROM current.pssinhthiet WHERE mabn = 'G5A6'"));
         }
 
         [Fact]

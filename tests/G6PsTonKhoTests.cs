@@ -97,6 +97,12 @@ namespace Tests
             Assert.Equal(3m, TestDb.Scalar("SELECT soluong FROM current.tkdatatemp WHERE sohd = 'G6T3'"));
             cab.AddHangHoaWhenUpdateTT(false, "E", day, "G6T4", "G6KB", "", "G6K1", "G6 Amox", "viên", 1, "uống", 1, cab.GetCacLoHangHoaTT("G6K1", "G6TT8", "08", "2026"), Grid(), "G6MOD", "G6WIN", "08", "2026");
             Assert.Equal(1m, TestDb.Scalar("SELECT soluong FROM current.tkdatatemp WHERE sohd = 'G6T4'"));
+            // the same item added again replaces the open line, also when a DB store code is set
+            var cabDb = new BusinessLogic.PsTonKho("G6BV", "08", "2026", "xbb", "", "", 1, "G6M", "G6DB", "G6TT8");
+            DataTable g4 = Grid();
+            for (int i = 0; i < 2; i++)
+                cabDb.AddHangHoaWhenUpdateTT(false, "E", day, "G6T4B", "G6KB", "", "G6K1", "G6 Amox", "viên", 1, "uống", 1, cabDb.GetCacLoHangHoaTT("G6K1", "G6TT8", "08", "2026"), g4, "G6MOD", "G6WIN", "08", "2026");
+            Assert.Equal(1L, TestDb.Scalar("SELECT count(*) FROM current.tkdatatemp WHERE sohd = 'G6T4B' AND trangthai = '1'"));
             Assert.Equal(0m, Stock("tamxuat", "A")); // stock untouched while editing
         }
 

@@ -197,7 +197,11 @@ namespace Tests
             Assert.True(bl.Update());
             Assert.Equal("B2", Q("SELECT buong FROM current.bnnoitru WHERE mabn = 'G7N3'"));
             bl.bnnoitru.Soba = new object[] { "G7B001", false, false, "", Vv };
-            Assert.True(bl.Delete(0, false, false));
+            // A ward-stock voucher tagged for return goes back to the visit with its line.
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, noitru, kyhieu, toatutruc, tenkhbl, loaitoa, dathu, xoa) VALUES ('G7S3T', 'G7N3', 'G7B001', 1, '', 1, 'TVT', 0, 0, 0)");
+            X("INSERT INTO current.pshdxn(sohd, mabn, makh, noitru, kyhieu, toatutruc, loaitoa, soctvp, xoa) VALUES ('G7S3T', 'G7N3', 'G7B001', 1, '', 1, 0, '', 0)");
+            Assert.True(bl.Delete(1, false, false));
+            Assert.Equal("G7K3 TVT", Q("SELECT makh || ' ' || kyhieu FROM current.pshdxn WHERE sohd = 'G7S3T'"));
             Assert.Equal(0L, Q("SELECT count(*) FROM current.bnnoitru WHERE mabn = 'G7N3'"));
             Assert.Equal(false, Q("SELECT dacap FROM current.soba WHERE maba = 'G7B001'"));
             Assert.Equal(1m, Q("SELECT dakham FROM current.khambenh WHERE mabn = 'G7N3'"));
@@ -316,6 +320,8 @@ namespace Tests
             X("UPDATE current.bnnoitru SET bant = 0, madv = 'G7D5' WHERE mabn = 'G7M7'");
             X("INSERT INTO current.chungtu(sohd, mabn, makh, maba, loaixn, ngayuong, thangkt, namkt, xoa) VALUES ('G7S7', 'G7N7', 'G7K7', 'G7A7', 'xbb', 5, '04', '2026', 0)");
             X("INSERT INTO current.qtdieutri(mabn, makb, maba, ngaygio) VALUES ('G7M7', 'G7L7', 'G7B7', :p0)", Vv);
+            X("UPDATE current.bnnoitru SET ngaykcb = :p0 WHERE mabn = 'G7M7'", Vv);
+            X("INSERT INTO current.chungtu(sohd, mabn, makh, maba, loaixn, ngayuong, ngaylap, thangkt, namkt, xoa) VALUES ('G7S7B', 'G7M7', 'G7B7', 'G7B7', 'xbb', 3, :p0, '04', '2026', 0)", Vv);
             var bl = new BusinessLogic.BNNoiTru();
             var dt = bl.GetDSBenhNhanNgoaiTru("G7D5", "04", "2026", Vv.Date, false, false, false, true);
             Assert.Single(dt.Rows);
@@ -328,6 +334,7 @@ namespace Tests
             Assert.Single(q.Rows);
             Assert.Equal("G7B7", q.Rows[0]["maba"]);
             Assert.Equal(1, q.Rows[0]["dakham"]);
+            Assert.Equal("05/04/2026", q.Rows[0]["ngayhetthuoc"]); // its own voucher, not the month's latest
         }
 
         static DataAccess.Entities.BNNoiTru Note(string mabn, string makb, string maba, DateTime ngay) => new DataAccess.Entities.BNNoiTru

@@ -1023,12 +1023,6 @@ namespace DataAccess
             {
                 Console.WriteLine(e.Message + "\nInsert Command was: " + strInsert);
             }
-            finally
-            {
-                //close connection							
-                bsConn.Close();
-                bsConn.Dispose();
-            }
 
             //Since inserting an identity column is not supported, the identity is assumed
             if (rows == 1)
@@ -1244,18 +1238,11 @@ namespace DataAccess
             try
             {
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strDelete, bsConn);
-                bsConn.Open();
                 rows = dbCommand.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
                 throw ex;
-            }
-            finally
-            {
-                //close connection							
-                bsConn.Close();
-                bsConn.Dispose();
             }
             return rows;
         }
@@ -1280,18 +1267,11 @@ namespace DataAccess
             try
             {
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strDelete, bsConn);
-                bsConn.Open();
                 rows = dbCommand.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
                 throw ex;
-            }
-            finally
-            {
-                //close connection							
-                bsConn.Close();
-                bsConn.Dispose();
             }
             return rows;
         }
@@ -1310,18 +1290,11 @@ namespace DataAccess
             try
             {
                 NpgsqlCommand dbCommand = new NpgsqlCommand(strDelete, bsConn);
-                bsConn.Open();
                 rows = dbCommand.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
                 throw ex;
-            }
-            finally
-            {
-                //close connection							
-                bsConn.Close();
-                bsConn.Dispose();
             }
             return rows;
         }
@@ -1455,8 +1428,7 @@ WHERE  (t.name = :tableName))";
             try
             {
                 NpgsqlCommand dbCommand = new NpgsqlCommand(commandText, bsConn);
-                bsConn.Open();
-                NpgsqlDataReader dataReader = dbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                NpgsqlDataReader dataReader = dbCommand.ExecuteReader();
                 while (dataReader.Read())
                 {
                     Dictionary<string, string> dlist = new Dictionary<string, string>(dataReader.FieldCount);
@@ -1489,17 +1461,11 @@ WHERE  (t.name = :tableName))";
             {
                 NpgsqlCommand dbCommand = new NpgsqlCommand(commandText, bsConn);
 
-                bsConn.Open();
                 rows = dbCommand.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
                 throw ex;
-            }
-            finally
-            {
-                bsConn.Close();
-                bsConn.Dispose();
             }
 
             return rows;

@@ -416,15 +416,15 @@ namespace DataAccess.Adapters
                     sql += " INNER JOIN " + ClsTableName.tbl_dmnhanvien + " as nvvv ON nt.manvvv = nvvv.manv  ";
                     if (pNgayHetThuoc)
                     {
-                        // The voucher subquery is limited to one row overall, the latest by
-                        // ngaylap, so at most one patient in the list gets a non-zero dosing
-                        // offset. The join matches nt.maba against the voucher's makh column.
-                        sql += " LEFT JOIN (select mabn, makh, ngayuong ";
+                        // The voucher subquery keeps each patient's and file's latest voucher by
+                        // ngaylap. The join matches nt.maba against the voucher's makh column,
+                        // which holds the file code for inpatient vouchers.
+                        sql += " LEFT JOIN (select distinct on (mabn, makh) mabn, makh, ngayuong ";
                         sql += " from " + ClsTableName.tbl_c_chungtu + " as a";
                         sql += " where loaixn = 'xbb' ";
                         sql += "   and thangkt=:thangkt";
                         sql += "   and namkt=:namkt";
-                        sql += " order by ngaylap desc limit 1) as ct ON nt.mabn = ct.mabn and nt.maba = ct.makh";
+                        sql += " order by mabn, makh, ngaylap desc) as ct ON nt.mabn = ct.mabn and nt.maba = ct.makh";
                     }
                     sql += " WHERE nt.namvien = 0 ";
                     sql += "   and nt.madv =:madv ";

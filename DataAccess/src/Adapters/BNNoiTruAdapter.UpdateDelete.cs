@@ -326,8 +326,12 @@ namespace DataAccess.Adapters
                 {
                     // The statements run one after another in a single command. Each subquery on
                     // chungtu sees the changes made by the statements before it. Reordering them
-                    // changes which pshdxn rows match.
-                    string sqlUpdate = " update " + ClsTableName.tbl_c_chungtu + " set noitru = 0, makh=:makb " +
+                    // changes which pshdxn rows match: the lines of headers tagged 'TVT' go first,
+                    // while those headers still sit under the admission.
+                    string sqlUpdate = " update " + ClsTableName.tbl_c_pshdxn + " set noitru = 0, makh=:makb, kyhieu = 'TVT' " +
+                        " where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and loaitoa = 0 and COALESCE(soctvp,'') = '' and xoa = 0 " +
+                    "   and sohd in (select sohd from " + ClsTableName.tbl_c_chungtu + "                where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and COALESCE(tenkhbl,'') = 'TVT' and loaitoa = 0 and dathu = 0 and xoa = 0);";
+                    sqlUpdate = sqlUpdate + " update " + ClsTableName.tbl_c_chungtu + " set noitru = 0, makh=:makb " +
                         "  where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and COALESCE(tenkhbl, '') = '' and dathu = 0 and xoa = 0;";
                     sqlUpdate = sqlUpdate + " update " + ClsTableName.tbl_c_pshdxn + " set noitru = 0, makh=:makb " +
                         "  where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and COALESCE(soctvp,'') = '' and xoa = 0 " +
@@ -345,9 +349,6 @@ namespace DataAccess.Adapters
                         " where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = 'TMO' and toatutruc = 1 and loaitoa = 2 and COALESCE(soctvp,'') = '' and xoa = 0;";
                     sqlUpdate = sqlUpdate + " update " + ClsTableName.tbl_c_chungtu + " set noitru = 0, makh=:makb, kyhieu = 'TVT', tenkhbl = '' " +
                         "  where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and COALESCE(tenkhbl,'') = 'TVT' and loaitoa = 0 and dathu = 0 and xoa = 0;";
-                    sqlUpdate = sqlUpdate + " update " + ClsTableName.tbl_c_pshdxn + " set noitru = 0, makh=:makb, kyhieu = 'TVT' " +
-                        " where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and loaitoa = 0 and COALESCE(soctvp,'') = '' and xoa = 0 " +
-                    "   and sohd in (select sohd from " + ClsTableName.tbl_c_chungtu + "                where mabn=:mabn and makh =:maba and noitru = 1 and COALESCE(kyhieu,'') = '' and toatutruc = 1 and COALESCE(tenkhbl,'') = 'TVT' and loaitoa = 0 and dathu = 0 and xoa = 0);";
                     NpgsqlCommand cmd = new NpgsqlCommand(sqlUpdate, bsConn);
                     cmd.Parameters.Add("mabn", NpgsqlTypes.NpgsqlDbType.Varchar).Value = bnnoitru.Mabn;
                     cmd.Parameters.Add("makb", NpgsqlTypes.NpgsqlDbType.Varchar).Value = bnnoitru.Makb;

@@ -1803,7 +1803,7 @@ namespace DataAccess.Adapters
 
         /// <summary>
         /// Soft-deletes one order by setting xoa = 1, and only when it is neither performed nor
-        /// paid. It also removes its biopsy request and then recalculates the exam status.
+        /// paid. Its biopsy request goes only with it, and then the exam status is recalculated.
         /// </summary>
         public bool Delete(IEntity entity)
         {
@@ -1846,7 +1846,8 @@ namespace DataAccess.Adapters
                 {
                     sql += " and   idchidinh = :idchidinh ;";
                 }
-                sql += " delete from " + ClsTableName.tbl_c_pssinhthiet + " where mabn=:mabn and makb =:makb and macls =:macls;";
+                sql += " delete from " + ClsTableName.tbl_c_pssinhthiet + " where mabn=:mabn and makb =:makb and macls =:macls"
+                     + " and not exists (select 1 from " + ClsTableName.tbl_c_chidinhcls + " where mabn=:mabn and makb =:makb and macls =:macls and stt =:stt and COALESCE(xoa, 0) = 0);";
                 cmd = new NpgsqlCommand(sql, bsConn, trans);
                 cmd.Parameters.Add(new NpgsqlParameter("mabn", NpgsqlDbType.Varchar)).Value = chidinhcls.Mabn;
                 cmd.Parameters.Add(new NpgsqlParameter("makb", NpgsqlDbType.Varchar)).Value = chidinhcls.Makb;
@@ -1869,7 +1870,7 @@ namespace DataAccess.Adapters
                     else
                     {
                         // With an empty pMaPhong, CheckCls adds the filters makb, noitru and store.
-                        // With a room code, it filters by patient and room and skips deleted orders.
+                        // With a room code, it filters by patient, visit and room and skips deleted orders.
                         if (CheckCls(chidinhcls.Mabn, chidinhcls.Makb, chidinhcls.Maphong, 0, false) == true)
                         {
                             PgUpdate(ClsTableName.tbl_c_khambenh, new string[] { "mabn", "makb", "maphong" },
@@ -2016,8 +2017,8 @@ namespace DataAccess.Adapters
         }
 
         /// <summary>
-        /// Returns true when any matching order row exists. Both branches exclude deleted rows; only
-        /// the makb branch excludes consultations and package children. pTruDaThu limits the check to unpaid rows.
+        /// Returns true when any matching order row of the visit exists. Both branches exclude deleted
+        /// rows; only the branch without a room excludes consultations and package children. pTruDaThu limits the check to unpaid rows.
         /// </summary>
         public bool CheckCls(string pMaBN, string pMaKb, string pMaPhong, int pNoiTru, bool pTruDaThu)
         {
@@ -2029,6 +2030,7 @@ namespace DataAccess.Adapters
             strSql += " WHERE cd.mabn =:mabn  ";
             if (pMaPhong != "")
             {
+                strSql += "   and cd.makb =:makb  ";
                 strSql += "   and cd.maphong =:maphong  ";
                 strSql += "   and cd.xoa = 0    ";
             }

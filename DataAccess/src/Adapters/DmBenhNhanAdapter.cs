@@ -1112,10 +1112,9 @@ namespace DataAccess.Adapters
 
                 // dmbenhnhan
                 TableName = ClsTableName.tbl_dmbenhnhan;
-                // These assignments replace the field and type lists set in the constructor for
-                // this instance. A later Insert on the same adapter uses these lists.
-                arrField = new string[] { "mabn", "holot", "ten", "ngaysinh", "gioitinh", "diachi", "giayks", "noict", "maqg", "manghe", "maxa", "nhom_mau" };
-                arrType = new NpgsqlTypes.NpgsqlDbType[] { NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Varchar,
+                // Local lists, so the ones set in the constructor for Insert stay as they are.
+                string[] arrField = new string[] { "mabn", "holot", "ten", "ngaysinh", "gioitinh", "diachi", "giayks", "noict", "maqg", "manghe", "maxa", "nhom_mau" };
+                NpgsqlTypes.NpgsqlDbType[] arrType = new NpgsqlTypes.NpgsqlDbType[] { NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Varchar,
                             NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Date, NpgsqlTypes.NpgsqlDbType.Numeric,
                             NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Varchar,
                             NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Varchar, NpgsqlTypes.NpgsqlDbType.Varchar};
@@ -1231,7 +1230,7 @@ namespace DataAccess.Adapters
             {
                 trans = bsConn.BeginTransaction();
                 TableName = ClsTableName.tbl_dmbenhnhan;
-                arrField = new string[] { "mabn", "maxa", "diachi", "cmnd", "ngaycap", "noicap" };
+                string[] arrField = new string[] { "mabn", "maxa", "diachi", "cmnd", "ngaycap", "noicap" };
 
                 // ngaycap may be null. The other values are written as given.
                 PgUpdate(TableName, new string[] { "mabn" }, arrField,

@@ -1811,9 +1811,7 @@ namespace DataAccess.Adapters
 
                         if (sTrangThai != "2" && sMaHH == pMaHang)
                         {
-                            // In this branch the temp entries are matched on strMaKhoDB, not
-                            // strMaKhoCP.
-                            UpdStatusTemp(sMaHH, pSoHD, pNgayLV, "2", "1", pModule, pTenMayWin, strMaKhoDB, strTuTruc, trans);
+                            UpdStatusTemp(sMaHH, pSoHD, pNgayLV, "2", "1", pModule, pTenMayWin, strMaKhoCP, strTuTruc, trans);
 
                             row["trangthai"] = 2;
                             pStt = int.Parse("0" + (row["stt"]?.ToString() ?? ""));
