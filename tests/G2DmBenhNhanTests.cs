@@ -182,7 +182,7 @@ namespace Tests
             Assert.Equal("G2BN6,G2BN6N", Mabn(bn.GetDSBenhNhanCC(Day.Date, false, 0, "03", "2026", "G2P6", true)));   // 48 h
             Assert.Equal("G2BN6,G2BN6N", Mabn(bn.GetDSBenhNhanOPC(0, "G2DV", "G2P6", Day, "03", "2026")));
             Assert.Equal("NG2BA6", bn.GetDSBenhNhan2OPC(0, "G2DV", "G2P6").Rows[0]["maba"]);
-            Assert.Equal("G2BN6", bn.GetDSBenhNhanKSK_ObvoLio("'G2HD6'", "G2DV", "G2P6", Day.Date, Day.Date).Rows[0]["mabn"]);
+            Assert.Equal("G2BN6", bn.GetDSBenhNhanKSK_ObvoLio("'G2HD6'", "G2DV", "G2P6", Day, Day.Date).Rows[0]["mabn"]);
             Assert.NotEmpty(bn.GetDSBenhNhanKSK_DravaDor("").Select("mabn = 'G2BN6'"));
         }
 

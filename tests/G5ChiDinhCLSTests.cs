@@ -147,6 +147,9 @@ namespace Tests
             Assert.Equal("Sot;", One(bl.GetChanDoan("G5A3", "G5K3", "G5NV3", D))["kqcdoan"]);
             Q("INSERT INTO current.khambenh(mabn, makb, manv, kqcdoan) VALUES ('G5A3', 'G5K3', 'G5NV3', 'Sot')");
             Assert.Equal("G5XN3", One(bl.GetLSCLS("G5A3", "G5K3", D, false, "0"))["macls"]);
+            Q("DELETE FROM current.bnnoitru WHERE mabn = 'G5A3'");
+            Q("INSERT INTO current.bnnoitru(mabn, makb, maba) VALUES ('G5A3', 'G5K3', 'G5BA3')");
+            Assert.Equal("G5HA3", One(bl.GetLSCLS("G5A3", "G5BA3", D, true, "1"))["macls"]); // inpatient, by day
             Assert.Equal(2, bl.GetCLSNgoaiTru("G5K3").Rows.Count);
         }
 
@@ -266,6 +269,18 @@ namespace Tests
             Assert.True(q.Insert(""));
             Assert.Equal(8m, S("SELECT stt_led FROM current.chidinhcls WHERE mabn = 'G5C5'"));
             Assert.Equal(8, S("SELECT stt FROM current.dmphong_cls WHERE maphong = 'G5R5'"));
+            // Two tests for one room in one save take 9 and 10, and the counter keeps the last.
+            Cls("G5XN5D", "XN"); Cls("G5XN5E", "XN");
+            Q("DELETE FROM current.cauhinh_phong_cls WHERE macls IN ('G5XN5D', 'G5XN5E')");
+            Q("INSERT INTO current.cauhinh_phong_cls(macls, maphong, sophut) VALUES ('G5XN5D', 'G5R5', 5), ('G5XN5E', 'G5R5', 5)");
+            Entity(q, "G5C5", Rows(1, "G5XN5D/XN", "G5XN5E/XN"));
+            Assert.True(q.Insert(""));
+            Assert.Equal(10, S("SELECT stt FROM current.dmphong_cls WHERE maphong = 'G5R5'"));
+            Assert.Equal("8,9,10", S("SELECT string_agg(stt_led::text, ',' ORDER BY stt_led) FROM current.chidinhcls WHERE mabn = 'G5C5'"));
+            // A save with no new order row still refreshes the exam record.
+            Entity(q, "G5C5", Rows(0, "G5XN5C/XN")).Khambenh["kqcdoan"] = "cd2";
+            Assert.True(q.Insert(""));
+            Assert.Equal("cd2", S("SELECT kqcdoan FROM current.khambenh WHERE mabn = 'G5C5'"));
 
             // Lab monitor (mabvbh 92017, room with sttxetnghiem): the day's highest number plus one.
             TestDb.Setting("mabvbh", "92017");
@@ -292,6 +307,9 @@ namespace Tests
             Assert.True(bl.InsCKChuyenKhoa(new Hashtable { { "mabn", "G5A6" }, { "makb", "G5A6K" }, { "madt", "G5DT" }, { "madv", "G5DV" }, { "maphong", "G5P6" },
                 { "manv", "" }, { "macls", "G5KB6" }, { "dongia", 100 }, { "giabh", 80 }, { "thanhtien", 100 }, { "chenhlech", 20 }, { "taikhoan", "g5" },
                 { "tenmay", "m" }, { "thangkt", "12" }, { "namkt", "2026" }, { "tile", 100 }, { "giabhdm", 80 } }));
+            // A negative surcharge is stored as 0, without the service flag.
+            Assert.True(bl.InsCKChuyenKhoa(new Hashtable { { "mabn", "G5A6" }, { "makb", "G5A6N" }, { "macls", "G5KB6" }, { "dongia", 100 }, { "chenhlech", -20 } }));
+            Assert.Equal(new object[] { 0m, 0m }, One(TestDb.Table("SELECT chenhlech, dichvu FROM current.chidinhcls WHERE makb = 'G5A6N'")).ItemArray);
             DateTime today = (DateTime)S("SELECT LOCALTIMESTAMP");
             Hashtable h = bl.GetCKDangKy("G5A6", "G5A6K", today, "G5P6");
             Assert.Equal("G5KB6", h["macls"]);

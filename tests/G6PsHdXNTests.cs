@@ -110,7 +110,7 @@ namespace Tests
             TestDb.Exec("INSERT INTO current.pshdxn(sohd, mahh, giaban, soluong, thanhtien, madt, loaixn, thangkt, ngayhd, toatutruc, tutruc, xoa, noitru) VALUES " +
                 "('G6S5', 'G6P1', 1500, 2, 3000, 'G6B', 'xbb', '05', '2026-05-10 10:00', 1, 'G6TTX', 0, 0), ('G6S6', 'G6P1', 1500, 3, 4500, 'G6T', 'xbb', '05', '2026-05-11', 1, 'G6TTX', 0, 0)," +
                 "('G6S7', 'G6P1', 1500, 9, 9000, 'G6T', 'xbb', '05', '2026-05-20', 1, 'G6TTX', 0, 0)");
-            DataTable t = new BusinessLogic.PsHdXN().XuatDoiTuong(new DateTime(2026, 5, 10), new DateTime(2026, 5, 11), "05", "G6TTX");
+            DataTable t = new BusinessLogic.PsHdXN().XuatDoiTuong(new DateTime(2026, 5, 10, 15, 0, 0), new DateTime(2026, 5, 11), "05", "G6TTX"); // a start date with a time of day keeps the whole first day
             DataRow r = t.Rows.Cast<DataRow>().Single();
             Assert.Equal(2m, r["slbhyt"]);
             Assert.Equal(3000m, r["ttbhyt"]);

@@ -1425,10 +1425,11 @@ WHERE  (t.name = :tableName))";
         public ArrayList ExecuteReaderQuery(string commandText)
         {
             ArrayList data = new ArrayList();
+            NpgsqlDataReader dataReader = null;
             try
             {
                 NpgsqlCommand dbCommand = new NpgsqlCommand(commandText, bsConn);
-                NpgsqlDataReader dataReader = dbCommand.ExecuteReader();
+                dataReader = dbCommand.ExecuteReader();
                 while (dataReader.Read())
                 {
                     Dictionary<string, string> dlist = new Dictionary<string, string>(dataReader.FieldCount);
@@ -1441,7 +1442,8 @@ WHERE  (t.name = :tableName))";
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message);
+                dataReader?.Close();
+                throw ex;
             }
 
             return data;

@@ -1352,9 +1352,9 @@ namespace DataAccess.Adapters
                     // had.
                     if (tmp == "79029" || tmp == "92118" || tmp == "87044")
                     {
-                        // CopyToDataTable throws when no row matches. This line relies on at least
-                        // one row having trangthai = 1 whenever Chidinh has rows.
-                        DataTable drcls = chidinhcls.Chidinh.Select("trangthai = 1").CopyToDataTable();
+                        // A save with no new row (trangthai = 1) gives an empty table.
+                        DataRow[] rNew = chidinhcls.Chidinh.Select("trangthai = 1");
+                        DataTable drcls = rNew.Length > 0 ? rNew.CopyToDataTable() : chidinhcls.Chidinh.Clone();
                         if (drcls.Rows.Count > 0)
                         {
                             DataTable dt_phongstt = new DataTable();
@@ -1405,12 +1405,13 @@ namespace DataAccess.Adapters
                                             drcls.AcceptChanges();
                                             // Each room is recorded only once per save. The
                                             // counter written back is the number given to the
-                                            // first test assigned to that room in this save.
+                                            // last test assigned to that room in this save.
                                             bool isexist = false;
                                             for (int j = 0; j < dt_phongstt.Rows.Count; j++)
                                             {
                                                 if ((dt_phongstt.Rows[j]["maphong"]?.ToString() ?? "") == (ht["maphong"]?.ToString() ?? ""))
                                                 {
+                                                    dt_phongstt.Rows[j]["stt"] = r["stt_led"];
                                                     isexist = true;
                                                     break;
                                                 }
@@ -1435,6 +1436,7 @@ namespace DataAccess.Adapters
                                             {
                                                 if ((dt_phongstt.Rows[j]["maphong"]?.ToString() ?? "") == (ht["maphong"]?.ToString() ?? ""))
                                                 {
+                                                    dt_phongstt.Rows[j]["stt"] = r["stt_led"];
                                                     isexist = true;
                                                     break;
                                                 }
@@ -2212,7 +2214,8 @@ namespace DataAccess.Adapters
 
                 cmd = new NpgsqlCommand(sql, bsConn);
                 cmd.Parameters.AddWithValue("mabn", pMaBN);
-                if (!pTheoNgay)
+                // The inpatient query always filters on the record (maba = :makb).
+                if (!pTheoNgay || pNoiTru == "1")
                 {
                     cmd.Parameters.AddWithValue("makb", pMaKb);
                 }
@@ -2755,12 +2758,14 @@ namespace DataAccess.Adapters
                                                                 NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric,
                                                                    NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar, NpgsqlDbType.Varchar,
                                                                    NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Varchar, NpgsqlDbType.Numeric, NpgsqlDbType.Numeric};
+                string sChenhLech = chidinhcls["chenhlech"]?.ToString() ?? "";
+                double chenhlech = Convert.ToDouble(sChenhLech == "" ? "0" : sChenhLech);
                 PgInsert(ClsTableName.tbl_c_chidinhcls, arrField, arrFieldType, new object[]{chidinhcls["mabn"],chidinhcls["makb"], chidinhcls["madt"], chidinhcls["madv"],
                                                                                                          chidinhcls["maphong"], chidinhcls["manv"],  GetTimeSystem(), chidinhcls["macls"],  1,
                                                                                                          Convert.ToDouble("0"+ chidinhcls["dongia"]?.ToString()),
                                                                                                          Convert.ToDouble("0"+ chidinhcls["giabh"]?.ToString()),
-                                                                                                          Convert.ToDouble("0"+ chidinhcls["thanhtien"]?.ToString()) , Convert.ToDouble("0"+ chidinhcls["chenhlech"]?.ToString()) > 0 ? Convert.ToDouble("0"+ chidinhcls["chenhlech"]?.ToString()): 0d,
-                                                                                                         Convert.ToDouble("0"+ chidinhcls["chenhlech"]?.ToString()) > 0 ? 1: 0, 0,
+                                                                                                          Convert.ToDouble("0"+ chidinhcls["thanhtien"]?.ToString()) , chenhlech > 0 ? chenhlech : 0d,
+                                                                                                         chenhlech > 0 ? 1: 0, 0,
                                                                                                          chidinhcls["taikhoan"], chidinhcls["tenmay"],
                                                                                                          chidinhcls["thangkt"], chidinhcls["namkt"], 1, "", chidinhcls["tile"], chidinhcls["giabhdm"]}, trans);
                 trans.Commit();

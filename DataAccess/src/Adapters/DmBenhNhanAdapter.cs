@@ -466,8 +466,8 @@ namespace DataAccess.Adapters
                 cmd = new NpgsqlCommand(mSql, bsConn);
                 cmd.Parameters.AddWithValue("madv", pMadv);
                 cmd.Parameters.AddWithValue("maphong", pMaphong);
-                cmd.Parameters.AddWithValue("tungay", pTuNgay);
-                cmd.Parameters.AddWithValue("denngay", pDenNgay);
+                cmd.Parameters.Add(new NpgsqlParameter("tungay", NpgsqlTypes.NpgsqlDbType.Date)).Value = pTuNgay;
+                cmd.Parameters.Add(new NpgsqlParameter("denngay", NpgsqlTypes.NpgsqlDbType.Date)).Value = pDenNgay;
                 if (pMadvhd != "")
                     cmd.Parameters.Add(new NpgsqlParameter("madvhd", NpgsqlTypes.NpgsqlDbType.Array | NpgsqlTypes.NpgsqlDbType.Text)).Value = SplitList(pMadvhd);
 

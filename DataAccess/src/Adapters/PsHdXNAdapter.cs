@@ -630,8 +630,8 @@ namespace DataAccess.Adapters
                 + "ORDER BY hh.tenhh";
 
             cmd = new NpgsqlCommand(s, base.bsConn);
-            cmd.Parameters.Add(new NpgsqlParameter("tungay", NpgsqlDbType.Timestamp)).Value = pTuNgay;
-            cmd.Parameters.Add(new NpgsqlParameter("denngay", NpgsqlDbType.Timestamp)).Value = pDenNgay;
+            cmd.Parameters.Add(new NpgsqlParameter("tungay", NpgsqlDbType.Date)).Value = pTuNgay;
+            cmd.Parameters.Add(new NpgsqlParameter("denngay", NpgsqlDbType.Date)).Value = pDenNgay;
             cmd.Parameters.Add(new NpgsqlParameter("thangkt", NpgsqlDbType.Varchar)).Value = pThangkt;
             // A null cabinet code becomes "", which matches the rows that have no cabinet code.
             cmd.Parameters.Add(new NpgsqlParameter("tutruc", NpgsqlDbType.Varchar)).Value = pTuTruc ?? "";
